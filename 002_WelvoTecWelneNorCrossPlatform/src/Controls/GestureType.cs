@@ -1,0 +1,18 @@
+namespace WelvoTec.WelneNor.CrossPlatform.Controls
+{
+    /// <summary>
+    /// Only vertical swipes are named here; there is no left or right value.
+    /// </summary>
+    public enum GestureDirection
+    {
+        SwipeUp,
+        SwipeDown
+    }
+
+    public enum GestureType
+    {
+        Drag,
+        Tap,
+        Unspecified
+    }
+}

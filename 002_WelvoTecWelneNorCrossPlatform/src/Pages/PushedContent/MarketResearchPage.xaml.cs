@@ -1,0 +1,41 @@
+using System;
+using Acr.UserDialogs;
+using ReactiveUI.XamForms;
+using WelvoTec.WelneNor.Common.GTFS;
+using WelvoTec.WelneNor.CrossPlatform.Controls;
+using WelvoTec.WelneNor.CrossPlatform.ViewModels.PushedContent;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Xamvvm;
+
+namespace WelvoTec.WelneNor.CrossPlatform.Pages.PushedContent
+{
+    [XamlFilePath("Pages/PushedContent/MarketResearchPage.xaml")]
+    public partial class MarketResearchPage : BaseRxContentPage<MarketResearchViewModel>
+    {
+        /// <summary>
+        /// Survey page: the campaign page loads in the embedded view, and web links it follows open
+        /// in the device browser.
+        /// </summary>
+        public MarketResearchPage()
+        {
+            InitializeComponent();
+            webView.DecideCanLoad = ShouldLoadUri;
+        }
+
+        private bool ShouldLoadUri(EventArgs<Uri> e)
+        {
+            var urlString = e.Value.ToString();
+            // Any http or https address goes to the device browser and is refused in the view;
+            // other schemes load in place.
+            if (urlString.StartsWith("http", StringComparison.OrdinalIgnoreCase))
+            {
+                Launcher.OpenAsync(new Uri(urlString));
+                return false;
+            }
+
+            return true;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System.Reactive.Linq;
+
+using FFImageLoading.Svg.Forms;
+
+using ReactiveUI;
+
+using WelvoTec.WelneNor.CrossPlatform.Controls;
+using WelvoTec.WelneNor.CrossPlatform.Helpers;
+using WelvoTec.WelneNor.CrossPlatform.Interfaces;
+using WelvoTec.WelneNor.CrossPlatform.Resx;
+using WelvoTec.WelneNor.CrossPlatform.Utility;
+using WelvoTec.WelneNor.CrossPlatform.ViewModels;
+using WelvoTec.WelneNor.Data.Database.Models;
+
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace WelvoTec.WelneNor.CrossPlatform.Pages
+{
+    [XamlFilePath("Pages/Search/SearchPage.xaml")]
+    public partial class SearchPage : BaseRxContentPage<SearchViewModel>, IModalPage
+    {
+    }
+}

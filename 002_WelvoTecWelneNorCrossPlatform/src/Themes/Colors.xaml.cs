@@ -1,0 +1,17 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace WelvoTec.WelneNor.CrossPlatform.Themes
+{
+    [XamlFilePath("Themes/Colors.xaml")]
+    public partial class Colors : ResourceDictionary
+    {
+        public static Colors Instance = new Colors();
+
+        public Colors()
+        {
+            // Loads the keys from Colors.xaml; without it, the dictionary stays empty.
+            InitializeComponent();
+        }
+    }
+}

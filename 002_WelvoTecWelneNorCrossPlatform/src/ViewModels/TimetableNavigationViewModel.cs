@@ -1,0 +1,14 @@
+using Xamvvm;
+
+namespace WelvoTec.WelneNor.CrossPlatform.ViewModels
+{
+    /// <summary>
+    /// Page model with no state of its own; behaviour comes from BasePageModelRxUI.
+    /// </summary>
+    public class TimetableNavigationViewModel : BasePageModelRxUI
+    {
+        public TimetableNavigationViewModel()
+        {
+        }
+    }
+}

@@ -1,0 +1,79 @@
+namespace WelvoTec.CALDAREL.API.Client.Models
+{
+    using Microsoft.Rest;
+    using Newtonsoft.Json;
+    using System.Collections;
+    using System.Collections.Generic;
+    
+    /// <summary>
+    /// Activity Log for Route model with pagination
+    /// </summary>
+    public partial class RoutePagedActivityLog
+    {
+        /// <summary>
+        /// Initializes a new instance of the RoutePagedActivityLog class.
+        /// </summary>
+        public RoutePagedActivityLog()
+        {
+          // All five fields start out null when this constructor is used.
+          CustomInit();
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the RoutePagedActivityLog class.
+        /// </summary>
+        /// <param name="total">Total number of records</param>
+        /// <param name="next">Reference of next page</param>
+        /// <param name="lastUpdatedUtc">Datetime of the last updated
+        /// record</param>
+        /// <param name="deletes">List of ids to be deleted</param>
+        /// <param name="updates">List of data to be updated/added</param>
+        public RoutePagedActivityLog(int? total = default(int?), PagedActivityLogNext next = default(PagedActivityLogNext), long? lastUpdatedUtc = default(long?), IList<string> deletes = default(IList<string>), IList<Route> updates = default(IList<Route>))
+        {
+            // The shape matches RegionPagedActivityLog, with Route updates, and there is no
+            // Validate method, so the routes are not checked here.
+            Total = total;
+            Next = next;
+            LastUpdatedUtc = lastUpdatedUtc;
+            Deletes = deletes;
+            Updates = updates;
+            CustomInit();
+        }
+
+        /// <summary>
+        /// An initialization method that performs custom operations like setting defaults
+        /// </summary>
+        partial void CustomInit();
+
+        /// <summary>
+        /// Gets or sets total number of records
+        /// </summary>
+        [JsonProperty(PropertyName = "Total")]
+        public int? Total { get; set; }
+
+        /// <summary>
+        /// Gets or sets reference of next page
+        /// </summary>
+        [JsonProperty(PropertyName = "Next")]
+        public PagedActivityLogNext Next { get; set; }
+
+        /// <summary>
+        /// Gets or sets datetime of the last updated record
+        /// </summary>
+        [JsonProperty(PropertyName = "LastUpdatedUtc")]
+        public long? LastUpdatedUtc { get; set; }
+
+        /// <summary>
+        /// Gets or sets list of ids to be deleted
+        /// </summary>
+        [JsonProperty(PropertyName = "Deletes")]
+        public IList<string> Deletes { get; set; }
+
+        /// <summary>
+        /// Gets or sets list of data to be updated/added
+        /// </summary>
+        [JsonProperty(PropertyName = "Updates")]
+        public IList<Route> Updates { get; set; }
+
+    }
+}

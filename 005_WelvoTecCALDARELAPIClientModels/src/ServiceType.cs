@@ -1,0 +1,30 @@
+namespace WelvoTec.CALDAREL.API.Client.Models
+{
+    using Newtonsoft.Json;
+    using Newtonsoft.Json.Converters;
+    using System.Runtime.Serialization;
+
+    /// <summary>
+    /// Defines values for ServiceType.
+    /// </summary>
+    [JsonConverter(typeof(StringEnumConverter))]
+    public enum ServiceType
+    {
+        /// <summary>
+        /// Each member is written to and read from JSON by its EnumMember name, not its numeric
+        /// value, so renaming the member alone keeps the wire text.
+        /// </summary>
+        [EnumMember(Value = "Regular")]
+        Regular,
+        [EnumMember(Value = "Express")]
+        Express,
+        [EnumMember(Value = "NightLink")]
+        NightLink,
+        [EnumMember(Value = "School")]
+        School,
+        [EnumMember(Value = "Industrial")]
+        Industrial,
+        [EnumMember(Value = "All")]
+        All
+    }
+}

@@ -1,0 +1,26 @@
+namespace WelvoTec.CALDAREL.API.Client.Models
+{
+    using Newtonsoft.Json;
+    using Newtonsoft.Json.Converters;
+    using System.Runtime.Serialization;
+
+    /// <summary>
+    /// Defines values for StopType.
+    /// </summary>
+    [JsonConverter(typeof(StringEnumConverter))]
+    public enum StopType
+    {
+        /// <summary>
+        /// The EnumMember text must match the service's JSON exactly, as the converter reads and
+        /// writes it.
+        /// </summary>
+        [EnumMember(Value = "Bus")]
+        Bus,
+        [EnumMember(Value = "Train")]
+        Train,
+        [EnumMember(Value = "Ferry")]
+        Ferry,
+        [EnumMember(Value = "Tram")]
+        Tram
+    }
+}

@@ -1,0 +1,23 @@
+namespace WelvoTec.CALDAREL.API.Client.Models
+{
+    using Newtonsoft.Json;
+    using Newtonsoft.Json.Converters;
+    using System.Runtime.Serialization;
+
+    /// <summary>
+    /// Defines values for TripRelationshipType.
+    /// </summary>
+    [JsonConverter(typeof(StringEnumConverter))]
+    public enum TripRelationshipType
+    {
+        /// <summary>
+        /// Numbers follow declaration order; the JSON carries only the EnumMember names.
+        /// </summary>
+        [EnumMember(Value = "PerSchedule")]
+        PerSchedule,
+        [EnumMember(Value = "Extra")]
+        Extra,
+        [EnumMember(Value = "Cancelled")]
+        Cancelled
+    }
+}
