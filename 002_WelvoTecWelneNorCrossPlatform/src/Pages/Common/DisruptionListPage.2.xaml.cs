@@ -7,21 +7,17 @@ using Xamarin.Forms.Xaml;
 
 namespace WelvoTec.WelneNor.CrossPlatform.Pages.Common
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DisruptionListPage : BaseRxContentPage<DisruptionListViewModel>
     {
+        private StackLayout CurrentNoticesStack, UpcomingNoticesStack;
+        private RepeaterControl CurrentNoticesRepeater, UpcomingNoticesRepeater;
+        private Label currentNoticesTitleLabel, upcomingTitle;
+
         /// <summary>
         /// Builds the layout in code; the notice sections start hidden.
         /// </summary>
-        public DisruptionListPage()
-        {
-            InitializeComponent();
-        }
-
         private void InitializeComponent()
         {
-            Page = this;
-
             var resources = new ResourceDictionary { MergedWith = typeof(Themes.Default) };
             Resources = resources;
 
@@ -51,7 +47,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.Common
             CurrentNoticesStack.Children.Add(currentNoticesTitleLabel);
 
             CurrentNoticesRepeater = new RepeaterControl();
-            CurrentNoticesRepeater.SetValue(RepeaterControl.ItemTemplateProperty, new DataTemplate(CreateCurrentNoticeItem));
+            CurrentNoticesRepeater.SetValue(RepeaterControl.ItemTemplateProperty, CreateRouteServiceNoticesTemplate());
             CurrentNoticesStack.Children.Add(CurrentNoticesRepeater);
             grid.Children.Add(CurrentNoticesStack);
 
@@ -66,7 +62,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.Common
             UpcomingNoticesStack.Children.Add(upcomingTitle);
 
             UpcomingNoticesRepeater = new RepeaterControl();
-            UpcomingNoticesRepeater.SetValue(RepeaterControl.ItemTemplateProperty, new DataTemplate(CreateUpcomingNoticeItem));
+            UpcomingNoticesRepeater.SetValue(RepeaterControl.ItemTemplateProperty, CreateRouteServiceNoticesTemplate());
             UpcomingNoticesStack.Children.Add(UpcomingNoticesRepeater);
             grid.Children.Add(UpcomingNoticesStack);
 

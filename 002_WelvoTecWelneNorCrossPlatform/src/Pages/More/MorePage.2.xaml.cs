@@ -6,10 +6,10 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.More
 {
     public partial class MorePage : BaseRxContentPage<ViewModels.More.MoreViewModel>
     {
-        public MorePage()
-        {
-            InitializeComponent();
-        }
+        private ListView moreList;
+        private Image welvoTecLogo, qldGovLogo;
+        private Label appTitleLabel, appVersionLabel, betaEndpointLabel, copyrightLabel;
+        private ExtendedButton termsButton, ackButton;
 
         private void InitializeComponent()
         {
@@ -23,10 +23,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.More
             moreList.Style = (Style)FindResource("ListViewStyle");
             moreList.ItemTapped += Handle_ItemTapped;
 
-            var itemTemplateLoader = new qp { root = this };
-            var itemTemplate = new DataTemplate(itemTemplateLoader.LoadDataTemplate);
-            itemTemplateLoader.parentValues = new object[] { itemTemplate, moreList, this };
-            moreList.ItemTemplate = itemTemplate;
+            moreList.ItemTemplate = LoadDataTemplate();
 
             var footerLayout = new StackLayout { Spacing = 24d };
 

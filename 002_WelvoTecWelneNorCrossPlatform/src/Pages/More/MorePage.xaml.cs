@@ -1,6 +1,6 @@
 using System;
 using System.Reactive.Disposables;
-using i18n = WelvoTec.WelneNor.CrossPlatform.i18n.Resx.Strings;
+using WelvoTec.WelneNor.CrossPlatform.i18n.Resx;
 using ReactiveUI;
 using Xamarin.Forms;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels.More;
@@ -15,7 +15,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.More
         public MorePage()
         {
             InitializeComponent();
-            Title = i18n.PageTitle_More;
+            Title = Strings.PageTitle_More;
         }
 
         /// <summary>

@@ -17,6 +17,33 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.More
         VehicleType VehicleType { get; }
     }
 
+    /// <summary>
+    /// One row of the active alerts list: a stop alarm, or the trip announcer.
+    /// </summary>
+    public class ActiveAlertItem : IActiveAlertItem
+    {
+        public AlertType AlertType { get; }
+        public IActiveAlertAnnouncerBase Alert { get; }
+        public string Name { get; }
+        public VehicleType VehicleType { get; }
+
+        public ActiveAlertItem(ActiveAlert alert)
+        {
+            AlertType = AlertType.StopAlert;
+            Alert = alert;
+            Name = alert.LocationName;
+            VehicleType = alert.VehicleType;
+        }
+
+        public ActiveAlertItem(ActiveAnnouncer announcer)
+        {
+            AlertType = AlertType.TripAnnouncer;
+            Alert = announcer;
+            Name = announcer.Name;
+            VehicleType = (VehicleType)announcer.Vehicle;
+        }
+    }
+
     public enum AlertType
     {
         StopAlert,

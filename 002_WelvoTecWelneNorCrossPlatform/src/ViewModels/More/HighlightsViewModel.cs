@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using WelvoTec.WelneNor.CrossPlatform.Interfaces;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels.Startup;
-using WelvoTec.WelneNor.CrossPlatform.Views.Startup;
 using WelvoTec.WelneNor.Common.Interfaces;
 using Xamvvm;
 
@@ -26,13 +25,13 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.More
 
         protected override OnboardingData GetOnboardingData()
         {
-            return _onboardingService.GetCurrentOnboardingData(force: true);
+            return _onboardingService.GetCurrentOnboardingData(includeAll: true);
         }
 
         protected override async Task SwipeLeft()
         {
             // On the last screen there is no next data, so a forward swipe does nothing.
-            if (_onboardingService.GetNextOnboardingData(force: true) != null)
+            if (_onboardingService.GetNextOnboardingData(includeAll: true) != null)
             {
                 // Each forward step pushes a fresh instance of this view model rather than reusing
                 // the current page.
@@ -42,7 +41,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.More
 
         protected override async Task SwipeRight()
         {
-            if (_onboardingService.GetPreviousOnboardingData(force: true) != null)
+            if (_onboardingService.GetPreviousOnboardingData(includeAll: true) != null)
             {
                 await this.PopPageAsync(true);
             }
