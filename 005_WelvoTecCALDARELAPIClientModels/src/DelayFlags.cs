@@ -21,6 +21,8 @@ namespace WelvoTec.CALDAREL.API.Client.Models
         [EnumMember(Value = "OffRoute")]
         OffRoute,
         [EnumMember(Value = "InCongestion")]
-        InCongestion
+        InCongestion,
+        // A name assigned another member is the app's name for that value.
+        HeavyTrafic = InCongestion
     }
 }

@@ -15,11 +15,16 @@ namespace WelvoTec.CALDAREL.API.Client.Models
         /// </summary>
         [EnumMember(Value = "None")]
         None,
+        // A name assigned another member is the app's name for that value.
+        NotOnPattern = None,
         [EnumMember(Value = "Boarding")]
         Boarding,
         [EnumMember(Value = "Alighting")]
         Alighting,
+        DropOffOnly = Alighting,
+        CanDebarkOnly = Alighting,
         [EnumMember(Value = "Both")]
-        Both
+        Both,
+        NormalStop = Both
     }
 }

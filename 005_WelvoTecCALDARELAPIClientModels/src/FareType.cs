@@ -12,6 +12,8 @@ namespace WelvoTec.CALDAREL.API.Client.Models
     {
         [EnumMember(Value = "Free")]
         Free,
+        // A name assigned another member is the app's name for that value.
+        NoCharge = Free,
         [EnumMember(Value = "Standard")]
         Standard,
         [EnumMember(Value = "Prepaid")]

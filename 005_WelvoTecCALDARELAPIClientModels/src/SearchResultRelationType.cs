@@ -14,9 +14,13 @@ namespace WelvoTec.CALDAREL.API.Client.Models
         Self,
         [EnumMember(Value = "Parent")]
         Parent,
+        // A name assigned another member is the app's name for that value.
+        ChildOf = Parent,
         [EnumMember(Value = "Sibling")]
         Sibling,
         [EnumMember(Value = "Child")]
-        Child
+        Child,
+        [EnumMember(Value = "Stop")]
+        Stop
     }
 }

@@ -34,6 +34,8 @@ namespace WelvoTec.CALDAREL.API.Client.Models
                     return "Sibling";
                 case SearchResultRelationType.Child:
                     return "Child";
+                case SearchResultRelationType.Stop:
+                    return "Stop";
             }
             return null;
         }
@@ -52,6 +54,8 @@ namespace WelvoTec.CALDAREL.API.Client.Models
                     return SearchResultRelationType.Sibling;
                 case "Child":
                     return SearchResultRelationType.Child;
+                case "Stop":
+                    return SearchResultRelationType.Stop;
             }
             return null;
         }

@@ -22,11 +22,35 @@ namespace WelvoTec.CALDAREL.API.Client.Models
         Landmark,
         [EnumMember(Value = "RouteLine")]
         RouteLine,
+        // A name assigned another member is the app's name for that value.
+        Route = RouteLine,
         [EnumMember(Value = "Stop")]
         Stop,
+        StopResult = Stop,
+        BusStop = Stop,
         [EnumMember(Value = "Place")]
         Place,
         [EnumMember(Value = "GeographicPosition")]
-        GeographicPosition
+        GeographicPosition,
+        [EnumMember(Value = "All")]
+        All,
+        [EnumMember(Value = "Location")]
+        Location,
+        [EnumMember(Value = "SchoolService")]
+        SchoolService,
+        [EnumMember(Value = "Trip")]
+        Trip,
+        [EnumMember(Value = "TimetableEntry")]
+        TimetableEntry,
+        [EnumMember(Value = "RailStation")]
+        RailStation,
+        [EnumMember(Value = "CurrentLocation")]
+        CurrentLocation,
+        [EnumMember(Value = "Destination")]
+        Destination,
+        [EnumMember(Value = "Favourite")]
+        Favourite,
+        [EnumMember(Value = "Service")]
+        Service
     }
 }

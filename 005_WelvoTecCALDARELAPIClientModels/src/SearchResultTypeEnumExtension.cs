@@ -36,6 +36,26 @@ namespace WelvoTec.CALDAREL.API.Client.Models
                     return "Place";
                 case SearchResultType.GeographicPosition:
                     return "GeographicPosition";
+                case SearchResultType.All:
+                    return "All";
+                case SearchResultType.Location:
+                    return "Location";
+                case SearchResultType.SchoolService:
+                    return "SchoolService";
+                case SearchResultType.Trip:
+                    return "Trip";
+                case SearchResultType.TimetableEntry:
+                    return "TimetableEntry";
+                case SearchResultType.RailStation:
+                    return "RailStation";
+                case SearchResultType.CurrentLocation:
+                    return "CurrentLocation";
+                case SearchResultType.Destination:
+                    return "Destination";
+                case SearchResultType.Favourite:
+                    return "Favourite";
+                case SearchResultType.Service:
+                    return "Service";
             }
             return null;
         }
@@ -62,6 +82,26 @@ namespace WelvoTec.CALDAREL.API.Client.Models
                     return SearchResultType.Place;
                 case "GeographicPosition":
                     return SearchResultType.GeographicPosition;
+                case "All":
+                    return SearchResultType.All;
+                case "Location":
+                    return SearchResultType.Location;
+                case "SchoolService":
+                    return SearchResultType.SchoolService;
+                case "Trip":
+                    return SearchResultType.Trip;
+                case "TimetableEntry":
+                    return SearchResultType.TimetableEntry;
+                case "RailStation":
+                    return SearchResultType.RailStation;
+                case "CurrentLocation":
+                    return SearchResultType.CurrentLocation;
+                case "Destination":
+                    return SearchResultType.Destination;
+                case "Favourite":
+                    return SearchResultType.Favourite;
+                case "Service":
+                    return SearchResultType.Service;
             }
             return null;
         }

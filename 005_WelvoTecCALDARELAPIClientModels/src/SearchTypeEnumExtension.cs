@@ -38,6 +38,18 @@ namespace WelvoTec.CALDAREL.API.Client.Models
                     return "External";
                 case SearchType.All:
                     return "All";
+                case SearchType.Places:
+                    return "Places";
+                case SearchType.Localities:
+                    return "Localities";
+                case SearchType.Services:
+                    return "Services";
+                case SearchType.City:
+                    return "City";
+                case SearchType.Location:
+                    return "Location";
+                case SearchType.TrainStopArea:
+                    return "TrainStopArea";
             }
             return null;
         }
@@ -66,6 +78,18 @@ namespace WelvoTec.CALDAREL.API.Client.Models
                     return SearchType.External;
                 case "All":
                     return SearchType.All;
+                case "Places":
+                    return SearchType.Places;
+                case "Localities":
+                    return SearchType.Localities;
+                case "Services":
+                    return SearchType.Services;
+                case "City":
+                    return SearchType.City;
+                case "Location":
+                    return SearchType.Location;
+                case "TrainStopArea":
+                    return SearchType.TrainStopArea;
             }
             return null;
         }

@@ -12,10 +12,14 @@ namespace WelvoTec.CALDAREL.API.Client.Models
     {
         [EnumMember(Value = "Major")]
         Major,
+        // A name assigned another member is the app's name for that value.
+        MAJOR = Major,
         [EnumMember(Value = "Minor")]
         Minor,
+        MINOR = Minor,
         [EnumMember(Value = "Informative")]
         Informative,
+        INFORMATION = Informative,
         [EnumMember(Value = "Maintenance")]
         Maintenance
     }

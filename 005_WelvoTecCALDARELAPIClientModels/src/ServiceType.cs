@@ -18,10 +18,15 @@ namespace WelvoTec.CALDAREL.API.Client.Models
         Regular,
         [EnumMember(Value = "Express")]
         Express,
+        // A name assigned another member is the app's name for that value.
+        RapidBus = Express,
         [EnumMember(Value = "NightLink")]
         NightLink,
+        NightBus = NightLink,
         [EnumMember(Value = "School")]
         School,
+        SchoolBus = School,
+        school = School,
         [EnumMember(Value = "Industrial")]
         Industrial,
         [EnumMember(Value = "All")]

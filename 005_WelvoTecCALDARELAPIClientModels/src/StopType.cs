@@ -16,11 +16,20 @@ namespace WelvoTec.CALDAREL.API.Client.Models
         /// </summary>
         [EnumMember(Value = "Bus")]
         Bus,
+        // A name assigned another member is the app's name for that value.
+        BUS = Bus,
         [EnumMember(Value = "Train")]
         Train,
+        TRAIN = Train,
+        SkyTrain = Train,
         [EnumMember(Value = "Ferry")]
         Ferry,
+        FERRY = Ferry,
+        SeaBus = Ferry,
         [EnumMember(Value = "Tram")]
-        Tram
+        Tram,
+        TRAM = Tram,
+        [EnumMember(Value = "WestCoastExpress")]
+        WestCoastExpress
     }
 }

@@ -25,6 +25,8 @@ namespace WelvoTec.CALDAREL.API.Client.Models
                     return "Ferry";
                 case StopType.Tram:
                     return "Tram";
+                case StopType.WestCoastExpress:
+                    return "WestCoastExpress";
             }
             return null;
         }
@@ -41,6 +43,8 @@ namespace WelvoTec.CALDAREL.API.Client.Models
                     return StopType.Ferry;
                 case "Tram":
                     return StopType.Tram;
+                case "WestCoastExpress":
+                    return StopType.WestCoastExpress;
             }
             return null;
         }

@@ -16,11 +16,15 @@ namespace WelvoTec.CALDAREL.API.Client.Models
         /// </summary>
         [EnumMember(Value = "LeaveAfter")]
         LeaveAfter,
+        // A name assigned another member is the app's name for that value.
+        Leave = LeaveAfter,
         [EnumMember(Value = "ArriveBefore")]
         ArriveBefore,
+        Arrive = ArriveBefore,
         [EnumMember(Value = "FirstServices")]
         FirstServices,
         [EnumMember(Value = "LastServices")]
-        LastServices
+        LastServices,
+        LastServiceDeparture = LastServices
     }
 }

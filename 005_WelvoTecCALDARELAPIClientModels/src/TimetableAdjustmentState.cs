@@ -19,6 +19,16 @@ namespace WelvoTec.CALDAREL.API.Client.Models
         [EnumMember(Value = "AtStop")]
         AtStop,
         [EnumMember(Value = "Departed")]
-        Departed
+        Departed,
+        [EnumMember(Value = "Cancelled")]
+        Cancelled,
+        [EnumMember(Value = "Left")]
+        Left,
+        [EnumMember(Value = "Adjusted")]
+        Adjusted,
+        [EnumMember(Value = "Skipped")]
+        Skipped,
+        [EnumMember(Value = "New")]
+        New
     }
 }

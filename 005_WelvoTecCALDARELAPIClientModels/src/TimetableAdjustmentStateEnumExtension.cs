@@ -23,6 +23,16 @@ namespace WelvoTec.CALDAREL.API.Client.Models
                     return "AtStop";
                 case TimetableAdjustmentState.Departed:
                     return "Departed";
+                case TimetableAdjustmentState.Cancelled:
+                    return "Cancelled";
+                case TimetableAdjustmentState.Left:
+                    return "Left";
+                case TimetableAdjustmentState.Adjusted:
+                    return "Adjusted";
+                case TimetableAdjustmentState.Skipped:
+                    return "Skipped";
+                case TimetableAdjustmentState.New:
+                    return "New";
             }
             return null;
         }
@@ -37,6 +47,16 @@ namespace WelvoTec.CALDAREL.API.Client.Models
                     return TimetableAdjustmentState.AtStop;
                 case "Departed":
                     return TimetableAdjustmentState.Departed;
+                case "Cancelled":
+                    return TimetableAdjustmentState.Cancelled;
+                case "Left":
+                    return TimetableAdjustmentState.Left;
+                case "Adjusted":
+                    return TimetableAdjustmentState.Adjusted;
+                case "Skipped":
+                    return TimetableAdjustmentState.Skipped;
+                case "New":
+                    return TimetableAdjustmentState.New;
             }
             return null;
         }

@@ -46,6 +46,9 @@ namespace WelvoTec.CALDAREL.API.Client.Models
         /// "Null" is the literal string Null, a named member; a JSON null does not convert into it.
         /// </summary>
         [EnumMember(Value = "Null")]
-        Null
+        Null,
+        // A name assigned another member is the app's name for that value.
+        None = Null,
+        NotApplicable = Null
     }
 }

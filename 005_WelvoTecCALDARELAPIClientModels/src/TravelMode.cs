@@ -15,15 +15,21 @@ namespace WelvoTec.CALDAREL.API.Client.Models
         /// </summary>
         [EnumMember(Value = "None")]
         None,
+        // A name assigned another member is the app's name for that value.
+        Unknown = None,
         [EnumMember(Value = "Bus")]
         Bus,
         [EnumMember(Value = "Ferry")]
         Ferry,
+        SeaBus = Ferry,
         [EnumMember(Value = "Train")]
         Train,
+        SkyTrain = Train,
         [EnumMember(Value = "Walk")]
         Walk,
         [EnumMember(Value = "Tram")]
-        Tram
+        Tram,
+        [EnumMember(Value = "WestCoastExpress")]
+        WestCoastExpress
     }
 }

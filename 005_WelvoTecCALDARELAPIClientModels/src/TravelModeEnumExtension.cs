@@ -38,6 +38,8 @@ namespace WelvoTec.CALDAREL.API.Client.Models
                     return "Walk";
                 case TravelMode.Tram:
                     return "Tram";
+                case TravelMode.WestCoastExpress:
+                    return "WestCoastExpress";
             }
             return null;
         }
@@ -62,6 +64,8 @@ namespace WelvoTec.CALDAREL.API.Client.Models
                     return TravelMode.Walk;
                 case "Tram":
                     return TravelMode.Tram;
+                case "WestCoastExpress":
+                    return TravelMode.WestCoastExpress;
             }
             return null;
         }

@@ -18,6 +18,8 @@ namespace WelvoTec.CALDAREL.API.Client.Models
         [EnumMember(Value = "Extra")]
         Extra,
         [EnumMember(Value = "Cancelled")]
-        Cancelled
+        Cancelled,
+        // A name assigned another member is the app's name for that value.
+        Canceled = Cancelled
     }
 }

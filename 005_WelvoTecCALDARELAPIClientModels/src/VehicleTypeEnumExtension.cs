@@ -35,6 +35,16 @@ namespace WelvoTec.CALDAREL.API.Client.Models
                     return "Walk";
                 case VehicleType.Tram:
                     return "Tram";
+                case VehicleType.AllModes:
+                    return "AllModes";
+                case VehicleType.WestCoastExpress:
+                    return "WestCoastExpress";
+                case VehicleType.cycle:
+                    return "cycle";
+                case VehicleType.FREQUENT_TRANSIT_NETWORK:
+                    return "FREQUENT_TRANSIT_NETWORK";
+                case VehicleType.AUTOMATIC:
+                    return "AUTOMATIC";
             }
             return null;
         }
@@ -59,6 +69,16 @@ namespace WelvoTec.CALDAREL.API.Client.Models
                     return VehicleType.Walk;
                 case "Tram":
                     return VehicleType.Tram;
+                case "AllModes":
+                    return VehicleType.AllModes;
+                case "WestCoastExpress":
+                    return VehicleType.WestCoastExpress;
+                case "cycle":
+                    return VehicleType.cycle;
+                case "FREQUENT_TRANSIT_NETWORK":
+                    return VehicleType.FREQUENT_TRANSIT_NETWORK;
+                case "AUTOMATIC":
+                    return VehicleType.AUTOMATIC;
             }
             return null;
         }
