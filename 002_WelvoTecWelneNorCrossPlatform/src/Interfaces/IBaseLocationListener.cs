@@ -19,6 +19,6 @@ namespace WelvoTec.WelneNor.CrossPlatform.Interfaces
         /// Position here is the Plugin.Geolocator type, and high accuracy is off unless it is
         /// requested.
         /// </summary>
-        Task<Position> GetPositionAsync(bool highAccuracy = false, CancellationToken token = default);
+        Task<Position> GetPositionAsync(bool highAccuracy = false, CancellationToken token = default, bool putInCache = false);
     }
 }

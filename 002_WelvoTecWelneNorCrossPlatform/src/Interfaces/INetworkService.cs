@@ -5,6 +5,8 @@ using WelvoTec.CALDAREL.API.Client.Models;
 
 namespace WelvoTec.WelneNor.CrossPlatform.Interfaces
 {
+    using Location = WelvoTec.CALDAREL.API.Client.Models.Location;
+
     public interface INetworkService
     {
         IList<Region> Regions { get; set; }

@@ -65,7 +65,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Location
 			await _broker.Unsubscribe(this);
 		}
 
-		public async Task<Position> GetPositionAsync(bool highAccuracy = false, System.Threading.CancellationToken cancellationToken = default)
+		public async Task<Position> GetPositionAsync(bool highAccuracy = false, System.Threading.CancellationToken cancellationToken = default, bool putInCache = false)
 		{
 			try
 			{

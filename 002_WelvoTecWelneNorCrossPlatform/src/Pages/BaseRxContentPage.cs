@@ -9,6 +9,7 @@ using WelvoTec.WelneNor.Data.DataAccess.Interfaces;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using VisualElement = Xamarin.Forms.VisualElement;
 using Xamvvm;
 
 namespace WelvoTec.WelneNor.CrossPlatform.Pages

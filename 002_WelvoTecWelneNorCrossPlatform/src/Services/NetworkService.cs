@@ -9,6 +9,8 @@ using WelvoTec.CALDAREL.API.Client.Models;
 
 namespace WelvoTec.WelneNor.CrossPlatform.Services
 {
+    using Location = WelvoTec.CALDAREL.API.Client.Models.Location;
+
     /// <summary>
     /// Looks up stops, stations, routes, locations and regions through the API, caching the region
     /// list in memory after first use.

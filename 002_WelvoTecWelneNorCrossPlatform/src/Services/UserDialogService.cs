@@ -132,6 +132,11 @@ namespace WelvoTec.WelneNor.CrossPlatform.Services
             ShowConfirm(config);
         }
 
+        public void Confirm(string title, string message, string cancelText, string acceptText = null, Action action = null)
+        {
+            Confirm(title, message, cancelText, null, acceptText, action);
+        }
+
         public async Task<bool> ConfirmAsync(string title, string message, string cancelTitle, string okTitle)
         {
             var result = await ShowConfirmAsync(title, message, cancelTitle, okTitle);

@@ -12,6 +12,7 @@ using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamvvm;
 using Page = Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
+using VisualElement = Xamarin.Forms.VisualElement;
 
 namespace WelvoTec.WelneNor.CrossPlatform.Pages.More
 {

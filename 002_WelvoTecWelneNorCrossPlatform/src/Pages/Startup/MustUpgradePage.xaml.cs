@@ -3,6 +3,8 @@ using WelvoTec.WelneNor.CrossPlatform.ViewModels.Startup;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using Application = Xamarin.Forms.Application;
+using NavigationPage = Xamarin.Forms.NavigationPage;
 
 namespace WelvoTec.WelneNor.CrossPlatform.Pages.Startup
 {

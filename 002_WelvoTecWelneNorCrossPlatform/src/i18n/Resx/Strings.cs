@@ -2820,6 +2820,12 @@ namespace WelvoTec.WelneNor.CrossPlatform.i18n.Resx {
             }
         }
         
+        public static string TripAnnouncer_Fallback_RouteDescription {
+            get {
+                return ResourceManager.GetString("TripAnnouncer_Fallback_RouteDescription", resourceCulture);
+            }
+        }
+        
         public static string TripAnnouncer_LastStop {
             get {
                 return ResourceManager.GetString("TripAnnouncer_LastStop", resourceCulture);

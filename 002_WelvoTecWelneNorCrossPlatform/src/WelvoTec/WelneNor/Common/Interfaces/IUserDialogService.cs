@@ -88,6 +88,9 @@ namespace WelvoTec.WelneNor.Common.Interfaces
         /// <param name="okAction"></param>
         void Confirm(string title, string message, string cancelTitle, Action cancelAction, string okTitle, Action okAction);
 
+        /// <summary>See: Confirm; the cancel button only closes the dialog.</summary>
+        void Confirm(string title, string message, string cancelText, string acceptText = null, Action action = null);
+
         /// <summary>
         /// The confirm dialog has a title and message for the user, who responds with either Yes or No.
         /// </summary>

@@ -1,0 +1,6 @@
+namespace WelvoTec.WelneNor.CrossPlatform.Controls
+{
+    public interface IJsonSerializer : ISerializer
+    {
+    }
+}
