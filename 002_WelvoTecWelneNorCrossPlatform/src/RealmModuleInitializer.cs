@@ -2,6 +2,7 @@ using System;
 
 internal class RealmModuleInitializer
 {
+    [System.Runtime.CompilerServices.ModuleInitializer]
     public static void Initialize()
     {
         // Registers these model types as the default Realm schema; a persisted model class left

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using WelvoTec.WelneNor.Common.Enums;
+using PushNotificationType = WelvoTec.WelneNor.CrossPlatform.Notifications.NotificationType;
 using WelvoTec.WelneNor.CrossPlatform.Notifications;
 using Serilog;
 namespace WelvoTec.WelneNor.CrossPlatform.Utility

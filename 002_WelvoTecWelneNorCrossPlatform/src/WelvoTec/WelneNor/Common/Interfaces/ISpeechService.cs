@@ -1,0 +1,7 @@
+namespace WelvoTec.WelneNor.Common.Interfaces
+{
+    public interface ISpeechService
+    {
+        void Speak(string text);
+    }
+}

@@ -1,0 +1,8 @@
+using Realms;
+
+namespace WelvoTec.WelneNor.Data.Models
+{
+    public class RecentStopFilter : RealmObject
+    {
+    }
+}

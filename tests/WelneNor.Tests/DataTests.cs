@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using Realms;
+using WelvoTec.WelneNor.Common.Domain.Location;
+using WelvoTec.WelneNor.Common.Utility;
+using WelvoTec.WelneNor.CrossPlatform;
+using WelvoTec.WelneNor.Data;
+using WelvoTec.WelneNor.Data.Models;
+using Xunit;
+
+namespace WelneNor.Tests
+{
+    [CollectionDefinition(nameof(DataTests), DisableParallelization = true)]
+    [Collection(nameof(DataTests))]
+    public class DataTests
+    {
+        private const string DefaultUrl = "https://api.transit.example/";
+
+        // The tests keep the app's data folder (and so the realm's file) in a new temporary folder.
+        [ModuleInitializer]
+        internal static void UseTemporaryDataFolder()
+            => Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("welnenor").FullName);
+
+        private static Repository RepositoryWithEndpoint(string url)
+        {
+            var repository = new Repository();
+            using (var transaction = repository.Transaction())
+            {
+                repository.DeleteAll<Endpoint>();
+                if (url != null)
+                    repository.Insert(new Endpoint { CaldarelUrl = url });
+                transaction.Commit();
+            }
+            return repository;
+        }
+
+        [Fact]
+        public void EndpointFactoryStoresTheDefaultUrlAndItIsThereAfterTheRealmIsReopened()
+        {
+            Assert.Equal(DefaultUrl, new EndpointFactory(RepositoryWithEndpoint(null)).CaldarelUrl);
+
+            Realm.GetInstance(DbConfiguration.Instance).Dispose();
+            Assert.Equal(DefaultUrl, new Repository().Query<Endpoint>().Single().CaldarelUrl);
+        }
+
+        [Theory]
+        [InlineData("https://old.example/v1.1/", DefaultUrl)]
+        [InlineData("https://beta.example/", "https://beta.example/")]
+        public void EndpointFactoryReplacesAStoredUrlEndingInV11(string stored, string expected)
+        {
+            var repository = RepositoryWithEndpoint(stored);
+
+            Assert.Equal(expected, new EndpointFactory(repository).CaldarelUrl);
+            Assert.Equal(expected, repository.Query<Endpoint>().Single().CaldarelUrl);
+        }
+
+        [Fact]
+        public void GeoCodeCalcGivesTheGreatCircleDistance()
+        {
+            // Haversine on a 6371 km sphere: 2 * 6371 * asin(sqrt(sin²(0.5°) * (1 + cos 1°))) = 157.249 km.
+            Assert.Equal(157.249, GeoCodeCalc.CalcDistance(0, 0, 1, 1, GeoCodeCalc.GeoCodeCalcMeasurement.Kilometers), 3);
+            Assert.Equal(157249, GeoCodeCalc.DistanceInMetres(0, 0, 1, 1), 0);
+        }
+
+        [Fact]
+        public void GeoCodeCalcBoundingBoxReachesTheDistanceEachWay()
+        {
+            var box = GeoCodeCalc.GetBoundingBox(new LatLngCommon(-27.5, 153), 2);
+
+            Assert.Equal(2, GeoCodeCalc.CalcDistance(-27.5, 153, box.TopLeft.Lat, 153, GeoCodeCalc.GeoCodeCalcMeasurement.Kilometers), 6);
+            Assert.Equal(2, GeoCodeCalc.CalcDistance(-27.5, 153, -27.5, box.BottomRight.Lng, GeoCodeCalc.GeoCodeCalcMeasurement.Kilometers), 2);
+        }
+    }
+}
