@@ -35,6 +35,8 @@ namespace WelvoTec.WelneNor.Data
                 Db.Remove(item);
         }
 
+        public void Delete<T>(T item) where T : RealmObject => Db.Remove(item);
+
         public void DeleteAll<T>() where T : RealmObject => Db.RemoveAll<T>();
     }
 }
