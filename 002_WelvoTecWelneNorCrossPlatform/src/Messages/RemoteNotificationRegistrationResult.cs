@@ -1,4 +1,3 @@
-using WelvoTec.WelneNor.Data.Entities;
 
 namespace WelvoTec.WelneNor.CrossPlatform.Messages
 {

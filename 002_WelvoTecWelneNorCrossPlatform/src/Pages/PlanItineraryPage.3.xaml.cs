@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using WelvoTec.WelneNor.CrossPlatform.Common;
 using WelvoTec.WelneNor.CrossPlatform.Controls;
 using WelvoTec.WelneNor.CrossPlatform.Extensions;
 using WelvoTec.WelneNor.CrossPlatform.Imports;

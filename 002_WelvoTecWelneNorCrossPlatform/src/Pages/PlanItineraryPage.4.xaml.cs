@@ -2,7 +2,6 @@ using System;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using ReactiveUI;
-using WelvoTec.WelneNor.CrossPlatform.Controllers;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

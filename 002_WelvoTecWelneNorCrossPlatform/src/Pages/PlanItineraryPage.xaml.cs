@@ -7,7 +7,6 @@ using System.Reactive.Linq;
 using WelvoTec.WelneNor.Common;
 using WelvoTec.WelneNor.CrossPlatform.Converters;
 using WelvoTec.WelneNor.CrossPlatform.Imports.UnifiedMaps;
-using WelvoTec.WelneNor.CrossPlatform.Models;
 using WelvoTec.WelneNor.CrossPlatform.Resources;
 using WelvoTec.WelneNor.CrossPlatform.i18n.Resx;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels;

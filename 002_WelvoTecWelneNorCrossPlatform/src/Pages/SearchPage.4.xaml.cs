@@ -5,12 +5,9 @@ using FFImageLoading.Svg.Forms;
 using ReactiveUI;
 
 using WelvoTec.WelneNor.CrossPlatform.Controls;
-using WelvoTec.WelneNor.CrossPlatform.Helpers;
 using WelvoTec.WelneNor.CrossPlatform.Interfaces;
-using WelvoTec.WelneNor.CrossPlatform.Resx;
 using WelvoTec.WelneNor.CrossPlatform.Utility;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels;
-using WelvoTec.WelneNor.Data.Database.Models;
 
 using Xamarin.Essentials;
 using Xamarin.Forms;

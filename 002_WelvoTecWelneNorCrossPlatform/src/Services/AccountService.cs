@@ -3,7 +3,6 @@ using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using WelvoTec.WelneNor.CrossPlatform.Interfaces;
-using WelvoTec.WelneNor.CrossPlatform.Utilities;
 using WelvoTec.WelneNor.Data;
 using WelvoTec.WelneNor.Common.Interfaces;
 using WelvoTec.CALDAREL.API.Client;

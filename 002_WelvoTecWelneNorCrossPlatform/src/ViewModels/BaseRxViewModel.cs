@@ -3,7 +3,6 @@ using System.Reactive.Disposables;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using WelvoTec.WelneNor.Common.Interfaces;
-using WelvoTec.WelneNor.CrossPlatform.Application;
 using WelvoTec.WelneNor.CrossPlatform.Interfaces;
 using WelvoTec.WelneNor.CrossPlatform.Messages;
 using WelvoTec.WelneNor.CrossPlatform.Services.Http;

@@ -2,7 +2,6 @@ using System;
 using System.Reactive.Disposables;
 using ReactiveUI.XamForms;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels.Common;
-using WelvoTec.WelneNor.Common.Models.Notices;
 using Xamarin.Essentials;
 using Xamarin.Forms.Xaml;
 using ReactiveUI;

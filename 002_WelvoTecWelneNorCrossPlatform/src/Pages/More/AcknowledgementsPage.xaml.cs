@@ -1,6 +1,5 @@
 using WelvoTec.WelneNor.CrossPlatform.ViewModels.More;
 using WelvoTec.WelneNor.CrossPlatform.Controls;
-using WelvoTec.WelneNor.CrossPlatform.Helpers;
 using Xamvvm;
 using Xamarin.Forms;
 using ReactiveUI;

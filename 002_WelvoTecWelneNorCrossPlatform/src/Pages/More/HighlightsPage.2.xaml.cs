@@ -6,11 +6,8 @@ using ReactiveUI;
 using ReactiveUI.XamForms;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels.More;
 using static WelvoTec.WelneNor.CrossPlatform.Helper.MathsHelper;
-using WelvoTec.WelneNor.CrossPlatform.DependencyServices.Interfaces;
-using WelvoTec.WelneNor.CrossPlatform.DependencyServices;
 using WelvoTec.WelneNor.CrossPlatform.Gestures;
 using Xamarin.Essentials;
-using WelvoTec.WelneNor.CrossPlatform.Helper.Analytics;
 
 namespace WelvoTec.WelneNor.CrossPlatform.Pages.More
 {

@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels.Plan;
 using ReactiveUI.XamForms;
-using WelvoTec.WelneNor.CrossPlatform.Models;
 using WelvoTec.CALDAREL.API.Client.Models;
 using ReactiveUI;
 using System.Reactive;

@@ -1,7 +1,6 @@
 using System;
 using Acr.UserDialogs;
 using ReactiveUI.XamForms;
-using WelvoTec.WelneNor.Common.GTFS;
 using WelvoTec.WelneNor.CrossPlatform.Controls;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels.PushedContent;
 using Xamarin.Essentials;

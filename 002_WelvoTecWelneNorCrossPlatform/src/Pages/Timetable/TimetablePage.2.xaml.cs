@@ -5,15 +5,10 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Reactive.Linq;
-using WelvoTec.WelneNor.CrossPlatform.Analysis;
 using WelvoTec.WelneNor.CrossPlatform.Imports;
 using WelvoTec.WelneNor.CrossPlatform.Imports.UnifiedMaps;
 using WelvoTec.WelneNor.CrossPlatform.Mapping;
-using WelvoTec.WelneNor.CrossPlatform.Pages.Shared;
-using WelvoTec.WelneNor.CrossPlatform.Resolvers.Theming;
-using WelvoTec.WelneNor.CrossPlatform.Utilities;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels;
-using WelvoTec.WelneNor.CrossPlatform.ViewModels.RouteMap;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable;
 
 namespace WelvoTec.WelneNor.CrossPlatform.Pages.Timetable {

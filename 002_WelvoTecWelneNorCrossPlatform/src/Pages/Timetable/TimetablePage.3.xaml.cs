@@ -1,12 +1,7 @@
 using System.Reactive;
 using System.Reactive.Disposables;
-using WelvoTec.WelneNor.CrossPlatform.Controls.Extensions;
-using WelvoTec.WelneNor.CrossPlatform.Controls.Models;
-using WelvoTec.WelneNor.CrossPlatform.Controls.Map.TileCaching;
 using WelvoTec.WelneNor.CrossPlatform.Imports.UnifiedMaps.Request;
-using WelvoTec.WelneNor.CrossPlatform.Utils;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable;
-using WelvoTec.WelneNor.CrossPlatform.ViewModels.Traffic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamvvm;

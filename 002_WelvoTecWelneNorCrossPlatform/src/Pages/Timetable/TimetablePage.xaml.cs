@@ -9,7 +9,6 @@ using WelvoTec.WelneNor.CrossPlatform.Controls;
 using WelvoTec.WelneNor.CrossPlatform.Converters;
 using WelvoTec.WelneNor.CrossPlatform.Imports.UnifiedMaps;
 using WelvoTec.WelneNor.CrossPlatform.Mapping;
-using WelvoTec.WelneNor.CrossPlatform.Models;
 using WelvoTec.WelneNor.CrossPlatform.Services;
 using WelvoTec.WelneNor.CrossPlatform.Themes;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels;

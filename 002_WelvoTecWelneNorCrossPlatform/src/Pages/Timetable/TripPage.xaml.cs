@@ -17,7 +17,6 @@ using WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable;
 using WelvoTec.WelneNor.CrossPlatform.Utility;
 using WelvoTec.CALDAREL.API.Client.Models;
 using ReactiveUI.XamForms;
-using WelvoTec.WelneNor.Data.Utility;
 using WelvoTec.WelneNor.Common.Utility;
 
 namespace WelvoTec.WelneNor.CrossPlatform.Pages.Timetable

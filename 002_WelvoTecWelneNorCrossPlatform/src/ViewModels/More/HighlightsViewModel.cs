@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using WelvoTec.WelneNor.CrossPlatform.Interfaces;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels.Startup;
-using WelvoTec.WelneNor.CrossPlatform.Views.Startup;
 using WelvoTec.WelneNor.Common.Interfaces;
 using Xamvvm;
 

@@ -6,7 +6,6 @@ using WelvoTec.WelneNor.CrossPlatform.Utility;
 using System.Reactive.Linq;
 using WelvoTec.CALDAREL.API.Client.Models;
 using WelvoTec.WelneNor.CrossPlatform.i18n.Resx;
-using WelvoTec.WelneNor.CrossPlatform.ViewModels.Search;
 using WelvoTec.WelneNor.CrossPlatform.Interfaces;
 using Xamarin.Forms;
 
