@@ -5,7 +5,9 @@ using System.Runtime.CompilerServices;
 using Realms;
 using WelvoTec.WelneNor.Common.Domain.Location;
 using WelvoTec.WelneNor.Common.Utility;
+using WelvoTec.CALDAREL.API.Client.Models;
 using WelvoTec.WelneNor.CrossPlatform;
+using WelvoTec.WelneNor.CrossPlatform.Services;
 using WelvoTec.WelneNor.Data;
 using WelvoTec.WelneNor.Data.Models;
 using Xunit;
@@ -37,18 +39,34 @@ namespace WelneNor.Tests
         }
 
         [Fact]
-        public void EndpointFactoryStoresTheDefaultUrlAndItIsThereAfterTheRealmIsReopened()
+        public void AccountSettingsWrittenThroughTheRepositoryAreThereAfterTheRealmIsReopened()
         {
-            Assert.Equal(DefaultUrl, new EndpointFactory(RepositoryWithEndpoint(null)).CaldarelUrl);
+            var repository = new Repository();
+            using (var transaction = repository.Transaction())
+            {
+                repository.DeleteAll<Configuration>();
+                repository.DeleteAll<UserProfile>();
+                transaction.Commit();
+            }
+            var settings = new AccountSettings(repository, null);
+            settings.Create("rider", "secret");
+            settings.TermsAndConditionsVersion = 2;
+            settings.SaveProfile(new Profile(notificationPreferences: new NotificationPreferences(true, null, ServiceNoticeSeverity.Minor, new DaysOfWeek(monday: true), "07:30:00", "18:00:00")));
 
             Realm.GetInstance(DbConfiguration.Instance).Dispose();
-            Assert.Equal(DefaultUrl, new Repository().Query<Endpoint>().Single().CaldarelUrl);
+            settings = new AccountSettings(new Repository(), null);
+            Assert.True(settings.IsRegistered);
+            Assert.Equal("rider", settings.Username);
+            Assert.True(settings.Monday);
+            Assert.Equal(new TimeSpan(7, 30, 0), settings.From.TimeOfDay);
+            Assert.Equal(ServiceNoticeSeverity.Minor, settings.MinimumServiceNoticeSeverity);
         }
 
         [Theory]
+        [InlineData(null, DefaultUrl)]
         [InlineData("https://old.example/v1.1/", DefaultUrl)]
         [InlineData("https://beta.example/", "https://beta.example/")]
-        public void EndpointFactoryReplacesAStoredUrlEndingInV11(string stored, string expected)
+        public void EndpointFactoryStoresTheDefaultForNoneOrAUrlEndingInV11(string stored, string expected)
         {
             var repository = RepositoryWithEndpoint(stored);
 
