@@ -10,6 +10,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Http;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using WelvoTec.CALDAREL.API.Client.Models;
 
 namespace CaldarelApi
@@ -50,6 +51,14 @@ namespace CaldarelApi
 
     public record Segment(Service Service, Pattern Pattern, int From, int To);
 
+    // A service notice with the stops it affects (AffectedStop carries no stop).
+    public class Notice : ServiceNotice
+    {
+        public List<string> Stops = new List<string>();
+
+        public bool ShouldSerializeStops() => false;
+    }
+
     public class Network
     {
         const int ChangeMins = 3;
@@ -62,7 +71,7 @@ namespace CaldarelApi
         public List<Location> Places;
         public List<Service> Services;
         public Dictionary<FareDetailType, double[]> Fares;
-        public List<ServiceNotice> Notices;
+        public List<Notice> Notices;
         public List<SiteAlert> SiteAlerts;
 
         TimeSpan Offset => TimeSpan.FromHours(UtcOffsetHours);
@@ -200,9 +209,8 @@ namespace CaldarelApi
             return new RealTimeTripVehicle { LastUpdatedAtUtc = now, Lat = a.Lat + (b.Lat - a.Lat) * share, Lng = a.Lng + (b.Lng - a.Lng) * share };
         }
 
-        bool Affects(ServiceNotice notice, IEnumerable<string> routeIds, IEnumerable<string> stopIds) =>
-            notice.AffectedServices?.Any(s => routeIds.Contains(s.RouteLineIdentifier)) == true
-            || notice.AffectedStops?.Any(s => stopIds.Contains(s.StopId)) == true;
+        static bool Affects(Notice notice, IEnumerable<string> routeIds, IEnumerable<string> stopIds) =>
+            notice.AffectedServices?.Any(s => routeIds.Contains(s.RouteLineIdentifier)) == true || notice.Stops.Intersect(stopIds).Any();
 
         static bool Current(ServiceNotice notice, DateTime at) =>
             notice.Status == ServiceNoticePublishStatus.Published && (notice.EndsUtc == null || notice.EndsUtc > at);
@@ -221,7 +229,7 @@ namespace CaldarelApi
         public IList<ServiceNotice> NoticesFor(DateTime fromUtc, IList<string> routeIds, IList<string> stopStationIds)
         {
             var stopIds = stopStationIds.Concat(stopStationIds.SelectMany(id => StopsOf(id).Select(s => s.Id))).ToList();
-            return Notices.Where(n => (n.EndsUtc == null || n.EndsUtc > fromUtc) && (routeIds.Count + stopIds.Count == 0 || Affects(n, routeIds, stopIds))).ToList();
+            return Notices.Where(n => (n.EndsUtc == null || n.EndsUtc > fromUtc) && (routeIds.Count + stopIds.Count == 0 || Affects(n, routeIds, stopIds))).ToList<ServiceNotice>();
         }
 
         public ServiceNoticeSummary Published() => new ServiceNoticeSummary
@@ -345,59 +353,68 @@ namespace CaldarelApi
         static SearchResultRelation Relation(SearchResultRelationType type, Location location) =>
             new SearchResultRelation { RelationType = type, Id = location.Id, Title = location.Description, Type = SearchResultType.Stop, Position = location.Position };
 
-        static VehicleType VehicleOf(StopType type) => Enum.Parse<VehicleType>(type.ToString());
+        // A stop or station itself (also as the stop that places it), and a station's stops or a stop's station and the stops beside it.
+        static List<SearchResultRelation> RelationsOf(Location place)
+        {
+            var relations = new List<SearchResultRelation> { Relation(SearchResultRelationType.Self, place), Relation(SearchResultRelationType.Stop, place) };
+            if (place is Station station)
+            {
+                relations.AddRange(station.Stops.Select(s => Relation(SearchResultRelationType.Child, s)));
+            }
+            else if (((Stop)place).ParentLocation is Station parent)
+            {
+                relations.Add(Relation(SearchResultRelationType.Parent, parent));
+                relations.AddRange(parent.Stops.Where(s => s != place).Select(s => Relation(SearchResultRelationType.Sibling, s)));
+            }
+            return relations;
+        }
+
+        // The same-named member of another enum (by JSON name: the enums hold aliases).
+        static T As<T>(object value) => JToken.FromObject(value).ToObject<T>();
 
         // Stations, stops, routes and places whose names hold every word of the phrase, of the kinds the filter names.
         public IList<SearchResult> Search(string phrase, IList<SearchType?> filter, bool withRelations)
         {
             var words = (phrase ?? "").ToLowerInvariant().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             bool Matches(params string[] texts) => words.All(w => texts.Any(t => t?.ToLowerInvariant().Contains(w) == true));
-            var kinds = filter.Where(f => f != null).Select(f => f.ToString()).ToList();
-            bool Wanted(params string[] names) => kinds.Count == 0 || kinds.Contains("All") || names.Any(kinds.Contains);
+            bool Wanted(params SearchType?[] kinds) => filter.Count == 0 || filter.Contains(SearchType.All) || kinds.Any(filter.Contains);
             var results = new List<SearchResult>();
-            if (Wanted("Stop", "Stops", "TrainStopArea"))
+            if (Wanted(SearchType.Stop, SearchType.TrainStopArea))
             {
                 results.AddRange(Stations.Where(s => Matches(s.Id, s.Description)).Select(s => new SearchResult
                 {
                     Type = SearchResultType.Stop, Id = s.Id, Title = s.Description, VehicleType = s.ServiceType,
-                    Relations = withRelations ? s.Stops.Select(c => Relation(SearchResultRelationType.Child, c)).Prepend(Relation(SearchResultRelationType.Self, s)).ToList() : null
+                    Relations = withRelations ? RelationsOf(s) : null
                 }));
                 results.AddRange(Stops.Where(s => Matches(s.Id, s.StopId, s.Description, s.Suburb)).Select(s => new SearchResult
                 {
-                    Type = SearchResultType.Stop, Id = s.Id, Title = s.Description, Description = s.Suburb, VehicleType = VehicleOf(s.ServiceType),
-                    Relations = !withRelations ? null : (s.ParentLocation?.Stops.Where(c => c != s).Select(c => Relation(SearchResultRelationType.Sibling, c)) ?? Enumerable.Empty<SearchResultRelation>())
-                        .Prepend(s.ParentLocation == null ? null : Relation(SearchResultRelationType.Parent, s.ParentLocation)).Prepend(Relation(SearchResultRelationType.Self, s)).Where(r => r != null).ToList()
+                    Type = SearchResultType.Stop, Id = s.Id, Title = s.Description, Description = s.Suburb, VehicleType = As<VehicleType>(s.ServiceType),
+                    Relations = withRelations ? RelationsOf(s) : null
                 }));
             }
-            if (Wanted("Route", "Routes", "Line", "Lines", "Services"))
+            if (Wanted(SearchType.Route, SearchType.Line, SearchType.Services))
             {
                 results.AddRange(Services.Where(s => Matches(s.Route.Id, s.Route.Code, s.Route.Name)).Select(s => new SearchResult
                 {
-                    Type = SearchResultType.RouteLine, Id = s.Route.Id, Title = $"{s.Route.Code} {s.Route.Name}", Description = s.Route.RegionName, VehicleType = s.Route.Vehicle,
+                    Type = SearchResultType.Route, Id = s.Route.Id, Title = $"{s.Route.Code} {s.Route.Name}", Description = s.Route.RegionName, VehicleType = s.Route.Vehicle,
                     Relations = withRelations ? s.Patterns.SelectMany(p => p.Stops).Distinct().Select(id => Relation(SearchResultRelationType.Child, FindStop(id))).ToList() : null
                 }));
             }
-            if (Wanted("Landmark", "Location", "Places", "Addresses", "Localities", "City", "StreetAddress"))
+            if (Wanted(SearchType.Landmark, SearchType.StreetAddress, SearchType.Places, SearchType.Localities, SearchType.City, SearchType.Location))
             {
                 results.AddRange(Places.Where(p => Matches(p.Description, p.LandmarkType)).Select(p => new SearchResult
                 {
-                    Type = SearchResultType.Landmark, Id = p.Id, Title = p.Description, Description = p.LandmarkType,
-                    Relations = withRelations ? new List<SearchResultRelation> { Relation(SearchResultRelationType.Self, p) } : null
+                    Type = SearchResultType.Location, Id = p.Id, Title = p.Description, Description = p.LandmarkType,
+                    Relations = withRelations ? new List<SearchResultRelation> { Relation(SearchResultRelationType.Stop, Stops.MinBy(s => Metres(p.Position, s.Position))) } : null
                 }));
             }
             return results;
         }
 
-        public object VersionFor(string appVersion)
+        public AppVersionInfo VersionFor(string appVersion)
         {
-            var version = System.Version.Parse(appVersion);
-            return new
-            {
-                AppVersion = appVersion,
-                UpdateRequired = version < System.Version.Parse(AppVersion["Minimum"]),
-                Message = version < System.Version.Parse(AppVersion["Latest"]) ? AppVersion["Message"] : null,
-                IsPrerelease = version > System.Version.Parse(AppVersion["Latest"])
-            };
+            Version version = System.Version.Parse(appVersion), latest = System.Version.Parse(AppVersion["Latest"]);
+            return new AppVersionInfo(appVersion, version < System.Version.Parse(AppVersion["Minimum"]), version < latest ? AppVersion["Message"] : null, version > latest);
         }
 
         // Journeys of one ride, or two with a change at a stop or within a station, from the stops of (or within walking
@@ -407,9 +424,8 @@ namespace CaldarelApi
         {
             Location origin = FindLocation(fromId) ?? throw NotFound(fromId), destination = FindLocation(toId) ?? throw NotFound(toId);
             double speed = walkSpeed == WalkSpeed.Slow ? 50 : walkSpeed == WalkSpeed.Fast ? 110 : 80;
-            var mode = timeMode.ToString();
-            var arrive = mode.StartsWith("Arrive") || mode.StartsWith("Last");
-            var at = mode.StartsWith("First") || mode.StartsWith("Last") ? DateTime.SpecifyKind(LocalDay(atUtc).AddDays(arrive ? 1 : 0) - Offset, DateTimeKind.Utc) : atUtc;
+            var arrive = timeMode == TimeMode.ArriveBefore || timeMode == TimeMode.LastServices;
+            var at = timeMode == TimeMode.FirstServices || timeMode == TimeMode.LastServices ? DateTime.SpecifyKind(LocalDay(atUtc).AddDays(arrive ? 1 : 0) - Offset, DateTimeKind.Utc) : atUtc;
             IList<Stop> starts = Reach(origin, maxWalkM), ends = Reach(destination, maxWalkM);
             var segments = (from service in Services
                             where (vehicleTypes.Count == 0 || vehicleTypes.Contains(service.Route.Vehicle))
@@ -493,12 +509,8 @@ namespace CaldarelApi
                 legs.Add(WalkLeg(rides[^1].ToStop, to, rides[^1].ArrivalTimeUtc, speed));
             }
             var zones = rides.Where(l => !l.LegRoute.Route.IsFree).SelectMany(l => new[] { l.FromStop.Zone, l.ToStop.Zone }).Select(int.Parse).ToList();
-            var fares = zones.Count == 0 ? new List<FareDetail>() : Fares.Select(f => new FareDetail
-            {
-                Type = f.Key,
-                Name = Regex.Replace(f.Key.ToString(), "(?<=[a-z])(?=[A-Z])", " "),
-                Price = f.Value[Math.Min(f.Value.Length, zones.Max() - zones.Min() + 1) - 1]
-            }).ToList();
+            var fares = zones.Count == 0 ? new List<FareDetail>() : Fares.Select(f => new FareDetail(
+                Regex.Replace(f.Key.ToString(), "(?<=[a-z])(?=[A-Z])", " "), f.Value[Math.Min(f.Value.Length, zones.Max() - zones.Min() + 1) - 1])).ToList();
             return new Itinerary((int)(legs[^1].ArrivalTimeUtc - legs[0].DepartureTimeUtc).TotalMinutes, legs[^1].ArrivalTimeUtc, new Fare { Fares = fares },
                 rides[0].DepartureTimeUtc, rides[^1].ArrivalTimeUtc, legs, legs[0].DepartureTimeUtc, rides.Count - 1, legs.Min(l => l.MaxNoticeSeverity));
         }
@@ -509,7 +521,7 @@ namespace CaldarelApi
             var route = run.Service.Route;
             return new Leg(run.Scheduled(segment.To), run.Scheduled(segment.From), (int)stops.Zip(stops.Skip(1), (a, b) => Metres(a.Position, b.Position)).Sum(),
                 segment.Pattern.Mins[segment.To] - segment.Pattern.Mins[segment.From], Path(stops.Select(s => s.Position)), false,
-                Enum.Parse<TravelMode>(route.Vehicle.ToString()), stops[0], new LegRouteDefinition { Route = route, HexColorCode = route.HexColorCode },
+                As<TravelMode>(route.Vehicle), stops[0], new LegRouteDefinition { Route = route, HexColorCode = route.HexColorCode },
                 segment.To - segment.From, stops[^1], run.Id, Severity(route.Id, stops.Select(s => s.Id), run.Scheduled(segment.From)));
         }
 
