@@ -84,7 +84,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Controls
             // matches the property defaults.
             this.Orientation = ImageContentOrientation.ImageToRight;
             this.Text = i18nStrings.Favourites_Add;
-            this.TextColor = Colors.Instance["light-text"];
+            this.TextColor = (Color)Colors.Instance["light-text"];
             this.Image = "ico_favourite_light";
 
             // The initial accessible name assumes a stop. It is replaced once IsFavourite or

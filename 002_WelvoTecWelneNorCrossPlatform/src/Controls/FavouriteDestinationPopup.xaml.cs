@@ -10,12 +10,10 @@ using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using WelvoTec.WelneNor.CrossPlatform.Additions;
 using WelvoTec.WelneNor.CrossPlatform.Controls.Base;
 using WelvoTec.WelneNor.CrossPlatform.i18n.Resx;
 using WelvoTec.WelneNor.CrossPlatform.Interfaces;
 using WelvoTec.WelneNor.Data.Models;
-using WelvoTec.WelneNor.ExtensionMethods;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamvvm;
@@ -28,6 +26,12 @@ namespace WelvoTec.WelneNor.CrossPlatform.Controls
     public partial class FavouriteDestinationPopup : ModalPopupPage
     {
         #region Commands
+
+        public static readonly BindableProperty DoneCommandProperty =
+            BindableProperty.Create(nameof(DoneCommand), typeof(ReactiveCommand<Tuple<string, FavouriteType>, Unit>), typeof(FavouriteDestinationPopup));
+
+        public static readonly BindableProperty CancelCommandProperty =
+            BindableProperty.Create(nameof(CancelCommand), typeof(ReactiveCommand<Unit, Unit>), typeof(FavouriteDestinationPopup));
 
         public ReactiveCommand<Tuple<string, FavouriteType>, Unit> DoneCommand
         {
@@ -44,6 +48,15 @@ namespace WelvoTec.WelneNor.CrossPlatform.Controls
         #endregion
 
         #region Properties
+
+        public static readonly BindableProperty NameProperty =
+            BindableProperty.Create(nameof(Name), typeof(string), typeof(FavouriteDestinationPopup), string.Empty);
+
+        /// <summary>
+        /// PinnedDropPoint stands for "no icon chosen yet", which keeps Done disabled.
+        /// </summary>
+        public static readonly BindableProperty FavouriteTypeProperty =
+            BindableProperty.Create(nameof(FavouriteType), typeof(FavouriteType), typeof(FavouriteDestinationPopup), FavouriteType.PinnedDropPoint);
 
         public string Name
         {
@@ -172,6 +185,14 @@ namespace WelvoTec.WelneNor.CrossPlatform.Controls
                     x.BackgroundColor = Color.Transparent;
                 });
             }
+        }
+
+        /// <summary>
+        /// The type named by an icon button's CommandParameter; an unknown name counts as Other.
+        /// </summary>
+        public FavouriteType MatchType(string name)
+        {
+            return Enum.TryParse(name, out FavouriteType type) ? type : FavouriteType.Other;
         }
 
         private bool IsNameValid(string name)

@@ -6,7 +6,8 @@ namespace WelvoTec.WelneNor.CrossPlatform.Controls
     public enum GestureDirection
     {
         SwipeUp,
-        SwipeDown
+        SwipeDown,
+        Down = SwipeDown
     }
 
     public enum GestureType

@@ -154,7 +154,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Mapping
             }
             else if (VehicleType.HasValue)
             {
-                Image = VehicleTypeImageConverter.Convert(VehicleType, false, VehicleTypeImageCategory.MapPin);
+                Image = VehicleTypeImageConverter.Convert(VehicleType, false, VehicleTypeImageCategory.Pin);
             }
         }
 
