@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace WelvoTec.WelneNor.CrossPlatform.Themes
 {
-    [XamlFilePath("Themes/Colors.xaml")]
     public partial class Colors : ResourceDictionary
     {
         public static Colors Instance = new Colors();
