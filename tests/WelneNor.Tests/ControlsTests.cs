@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using WelvoTec.CALDAREL.API.Client.Models;
+using WelvoTec.WelneNor.CrossPlatform.Controls;
+using WelvoTec.WelneNor.CrossPlatform.Imports.HighlightMarker;
+using WelvoTec.WelneNor.CrossPlatform.Imports.ObservableView;
+using WelvoTec.WelneNor.CrossPlatform.Imports.ObservableView.Searching;
+using WelvoTec.WelneNor.CrossPlatform.Imports.UnifiedMaps;
+using WelvoTec.WelneNor.CrossPlatform.Utility;
+using Xamarin.Forms;
+using Xunit;
+
+namespace WelneNor.Tests
+{
+    public class ControlsTests
+    {
+        public class Item
+        {
+            [Searchable] public string Title { get; set; }
+            public string Description { get; set; }
+            public string Key { get; set; }
+        }
+
+        [Fact]
+        public void ObservableView_groups_by_key_in_key_order_and_follows_its_source()
+        {
+            var view = new ObservableView<Item>(new[] { new Item { Title = "B", Key = "d" }, new Item { Title = "A", Key = "b" } }) { GroupKey = x => x.Key };
+            view.Source.Add(new Item { Title = "C", Key = "b" });
+
+            Assert.Equal(new[] { "b", "d" }, view.Groups.Select(g => g.Key));
+            Assert.Equal(new[] { "A", "C" }, view.Groups[0].Select(x => x.Title));
+            Assert.Equal(3, view.View.Count);
+        }
+
+        [Fact]
+        public void ObservableView_search_matches_searchable_properties_unless_specified()
+        {
+            var view = new ObservableView<Item>(new[] { new Item { Title = "Central Station", Description = "Platform 2" }, new Item { Title = "Roma Street", Description = "Central" } });
+
+            view.SearchText = "central";
+            Assert.Equal(new[] { "Central Station" }, view.View.Select(x => x.Title));
+
+            view.AddSearchSpecification(x => x.Description);
+            Assert.Equal(new[] { "Roma Street" }, view.View.Select(x => x.Title));
+
+            view.SearchText = null;
+            Assert.Equal(2, view.View.Count);
+        }
+
+        [Fact]
+        public void RealTimeDelayButton_shows_only_while_a_reason_is_set()
+        {
+            var button = new RealTimeDelayButton();
+            Assert.False(button.IsVisible);
+
+            button.DelayReason = "Heavy traffic";
+            Assert.True(button.IsVisible);
+            Assert.Equal("Heavy traffic", button.Text);
+            Assert.Equal("alert_minor_light", ((FileImageSource)button.Image).File);
+
+            button.IsDarkMode = true;
+            Assert.Equal("alert_minor_dark", ((FileImageSource)button.Image).File);
+
+            button.DelayReason = string.Empty;
+            Assert.False(button.IsVisible);
+            Assert.Equal(string.Empty, button.Text);
+        }
+
+        [Theory]
+        [InlineData(StopRelationshipFlags.PlatformChanged, "4", "2", true)]
+        [InlineData(StopRelationshipFlags.PlatformChanged, "2", "2", false)]
+        [InlineData(StopRelationshipFlags.PlatformChanged, null, "2", false)]
+        [InlineData(StopRelationshipFlags.Skipped, "4", "2", false)]
+        public void Platform_change_needs_the_flag_and_another_known_platform(StopRelationshipFlags flag, string platform, string planned, bool changed)
+        {
+            var data = (new List<StopRelationshipFlags?> { flag }, platform, planned);
+
+            Assert.Equal(changed, ServiceUpdates.CheckForPlatformChange(data, planned, out var text));
+            Assert.Equal(changed, text.EndsWith(" 4"));
+        }
+
+        [Fact]
+        public void UnifiedMap_moved_to_no_region_fits_its_pins()
+        {
+            var map = new UnifiedMap { Pins = new[] { new MapPin { Location = new Position(-27.4, 153.1) }, new MapPin { Location = new Position(-27.5, 153.0) } } };
+
+            map.MoveToRegion(null, false);
+
+            Assert.Equal(new Position(-27.4, 153.0), map.VisibleRegion.TopLeft);
+            Assert.Equal(new Position(-27.5, 153.1), map.VisibleRegion.BottomRight);
+        }
+
+        [Fact]
+        public void TextHighlight_colours_each_match_ignoring_case()
+        {
+            var label = new Label();
+            TextHighlightBehavior.SetForeground(label, Color.Red);
+            TextHighlightBehavior.SetFullText(label, "Roma Street, Roma");
+            TextHighlightBehavior.SetHighlightedText(label, "roma");
+
+            Assert.Equal(new[] { "", "Roma", " Street, ", "Roma", "" }, label.FormattedText.Spans.Select(s => s.Text));
+            Assert.Equal(Color.Red, label.FormattedText.Spans[3].TextColor);
+        }
+    }
+}
