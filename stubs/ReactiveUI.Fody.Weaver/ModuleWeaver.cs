@@ -38,9 +38,10 @@ public class ModuleWeaver : BaseModuleWeaver
                 {
                     var getter = property.GetMethod;
                     var helperType = ModuleDefinition.ImportReference(helper).MakeGenericInstanceType(property.PropertyType);
-                    if (backingField == null && getter.HasBody)
+                    var helperRead = getter.Body.Instructions.Select(i => i.Operand).OfType<FieldReference>().FirstOrDefault(f => f.FieldType.FullName == helperType.FullName);
+                    if (backingField == null && helperRead != null)
                     {
-                        getter.Body.Instructions.Select(i => i.Operand).OfType<FieldReference>().First(f => f.FieldType.FullName == helperType.FullName).Resolve().Name = "$" + property.Name;
+                        helperRead.Resolve().Name = "$" + property.Name;
                         continue;
                     }
 
