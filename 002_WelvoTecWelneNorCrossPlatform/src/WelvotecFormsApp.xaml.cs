@@ -25,7 +25,6 @@ using Microsoft.AppCenter.Crashes;
 
 namespace WelvoTec.WelneNor.CrossPlatform
 {
-    [XamlFilePath("WelvotecFormsApp.xaml")]
     public partial class WelvotecFormsApp : Application
     {
         internal const string AppCenter_Secret_Android = "<APPCENTER_ANDROID_SECRET>";

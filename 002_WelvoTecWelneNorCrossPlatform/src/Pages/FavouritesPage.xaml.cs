@@ -39,7 +39,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
         .DistinctUntilChanged()
         .ObserveOn(RxApp.MainThreadScheduler)
         .Select(x => x != null)
-        .BindTo(this, v => v.siteAlertBannner.IsVisible, def: false)
+        .BindTo(this, v => v.siteAlertBannner.IsVisible)
         .DisposeWith(eventSubscriptions);
 
       // Scrolls only while all three hold: an item is selected, a scroll was requested and the
@@ -53,7 +53,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
       this.WhenAnyValue(x => x.ViewModel.IsLoading)
         .DistinctUntilChanged()
         .ObserveOn(RxApp.MainThreadScheduler)
-        .BindTo(this, v => v.loadingIndicator.IsVisible, def: false)
+        .BindTo(this, v => v.loadingIndicator.IsVisible)
         .DisposeWith(eventSubscriptions);
 
       // Message center
@@ -69,7 +69,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
       // unless SetupSubscriptions runs again.
       MessagingCenter.Subscribe<FavouritesRefreshedMessage>(this, nameof(FavouritesRefreshedMessage), (result) =>
       {
-        if (result.Status == FavouritesRefreshedMessage.State.Refreshing)
+        if (result.Status == FavouritesRefreshedMessage.FavouritesRefreshedStatus.RefreshStarted)
         {
           ViewModel.IsLoading = true;
         }

@@ -246,7 +246,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels
                     // stop can be found.
                     if (searchItem.Relations == null)
                     {
-                        IList<SearchResult> results = await _searchService.Value.SearchAsync(searchItem.Title, new SearchType?[] { SearchType.Location, SearchType.Stop }, favouriteSearch: true, sessionToken: _sessionToken);
+                        IList<SearchResult> results = await _searchService.Value.SearchAsync(searchItem.Title, new SearchType?[] { SearchType.Location, SearchType.Stop }, includeRelations: true, sessionToken: _sessionToken);
                         if (results.Any(x => x.Id == searchItem.Id))
                         {
                             searchItem = results.First(x => x.Id == searchItem.Id).ToViewModel(_sessionToken.GetLastUsedToken());
@@ -260,7 +260,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels
                         if (searchItem.Relations.Any(x => x.RelationType == SearchResultRelationType.ChildOf))
                         {
                             var parent = searchItem.Relations.First(x => x.RelationType == SearchResultRelationType.ChildOf);
-                            IList<SearchResult> results = await _searchService.Value.SearchAsync(parent.Title, new SearchType?[] { SearchType.Stop }, favouriteSearch: true, sessionToken: _sessionToken);
+                            IList<SearchResult> results = await _searchService.Value.SearchAsync(parent.Title, new SearchType?[] { SearchType.Stop }, includeRelations: true, sessionToken: _sessionToken);
                             if (results.Any(x => x.Id == parent.Id))
                             {
                                 await SetFavourite(results.First(x => x.Id == parent.Id).ToViewModel(_sessionToken.GetLastUsedToken()).ToFavouriteItemViewModel(false));
@@ -311,7 +311,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels
             await this.PushPageAsNewInstanceAsync<PlanJourneyViewModel>(async vm =>
             {
                 vm.Title = Strings.PageTitle_JourneyPlanner;
-                vm.FromLocation = (await _locationPermissions.Value.IsLocationEnabledAndAllowed(promptLocationAccess: false)) ? SearchItemViewModel.CurrentLocationPlaceholder : null;
+                vm.FromLocation = (await _locationPermissions.Value.IsLocationEnabledAndAllowed(false)) ? SearchItemViewModel.CurrentLocationPlaceholder : null;
                 vm.ToLocation = item.ToSearchItemViewModel();
             }, true);
         }
@@ -543,7 +543,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels
 
         private async Task<bool> AddFavouriteToDatabase(FavouriteItemViewModel item)
         {
-            return await _favouritesService.Value.AddFavourite(favouriteType: item.FavouriteType, id: item.Id, name: item.Title, description: item.Description, latitude: item.Latitude, longitude: item.Longitude, vehicleType: (int)item.VehicleType);
+            return await _favouritesService.Value.AddFavourite(favouriteType: item.FavouriteType, identifier: item.Id, name: item.Title, description: item.Description, lat: item.Latitude, lng: item.Longitude, vehicleType: (int)item.VehicleType);
         }
 
         /// <summary>
@@ -577,7 +577,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels
                 Analytics.RecordEvent(AnalyticsResources.FavouritesCategory, "Remove favourite Other", null);
             }
 
-            _favouritesService.Value.RemoveFavourite(favouriteType: item.FavouriteType, id: item.Id);
+            _favouritesService.Value.RemoveFavourite(favouriteType: item.FavouriteType, identifier: item.Id);
 
             SourceCollection.Source.Remove(item);
 

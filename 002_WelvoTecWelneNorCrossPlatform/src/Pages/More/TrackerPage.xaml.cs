@@ -11,7 +11,6 @@ using Xamarin.Forms.Xaml;
 
 namespace WelvoTec.WelneNor.CrossPlatform.Pages.More
 {
-	[XamlFilePath("Pages/More/TrackerPage.xaml")]
 	public partial class TrackerPage : BaseRxContentPage<TrackerViewModel>
 	{
 		public TrackerPage()

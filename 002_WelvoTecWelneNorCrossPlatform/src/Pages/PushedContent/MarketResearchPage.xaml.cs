@@ -10,7 +10,6 @@ using Xamvvm;
 
 namespace WelvoTec.WelneNor.CrossPlatform.Pages.PushedContent
 {
-    [XamlFilePath("Pages/PushedContent/MarketResearchPage.xaml")]
     public partial class MarketResearchPage : BaseRxContentPage<MarketResearchViewModel>
     {
         /// <summary>

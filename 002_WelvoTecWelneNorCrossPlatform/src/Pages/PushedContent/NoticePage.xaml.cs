@@ -15,7 +15,6 @@ using Xamvvm;
 
 namespace WelvoTec.WelneNor.CrossPlatform.Pages.PushedContent
 {
-    [XamlFilePath("Pages/PushedContent/NoticePage.xaml")]
     public partial class NoticePage : BaseRxWebContentPage<NoticeViewModel>
     {
         /// <summary>

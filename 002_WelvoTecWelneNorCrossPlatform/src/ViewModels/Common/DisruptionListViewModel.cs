@@ -91,7 +91,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Common
                         // Severity is the minimum MostSevereFor value across every chosen route,
                         // not only the route being fetched. A notice returned for several routes
                         // therefore gets the same severity in each copy.
-                        notice.OverallSeverity = routes.Select(r => notice.MostSevereFor(r.Key)).Min();
+                        notice.OverallSeverity = routes.Select(r => notice.MostSevereFor(r.Key, null)).Min();
                         DisruptionListItemViewModel groupedListModel = new DisruptionListItemViewModel();
                         groupedListModel.Init(notice, route.Value);
                         // Name is the key that PerformGroupingByRoute groups on, so it holds the

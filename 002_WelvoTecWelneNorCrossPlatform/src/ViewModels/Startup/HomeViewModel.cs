@@ -193,7 +193,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Startup
                             foreach (var alert in _alertService.Value.GetActiveAlerts())
                             {
                                 ((StopAlarmNotification)alert).Reactivate();
-                                await _stopAlarm.Value.Add((StopAlarmNotification)alert);
+                                await _stopAlarm.Value.Add((StopAlarmNotification)alert, default);
                             }
                     }
                 );
