@@ -370,7 +370,7 @@ namespace CaldarelApi
         }
 
         // The same-named member of another enum (by JSON name: the enums hold aliases).
-        static T As<T>(object value) => JToken.FromObject(value).ToObject<T>();
+        static T As<T>(object value) => JToken.FromObject(value, JsonSerializer.Create(Program.Json)).ToObject<T>();
 
         // Stations, stops, routes and places whose names hold every word of the phrase, of the kinds the filter names.
         public IList<SearchResult> Search(string phrase, IList<SearchType?> filter, bool withRelations)

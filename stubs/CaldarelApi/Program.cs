@@ -7,23 +7,29 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Hosting;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+using Newtonsoft.Json.Serialization;
 using WelvoTec.CALDAREL.API.Client.Models;
 
 namespace CaldarelApi
 {
     public static class Program
     {
-        // Read-only model properties are written too: the client only leaves them out of what it sends.
-        static readonly JsonSerializerSettings Json = new JsonSerializerSettings
+        // Read-only model properties are written too (the client only leaves them out of what it sends), and enum
+        // values by their EnumMember names.
+        public static readonly JsonSerializerSettings Json = new JsonSerializerSettings
         {
             NullValueHandling = NullValueHandling.Ignore,
             DateTimeZoneHandling = DateTimeZoneHandling.Utc,
-            ReferenceLoopHandling = ReferenceLoopHandling.Ignore
+            ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+            ContractResolver = new EnumMemberResolver()
         };
 
         public static void Main(string[] args) => Start(args).WaitForShutdown();
@@ -159,6 +165,19 @@ namespace CaldarelApi
             {
                 return Write(context, e.StatusCode, new { message = e.Message });
             }
+        }
+
+        // The 005 enums give a value several names, of which Newtonsoft would write any; this writes the EnumMember one.
+        class EnumMemberResolver : DefaultContractResolver
+        {
+            protected override JsonConverter ResolveContractConverter(Type type) => type.IsEnum ? new EnumMemberConverter() : base.ResolveContractConverter(type);
+        }
+
+        class EnumMemberConverter : StringEnumConverter
+        {
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) =>
+                writer.WriteValue(value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static)
+                    .Where(f => f.GetValue(null).Equals(value)).Select(f => f.GetCustomAttribute<EnumMemberAttribute>()?.Value).FirstOrDefault(n => n != null) ?? value.ToString());
         }
 
         static Task Write(HttpContext context, int status, object body)
