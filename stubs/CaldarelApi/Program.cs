@@ -60,7 +60,7 @@ namespace CaldarelApi
                 var route = stop ? null : network.FindService(id)?.Route;
                 lock (favourites)
                 {
-                    if (favourites.All(f => f.Id != id) && (!add || place == null && route == null))
+                    if (add ? place == null && route == null : favourites.All(f => f.Id != id))
                     {
                         throw Network.NotFound(id);
                     }
