@@ -18,6 +18,7 @@ namespace WelneNor.Tests
             readonly HttpStatusCode _status;
             readonly string _body;
             public HttpRequestMessage Request;
+            public string Body;
 
             public Answer(HttpStatusCode status, string body)
             {
@@ -28,6 +29,7 @@ namespace WelneNor.Tests
             protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
             {
                 Request = request;
+                Body = request.Content?.ReadAsStringAsync().Result;
                 return Task.FromResult(new HttpResponseMessage(_status) { Content = new StringContent(_body) });
             }
         }
@@ -48,6 +50,10 @@ namespace WelneNor.Tests
                 + "&serviceTypes=Express&serviceTypes=School&fareTypes=Free&vehicleTypes=Bus&vehicleTypes=Train&vehicleTypes=Ferry",
                 answer.Request.RequestUri.AbsoluteUri);
             Assert.Equal("Bearer token", answer.Request.Headers.Authorization.ToString());
+
+            answer = new Answer(HttpStatusCode.OK, "true");
+            await new API(new Uri("http://127.0.0.1:5000/"), new TokenCredentials("token"), answer).Profile.UpdateProfileAsync(new NotificationPreferences { MinSeverity = ServiceNoticeSeverity.MAJOR });
+            Assert.Contains("\"MinSeverity\": \"Major\"", answer.Body);
         }
 
         [Fact]

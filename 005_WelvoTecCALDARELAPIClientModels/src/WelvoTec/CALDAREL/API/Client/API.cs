@@ -3,6 +3,8 @@ namespace WelvoTec.CALDAREL.API.Client
     using Microsoft.Rest;
     using Microsoft.Rest.Serialization;
     using Newtonsoft.Json;
+    using Newtonsoft.Json.Converters;
+    using Newtonsoft.Json.Serialization;
     using System.Collections.Generic;
     using System.Globalization;
     using System.Linq;
@@ -91,9 +93,34 @@ namespace WelvoTec.CALDAREL.API.Client
                 DateTimeZoneHandling = DateTimeZoneHandling.Utc,
                 NullValueHandling = NullValueHandling.Ignore,
                 ReferenceLoopHandling = ReferenceLoopHandling.Serialize,
-                ContractResolver = new ReadOnlyJsonContractResolver(),
+                ContractResolver = new ApiContractResolver(),
                 Converters = new List<JsonConverter> { new Iso8601TimeSpanConverter() }
             };
+        }
+
+        /// <summary>
+        /// Writes each enum as the API's (EnumMember) name of its value, not one of the app's
+        /// other names for it.
+        /// </summary>
+        private class ApiContractResolver : ReadOnlyJsonContractResolver
+        {
+            protected override JsonContract CreateContract(System.Type objectType)
+            {
+                var contract = base.CreateContract(objectType);
+                if ((System.Nullable.GetUnderlyingType(objectType) ?? objectType).IsEnum)
+                {
+                    contract.Converter = new ApiEnumConverter();
+                }
+                return contract;
+            }
+        }
+
+        private class ApiEnumConverter : StringEnumConverter
+        {
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+            {
+                writer.WriteValue(ToQueryValue(value));
+            }
         }
 
         internal Task<HttpOperationResponse<T>> GetAsync<T>(string route, Dictionary<string, List<string>> customHeaders, CancellationToken cancellationToken, params (string Name, object Value)[] query)
