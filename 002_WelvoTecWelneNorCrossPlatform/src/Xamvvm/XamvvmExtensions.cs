@@ -28,7 +28,7 @@ namespace Xamvvm
         /// </param>
         public static async Task<bool> PushModalPageAsNewInstanceAsync<TNavPageModel, TPageModel>(
             this IBasePageModel pageModel,
-            Action<TPageModel> executeOnModal)
+            Action<TPageModel> executeOnModal = null)
             where TNavPageModel : BasePageModelRxUI
             where TPageModel : BaseRxViewModel
         {
