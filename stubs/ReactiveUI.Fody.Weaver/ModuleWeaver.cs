@@ -52,7 +52,6 @@ public class ModuleWeaver : BaseModuleWeaver
                     var returnDefault = Instruction.Create(OpCodes.Ldloc, result);
                     getter.Body.Variables.Add(result);
                     getter.Body.InitLocals = true;
-                    getter.IsInternalCall = false;
                     Replace(getter, Instruction.Create(OpCodes.Ldarg_0), Instruction.Create(OpCodes.Ldfld, Reference(field, self)), Instruction.Create(OpCodes.Brfalse, returnDefault),
                         Instruction.Create(OpCodes.Ldarg_0), Instruction.Create(OpCodes.Ldfld, Reference(field, self)), Instruction.Create(OpCodes.Callvirt, value),
                         Instruction.Create(OpCodes.Ret), returnDefault, Instruction.Create(OpCodes.Ret));
