@@ -15,6 +15,12 @@ namespace WelneNor.Tests
 {
     public class ControlsTests
     {
+        public ControlsTests()
+        {
+            Forms.Init(null, null);
+            Application.Current ??= new Application();
+        }
+
         public class Item
         {
             [Searchable] public string Title { get; set; }
