@@ -27,7 +27,8 @@ namespace WelvoTec.WelneNor.CrossPlatform.Messages
       SignalLost,
       ExcessiveRunTime,
       Resumed,
-      Cancelled
+      Cancelled,
+      None
     }
   }
 }

@@ -26,5 +26,7 @@ namespace WelvoTec.WelneNor.Common.Interfaces
         bool IsLowQualityDevice();
 
         bool IsInForeground();
+
+        bool IsLocationEnabled();
     }
 }
