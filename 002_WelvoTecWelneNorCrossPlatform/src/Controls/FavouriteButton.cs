@@ -3,7 +3,6 @@ namespace WelvoTec.WelneNor.CrossPlatform.Controls
     using i18nStrings = WelvoTec.WelneNor.CrossPlatform.i18n.Resx.Strings;
     using global::Xamarin.Forms;
     using WelvoTec.WelneNor.CrossPlatform.Themes;
-    using WelvoTec.CALDAREL.API.Client.Models;
 
     /// <summary>
     /// Favourite button.
