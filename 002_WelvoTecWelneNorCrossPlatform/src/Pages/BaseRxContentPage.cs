@@ -5,10 +5,10 @@ using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels;
 using WelvoTec.WelneNor.Common.Interfaces;
-using WelvoTec.WelneNor.Data.DataAccess.Interfaces;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using VisualElement = Xamarin.Forms.VisualElement;
 using Xamvvm;
 
 namespace WelvoTec.WelneNor.CrossPlatform.Pages
