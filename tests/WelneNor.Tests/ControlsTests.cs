@@ -1,8 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reactive;
+using System.Threading.Tasks;
+using ReactiveUI;
+using Rg.Plugins.Popup.Services;
 using WelvoTec.CALDAREL.API.Client.Models;
 using WelvoTec.WelneNor.CrossPlatform.Controls;
+using WelvoTec.WelneNor.CrossPlatform.Converters;
+using WelvoTec.WelneNor.CrossPlatform.i18n.Resx;
 using WelvoTec.WelneNor.CrossPlatform.Imports.HighlightMarker;
 using WelvoTec.WelneNor.CrossPlatform.Imports.ObservableView;
 using WelvoTec.WelneNor.CrossPlatform.Imports.ObservableView.Searching;
@@ -108,5 +114,69 @@ namespace WelneNor.Tests
             Assert.Equal(new[] { "", "Roma", " Street, ", "Roma", "" }, label.FormattedText.Spans.Select(s => s.Text));
             Assert.Equal(Color.Red, label.FormattedText.Spans[3].TextColor);
         }
+    
+        [Fact]
+        public void ServiceDisruptionButton_shows_loading_before_severity_and_hides_without_either()
+        {
+            var button = new ServiceDisruptionButton { NoticeSeverity = ServiceNoticeSeverity.Major, IsLoading = true };
+            Assert.Equal(Strings.ServiceNotice_Loading_Title, button.Text);
+
+            button.IsLoading = false;
+            Assert.Equal(Strings.ServiceNoticeSeverity_Major_Title, button.Text);
+            Assert.Equal("alert_major_light", ((FileImageSource)button.Image).File);
+            Assert.Equal(Color.FromHex("#E31837"), button.BorderColor);
+
+            button.NoticeSeverity = null;
+            Assert.False(button.IsVisible);
+        }
+
+        [Theory]
+        [InlineData(true, false, "stop_ferry_light")]
+        [InlineData(false, true, "ico_favourite_small_light")]
+        [InlineData(false, false, "pin_stop_light")]
+        public void Stop_map_pins_show_the_stop_type_only_when_selected(bool isSelected, bool isFavourite, string image)
+        {
+            Assert.Equal(image, ((FileImageSource)StopTypeMapPinImageConverter.Convert(StopType.Ferry, isSelected, isFavourite, false)).File);
+        }
+
+        [Fact]
+        public void HybridWebView_cancels_a_navigation_DecideCanLoad_refuses()
+        {
+            var webView = new HybridWebView { DecideCanLoad = e => e.Value.Host != "example.org" };
+            var started = 0;
+            webView.LoadStarted += (sender, e) => started++;
+            var refused = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, null, "https://example.org/a");
+            var allowed = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, null, "https://example.com/a");
+
+            ((IWebViewController)webView).SendNavigating(refused);
+            ((IWebViewController)webView).SendNavigating(allowed);
+
+            Assert.True(refused.Cancel);
+            Assert.False(allowed.Cancel);
+            Assert.Equal(1, started);
+        }
+
+        [Fact]
+        public async Task TimeOptionPicker_hands_option_and_time_to_done_and_hides_the_time_for_leaving_now()
+        {
+            Tuple<string, DateTime> done = null;
+            var popup = new TimeOptionPickerPopup { SelectedDateTime = new DateTime(2024, 5, 1, 8, 30, 0) };
+            popup.DoneCommand = ReactiveCommand.Create<Tuple<string, DateTime>, Unit>(x => { done = x; return Unit.Default; });
+            await popup.Show();
+            Assert.Contains(popup, PopupNavigation.Instance.PopupStack);
+
+            var buttons = Descendants(popup).OfType<Button>().ToList();
+            ((IButtonController)buttons.First(b => b.Text == Strings.TimeSelection_Option_LeavingNow)).SendClicked();
+            Assert.False(Descendants(popup).OfType<InlineDateTimePicker>().Single().TimeIsVisible);
+            ((IButtonController)buttons.First(b => b.Text == Strings.Prompt_OK_Title)).SendClicked();
+            Assert.Equal(Tuple.Create(Strings.TimeSelection_Option_LeavingNow, new DateTime(2024, 5, 1, 8, 30, 0)), done);
+
+            await popup.Dismiss();
+            await popup.Dismiss();
+            Assert.DoesNotContain(popup, PopupNavigation.Instance.PopupStack);
+        }
+
+        private static IEnumerable<Element> Descendants(Element element)
+            => ((IElementController)element).LogicalChildren.SelectMany(x => new[] { x }.Concat(Descendants(x)));
     }
 }
