@@ -16,16 +16,19 @@ namespace WelvoTec.WelneNor.CrossPlatform.Services
             _accountSettings = accountSettings;
         }
 
+        // Before registration there is no stored setting to read, so the OS theme is followed.
+        int Theme => _accountSettings.HasAccountSettings ? _accountSettings.Theme : (int)OSAppTheme.Unspecified;
+
         public bool ShouldDisplayLightMode()
         {
-            return _accountSettings.Theme == (int)OSAppTheme.Light
-                || (_accountSettings.Theme != (int)OSAppTheme.Dark && Application.Current?.RequestedTheme != OSAppTheme.Dark);
+            return Theme == (int)OSAppTheme.Light
+                || (Theme != (int)OSAppTheme.Dark && Application.Current?.RequestedTheme != OSAppTheme.Dark);
         }
 
         public bool ShouldDisplayDarkMode()
         {
-            return _accountSettings.Theme == (int)OSAppTheme.Dark
-                || (_accountSettings.Theme != (int)OSAppTheme.Light && Application.Current?.RequestedTheme == OSAppTheme.Dark);
+            return Theme == (int)OSAppTheme.Dark
+                || (Theme != (int)OSAppTheme.Light && Application.Current?.RequestedTheme == OSAppTheme.Dark);
         }
     }
 }

@@ -1,0 +1,139 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using WelvoTec.WelneNor.Common.AppObjects;
+using WelvoTec.WelneNor.Common.Interfaces;
+using WelvoTec.WelneNor.CrossPlatform;
+using WelvoTec.WelneNor.CrossPlatform.Interfaces;
+using WelvoTec.WelneNor.CrossPlatform.Notifications;
+using WelvoTec.WelneNor.CrossPlatform.Pages;
+using WelvoTec.WelneNor.CrossPlatform.Pages.Startup;
+using WelvoTec.WelneNor.CrossPlatform.Platform;
+using WelvoTec.WelneNor.CrossPlatform.ViewModels.Startup;
+using WelvoTec.WelneNor.Data;
+using WelvoTec.WelneNor.Data.Models;
+using Xamarin.Forms;
+using Xamvvm;
+using Xunit;
+
+namespace WelneNor.Tests
+{
+    // The app as it starts, with the platform services the Android part registers answered as on a
+    // device without a screen reader that declines push notifications, and its endpoint at the API
+    // server stand-in.
+    static class Screens
+    {
+        static readonly Lazy<string> ServerUrl = new Lazy<string>(() => CaldarelApi.Program.Start("--urls", "http://127.0.0.1:0").Urls.First() + "/");
+
+        class Device : IPlatformInformation
+        {
+            public string AppVersion => "5.0.0";
+            public DeviceType DeviceType => DeviceType.Android;
+            public string OsVersion => "13";
+            public int OsVersionBase => 13;
+            public string DeviceId => "device";
+            public double ScreenScale => 1;
+            public void OpenLocationSettings() { }
+            public void OpenAppStore() { }
+            public bool IsLowQualityDevice() => false;
+            public bool IsInForeground() => true;
+            public bool IsLocationEnabled() => false;
+        }
+
+        class Announcer : IAccessibilityAnnouncer
+        {
+            public void AccessibilityLayoutChanged() { }
+            public bool IsVoiceOverEnabled() => false;
+            public void AccessibilityAnnouncement(string title, string text) { }
+            public void AnnounceText(string text) { }
+            public bool ForceAccessibilityFocus(object control) => false;
+        }
+
+        class Analytics : CrossAnalytics
+        {
+            public override string GenerateRecursiveErrorReport(Exception ex) => ex.Message;
+        }
+
+        class Push : CrossPushNotificationManager
+        {
+            public Push(IAccountSettings a, IUserDialogService d, IXamvvmPresenter p, IPlatformInformation i) : base(a, d, p, i) { }
+            public override void EnableAsync() => NotifyRegistrationDenied();
+            public override bool IsPushEnabled() => false;
+            public override void PlatformInitialize() { }
+            public override void PushAction(BasePushNotification n, string title, string message, Action open, object context = null) { }
+        }
+
+        public static WelvotecFormsApp Start(bool registered = false)
+        {
+            Forms.Init(null, null);
+            XamvvmIoC.RegisterSingleton<IPlatformInformation, Device>();
+            XamvvmIoC.RegisterSingleton<IAccessibilityAnnouncer, Announcer>();
+            XamvvmIoC.RegisterSingleton<IAnalytics, Analytics>();
+            XamvvmIoC.RegisterSingleton<IPushNotificationManager, Push>();
+            var repository = new Repository();
+            using (var transaction = repository.Transaction())
+            {
+                repository.DeleteAll<Endpoint>();
+                repository.Insert(new Endpoint { CaldarelUrl = ServerUrl.Value });
+                transaction.Commit();
+            }
+            var app = new WelvotecFormsApp();
+            if (registered)
+                XamvvmIoC.Resolve<IAccountService>().RegisterAsync(Guid.NewGuid().ToString()).Wait();
+            return app;
+        }
+
+        public static async Task Until(Func<bool> done)
+        {
+            for (var i = 0; i < 200 && !done(); i++)
+                await Task.Delay(50);
+            Assert.True(done());
+        }
+
+        public static Page Root(Page page) => ((NavigationPage)page).RootPage;
+    }
+
+    [Collection(nameof(DataTests))]
+    public class ScreensStartupTests
+    {
+        [Fact]
+        public void TheEndOfLifeScreenIsShownAtStart()
+        {
+            Assert.IsType<EndOfLifePage>(Screens.Root(Screens.Start().MainPage));
+        }
+
+        [Fact]
+        public async Task RegistrationStoresTheAccountAndGoesOnToOnboarding()
+        {
+            var app = Screens.Start();
+            var settings = XamvvmIoC.Resolve<IAccountSettings>();
+            var before = settings.Username;
+            var page = (RegistrationPage)app.GetPageAsNewInstance<RegistrationViewModel>();
+            app.MainPage = new NavigationPage(page);
+
+            page.ViewModel.RegisterCommand.Execute(null);
+
+            await Screens.Until(() => Screens.Root(app.MainPage) is OnboardingPage);
+            Assert.True(settings.IsRegistered);
+            Assert.NotEqual(before, settings.Username);
+            Assert.Equal(settings.Username, (await XamvvmIoC.Resolve<IAccountService>().GetProfileAsync()).UserId);
+        }
+
+        [Fact]
+        public void AgreeingToConditionsOpensTheTabsAtTheHomeScreen()
+        {
+            var app = Screens.Start();
+            var settings = XamvvmIoC.Resolve<IAccountSettings>();
+            settings.TermsAndConditionsVersion = 0;
+            settings.HomeScreen = 1;
+            var page = (AgreeToConditionsPage)app.GetPageAsNewInstance<AgreeToConditionsViewModel>();
+
+            page.ViewModel.AgreeCommand.Execute().Subscribe();
+
+            var tabs = (TabbedNavigationPage)Screens.Root(app.MainPage);
+            Assert.Equal(1, settings.TermsAndConditionsVersion);
+            Assert.Same(tabs.Children[1], tabs.CurrentPage);
+            Assert.IsType<FavouritesPage>(Screens.Root(tabs.CurrentPage));
+        }
+    }
+}

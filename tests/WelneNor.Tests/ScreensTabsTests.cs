@@ -1,0 +1,85 @@
+using System;
+using System.Linq;
+using System.Reactive.Linq;
+using System.Threading.Tasks;
+using Acr.UserDialogs;
+using WelvoTec.CALDAREL.API.Client.Models;
+using WelvoTec.WelneNor.CrossPlatform;
+using WelvoTec.WelneNor.CrossPlatform.Interfaces;
+using WelvoTec.WelneNor.CrossPlatform.Pages;
+using WelvoTec.WelneNor.CrossPlatform.Pages.More;
+using WelvoTec.WelneNor.CrossPlatform.Pages.PushedContent;
+using WelvoTec.WelneNor.CrossPlatform.ViewModels;
+using WelvoTec.WelneNor.CrossPlatform.ViewModels.More;
+using Xamarin.Forms;
+using Xamvvm;
+using Xunit;
+
+namespace WelneNor.Tests
+{
+    [Collection(nameof(DataTests))]
+    public class ScreensTabsTests
+    {
+        static async Task<Profile> ProfileWhen(Func<Profile, bool> done)
+        {
+            Profile profile = null;
+            for (var i = 0; i < 100 && (profile == null || !done(profile)); i++)
+            {
+                await Task.Delay(50);
+                profile = await XamvvmIoC.Resolve<IAccountService>().GetProfileAsync();
+            }
+            Assert.True(done(profile));
+            return profile;
+        }
+
+        [Fact]
+        public async Task AddingAndRemovingAFavouriteStopReachesTheProfile()
+        {
+            var app = Screens.Start(registered: true);
+            var page = (FavouritesPage)app.GetPageAsNewInstance<FavouritesViewModel>();
+            app.MainPage = new NavigationPage(page);
+            UserDialogs.Answers.Enqueue("Add stop");
+
+            await await page.ViewModel.AddFavouriteCommand.Execute();
+            var search = (SearchViewModel)((NavigationPage)app.MainPage.Navigation.ModalStack.Last()).CurrentPage.BindingContext;
+            var stop = (await XamvvmIoC.Resolve<ISearchService>().SearchAsync("orrin", new SearchType?[] { SearchType.Stops })).First(r => r.Id == "SP:201");
+            search.SelectionCommand.Execute(stop.ToViewModel(null));
+
+            await ProfileWhen(p => p.Favourites.Any(f => f.Id == "SP:201"));
+            await Screens.Until(() => page.ViewModel.SourceCollection.Source.Any(x => x.Id == "SP:201"));
+            page.ViewModel.RemoveFavourite(page.ViewModel.SourceCollection.Source.First(x => x.Id == "SP:201"));
+            await ProfileWhen(p => p.Favourites.All(f => f.Id != "SP:201"));
+        }
+
+        [Fact]
+        public async Task PreferencesReachTheProfile()
+        {
+            var app = Screens.Start(registered: true);
+            var page = (PreferencesPage)app.GetPageAsNewInstance<PreferencesViewModel>();
+
+            page.FindByName<TimePicker>("fromTimePicker").Time = new TimeSpan(6, 45, 0);
+            page.ViewModel.ReceiveServiceNotifications = !page.ViewModel.ReceiveServiceNotifications;
+
+            var profile = await ProfileWhen(p => p.NotificationPreferences.FromProperty == "06:45:00");
+            Assert.Equal(page.ViewModel.ReceiveServiceNotifications, profile.NotificationPreferences.ReceivePushNotifications);
+        }
+
+        [Fact]
+        public async Task ANoticeOpensFromTheDisruptionSummary()
+        {
+            var app = Screens.Start();
+            var more = (MorePage)app.GetPageAsNewInstance<MoreViewModel>();
+            app.MainPage = new NavigationPage(more);
+
+            more.ViewModel.ItemSelectedCommand.Execute(more.ViewModel.Items[0]).Subscribe();
+            await Screens.Until(() => (app.MainPage as NavigationPage).CurrentPage is DisruptionSummaryListPage summary && summary.ViewModel.Items.Any());
+            var list = ((DisruptionSummaryListPage)((NavigationPage)app.MainPage).CurrentPage).ViewModel;
+            list.SelectedItem = list.Items[0];
+
+            await Screens.Until(() => ((NavigationPage)app.MainPage).CurrentPage is NoticePage notice && notice.ViewModel.Url != null);
+            var opened = ((NoticePage)((NavigationPage)app.MainPage).CurrentPage).ViewModel;
+            Assert.Equal(list.Items[0].NoticeId, opened.NoticeId);
+            Assert.Equal(list.Items[0].Url, opened.Url);
+        }
+    }
+}
