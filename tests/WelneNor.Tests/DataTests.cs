@@ -2,11 +2,13 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using Plugin.Geolocator.Abstractions;
 using Realms;
 using WelvoTec.WelneNor.Common.Domain.Location;
 using WelvoTec.WelneNor.Common.Utility;
 using WelvoTec.CALDAREL.API.Client.Models;
 using WelvoTec.WelneNor.CrossPlatform;
+using WelvoTec.WelneNor.CrossPlatform.Extensions;
 using WelvoTec.WelneNor.CrossPlatform.Services;
 using WelvoTec.WelneNor.Data;
 using WelvoTec.WelneNor.Data.Models;
@@ -89,6 +91,25 @@ namespace WelneNor.Tests
 
             Assert.Equal(2, GeoCodeCalc.CalcDistance(-27.5, 153, box.TopLeft.Lat, 153, GeoCodeCalc.GeoCodeCalcMeasurement.Kilometers), 6);
             Assert.Equal(2, GeoCodeCalc.CalcDistance(-27.5, 153, -27.5, box.BottomRight.Lng, GeoCodeCalc.GeoCodeCalcMeasurement.Kilometers), 2);
+        }
+
+        [Fact]
+        public void PolylineTranscoderDecodesTheFormatsDocumentedExample()
+        {
+            var points = PolylineTranscoder.Decode("_p~iF~ps|U_ulLnnqC_mqNvxq`@");
+
+            Assert.Equal(new[] { (38.5, -120.2), (40.7, -120.95), (43.252, -126.453) }, points.Select(p => (p.Lat, p.Lng)));
+        }
+
+        [Fact]
+        public void LocationValidatorTakesAPositionWithin100MetresOfAPathSegmentAsOnIt()
+        {
+            // About 1.1 km east along the equator; 0.001 degree is about 111 m.
+            var path = new[] { new Position(0, 0), new Position(0, 0.01) }.Encode();
+
+            Assert.True(LocationValidator.IsOnMapPath(new Position(0.0008, 0.005), path));
+            Assert.False(LocationValidator.IsOnMapPath(new Position(0.001, 0.005), path));
+            Assert.False(LocationValidator.IsOnMapPath(new Position(0, 0.011), path));
         }
     }
 }
