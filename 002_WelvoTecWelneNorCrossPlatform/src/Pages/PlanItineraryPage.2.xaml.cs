@@ -32,7 +32,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
         }
         void Handle_Fare_Tapped(object sender, System.EventArgs e)
         {
-            var region = (sender as VisualElement)?.BindingContext as Region;
+            var region = (sender as VisualElement)?.BindingContext as CALDAREL.API.Client.Models.Region;
             // Region may be null when the tapped view has no Region binding context; CanExecute
             // decides whether that is accepted.
             if (ViewModel?.GoToFaresAndZonesInfoCommand.CanExecute(region) == true)

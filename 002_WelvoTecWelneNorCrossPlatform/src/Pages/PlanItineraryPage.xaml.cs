@@ -13,12 +13,22 @@ using WelvoTec.WelneNor.CrossPlatform.ViewModels;
 using WelvoTec.CALDAREL.API.Client.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Xamvvm;
 
 namespace WelvoTec.WelneNor.CrossPlatform.Pages
 {
-    [XamlFilePath("Pages/Plan/PlanItineraryPage.xaml")]
     public partial class PlanItineraryPage : BaseRxContentPage<PlanItineraryViewModel>
     {
+        bool _bottomSheetSet;
+
+        public PlanItineraryPage()
+        {
+            InitializeComponent();
+            fareDetailRepeater.ItemTemplate = new DataTemplate(LoadDataTemplate);
+            mapView.SelectionChanged += OnMapPinSelectionChanged;
+            detailSheet.OnAnchored += OnInternalDetailSheetAnchored;
+        }
+
         protected override void SetupSubscriptions(CompositeDisposable eventSubscriptions)
         {
             this.WhenAnyValue(vm => vm.ViewModel.Title)

@@ -12,7 +12,6 @@ using Xamarin.Forms.Xaml;
 
 namespace WelvoTec.WelneNor.CrossPlatform.Pages
 {
-    [XamlFilePath("Pages/Plan/PlanItinerarySheetItemView.xaml")]
     public partial class PlanItinerarySheetItemView
         :
             BaseRxContentView<PlanItinerarySheetItemViewModel>
@@ -25,6 +24,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
         public PlanItinerarySheetItemView()
         {
             InitializeComponent();
+            stopList.ItemTemplate = CreateStopItemTemplate();
             SetupSubscriptions(EventSubscriptions);
         }
 

@@ -13,7 +13,6 @@ using Xamarin.Forms.Xaml;
 namespace WelvoTec.WelneNor.CrossPlatform.Pages.Plan
 {
 
-    [XamlFilePath("Pages/Plan/PlanJourneyPage.xaml")]
     public partial class PlanJourneyPage : BaseRxContentPage<PlanJourneyViewModel>
     {
         /// <summary>
@@ -81,9 +80,9 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.Plan
         }
 
         string GetFromButtonAccessibleDescription(string description) 
-            => string.Format(i18n.Strings.JourneyPlanner_Accessibility_From_Description, description);
+            => string.Format(i18n.Resx.Strings.JourneyPlanner_Accessibility_From_Description, description);
 
         string GetToButtonAccessibleDescription(string description)
-            => string.Format(i18n.Strings.JourneyPlanner_Accessibility_To_Description, description);
+            => string.Format(i18n.Resx.Strings.JourneyPlanner_Accessibility_To_Description, description);
     }
 }

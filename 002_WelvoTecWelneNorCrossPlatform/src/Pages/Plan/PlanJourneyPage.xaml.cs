@@ -19,6 +19,13 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.Plan
 {
     public partial class PlanJourneyPage : BaseRxContentPage<PlanJourneyViewModel>
     {
+        public PlanJourneyPage()
+        {
+            InitializeComponent();
+            resultsRepeater.ItemTemplate = CreatePlanJourneyOptionTemplate();
+            recentlyViewedRepeater.ItemTemplate = CreateRecentlyViewedTemplate();
+        }
+
         /// <summary>
         /// Wires view-model state to the page controls. Each subscription is disposed with the
         /// page's subscription set, and each hops to the main thread before touching a control,
