@@ -55,7 +55,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
 
             var headerTitleLabel = new Label
             {
-                Style = (Style)Application.Current.Resources["headerTitleLabel"],
+                Style = (Style)Resources["headerTitleLabel"],
                 FontSize = Device.GetNamedSize(NamedSize.Micro, typeof(Label))
             };
             AutomationProperties.SetIsInAccessibleTree(headerTitleLabel, true);
@@ -63,7 +63,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
             // OnPlatform places only one of them in the grid.
             var headerTitleLabelLarge = new Label
             {
-                Style = (Style)Application.Current.Resources["headerTitleLabel"],
+                Style = (Style)Resources["headerTitleLabel"],
                 FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label))
             };
             AutomationProperties.SetIsInAccessibleTree(headerTitleLabelLarge, true);

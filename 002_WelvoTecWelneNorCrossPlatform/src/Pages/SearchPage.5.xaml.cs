@@ -11,6 +11,8 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
 	{
 		private sealed partial class pk
 		{
+			internal object[] parentValues;
+
 			internal object LoadDataTemplate()
 			{
 				Grid grid = new Grid();

@@ -22,6 +22,12 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.Timetable
 {
 	public partial class TimetablePage : BaseRxContentPage<TimetableViewModel>
 	{
+		public TimetablePage()
+		{
+			InitializeComponent();
+			routeTimetableResults.ItemTemplate = LoadDataTemplate();
+		}
+
 		protected override void SetupSubscriptions(CompositeDisposable eventSubscriptions)
 		{
 			// The alert banner is shown exactly when SiteAlert is not null.
