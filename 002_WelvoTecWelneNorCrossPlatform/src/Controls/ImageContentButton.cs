@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Input;
 using Xamarin.Forms;
 
@@ -50,6 +51,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Controls
             {
                 Command = new Command(() =>
                 {
+                    SingleTap?.Invoke(this, EventArgs.Empty);
                     if (Command?.CanExecute(CommandParameter) == true)
                     {
                         Command.Execute(CommandParameter);
@@ -57,6 +59,8 @@ namespace WelvoTec.WelneNor.CrossPlatform.Controls
                 })
             });
         }
+
+        public event EventHandler SingleTap;
 
         public ImageSource Image
         {

@@ -2,6 +2,7 @@ using System;
 using WelvoTec.WelneNor.CrossPlatform.Controls;
 using WelvoTec.WelneNor.CrossPlatform.i18n.Resx;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 
 namespace WelvoTec.WelneNor.CrossPlatform.Pages
 {

@@ -24,6 +24,7 @@ using WelvoTec.CALDAREL.API.Client.Models;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamvvm;
+using Region = WelvoTec.CALDAREL.API.Client.Models.Region;
 
 namespace WelvoTec.WelneNor.CrossPlatform.ViewModels
 {

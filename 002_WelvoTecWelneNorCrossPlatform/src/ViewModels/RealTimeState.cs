@@ -11,6 +11,10 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels
         Skipped,
         Enroute,
         Departed,
+        New,
+        Adjusted,
+        Scheduled,
+        NoRealTime,
         Unknown
     }
 }

@@ -37,10 +37,10 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels
             this.WhenAnyValue(x => x.ItemType).Select(x => x.ToSortKey()).ToPropertyEx(this, x => x.SortKey, initialValue: "z")
                                      .DisposeWith(EventSubscriptions);
 
-            (this.WhenAnyValue(x => x.ItemType, x => x.SearchResultType, x => x.Title, x => x.Description)
+            this.WhenAnyValue(x => x.ItemType, x => x.SearchResultType, x => x.Title, x => x.Description)
                  .Select(x => GetAccessibleDescription(x.Item1, x.Item2, x.Item3, x.Item4))
                  .ToPropertyEx(this, x => x.AccessibleDescription, initialValue: string.Empty)
-                 .DisposeWith(EventSubscriptions));
+                 .DisposeWith(EventSubscriptions);
         }
 
         private string GetAccessibleDescription(SearchItemType itemType, SearchResultType resultType, string title,

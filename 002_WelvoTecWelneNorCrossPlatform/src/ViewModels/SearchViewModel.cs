@@ -695,6 +695,33 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels
         }
 
         /// <summary>
+        /// The result types of the recent searches a mode offers, in step with its search filter;
+        /// an empty set takes every type.
+        /// </summary>
+        private static SearchResultType[] GetRecentSearchCriteria(ModalDisplayMode displayMode)
+        {
+            switch (displayMode)
+            {
+                case ModalDisplayMode.Service:
+                    return new[] { SearchResultType.Route, SearchResultType.Service };
+                case ModalDisplayMode.Stop:
+                    return new[] { SearchResultType.Stop, SearchResultType.RailStation };
+                case ModalDisplayMode.Home:
+                case ModalDisplayMode.Work:
+                case ModalDisplayMode.School:
+                case ModalDisplayMode.OtherDestination:
+                    return new[] { SearchResultType.Address, SearchResultType.Landmark, SearchResultType.Place, SearchResultType.Location, SearchResultType.RailStation };
+                case ModalDisplayMode.PlanFrom:
+                case ModalDisplayMode.PlanTo:
+                    return new[] { SearchResultType.Address, SearchResultType.Landmark, SearchResultType.Place, SearchResultType.Location, SearchResultType.RailStation, SearchResultType.Stop };
+                case ModalDisplayMode.Timetable:
+                    return new[] { SearchResultType.Route, SearchResultType.Service, SearchResultType.Stop, SearchResultType.RailStation };
+                default:
+                    return new SearchResultType[0];
+            }
+        }
+
+        /// <summary>
         /// This is called when entering search mode from default, or whenever we resetDefault and need to reload the values
         /// But not during a search, or initial app launch
         /// </summary>

@@ -9,6 +9,13 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels
         WalkSpeed,
         WalkingDistance,
         ServiceTypes,
-        FareTypes
+        FareTypes,
+        // How each group's row behaves: transport modes are ticked in place, walk speed and
+        // distance pick one choice, service and fare types pick several.
+        Checkbox = VehicleTypes,
+        Single = WalkSpeed,
+        Toggle = WalkingDistance,
+        Multi = ServiceTypes,
+        Group = FareTypes
     }
 }

@@ -21,14 +21,28 @@ namespace WelvoTec.WelneNor.CrossPlatform.Imports.UnifiedMaps
             BindableProperty.Create(nameof(SelectedItem), typeof(IMapAnnotation), typeof(UnifiedMap), defaultBindingMode: BindingMode.TwoWay,
                                     propertyChanged: (b, o, n) => ((UnifiedMap)b).SelectionChanged?.Invoke(b, new MapEventArgs<IMapAnnotation>((IMapAnnotation)n)));
 
+        public static readonly BindableProperty PinsProperty =
+            BindableProperty.Create(nameof(Pins), typeof(IEnumerable<IMapPin>), typeof(UnifiedMap));
+
+        public static readonly BindableProperty OverlaysProperty =
+            BindableProperty.Create(nameof(Overlays), typeof(IEnumerable<IMapOverlay>), typeof(UnifiedMap));
+
         public static readonly BindableProperty IsDarkModeProperty =
             BindableProperty.Create(nameof(IsDarkMode), typeof(bool), typeof(UnifiedMap), false);
 
         public event EventHandler<MapEventArgs<IMapAnnotation>> SelectionChanged;
 
-        public IEnumerable<IMapPin> Pins { get; set; }
+        public IEnumerable<IMapPin> Pins
+        {
+            get => (IEnumerable<IMapPin>)GetValue(PinsProperty);
+            set => SetValue(PinsProperty, value);
+        }
 
-        public IEnumerable<IMapOverlay> Overlays { get; set; }
+        public IEnumerable<IMapOverlay> Overlays
+        {
+            get => (IEnumerable<IMapOverlay>)GetValue(OverlaysProperty);
+            set => SetValue(OverlaysProperty, value);
+        }
 
         public MapRegion VisibleRegion
         {

@@ -1,6 +1,5 @@
 using System.Reactive;
 using System.Reactive.Disposables;
-using WelvoTec.WelneNor.CrossPlatform.Imports.UnifiedMaps.Request;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -28,6 +28,24 @@ namespace System.Linq
             }
         }
 
+        /// <summary>
+        /// The position of the first item that matches, or -1 when none does.
+        /// </summary>
+        public static int IndexOf<T>(this IEnumerable<T> source, Func<T, bool> criteria)
+        {
+            var index = 0;
+            foreach (var item in source)
+            {
+                if (criteria(item))
+                {
+                    return index;
+                }
+                index++;
+            }
+
+            return -1;
+        }
+
         public static ObservableCollection<T> ToObservableCollection<T>(this IEnumerable<T> source)
         { 
             return new ObservableCollection<T>(source); 

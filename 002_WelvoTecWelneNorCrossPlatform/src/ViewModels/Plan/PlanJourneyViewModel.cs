@@ -12,6 +12,7 @@ using Microsoft.Rest.TransientFaultHandling;
 using Plugin.Geolocator.Abstractions;
 using Polly;
 using ReactiveUI;
+using ReactiveUI.Fody.Helpers;
 using WelvoTec.WelneNor.CrossPlatform.Extensions;
 using WelvoTec.WelneNor.CrossPlatform.i18n.Resx;
 using WelvoTec.WelneNor.CrossPlatform.Imports.UnifiedMaps;

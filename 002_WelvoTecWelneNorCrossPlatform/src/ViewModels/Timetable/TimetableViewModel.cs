@@ -60,6 +60,65 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable
 
         public override string AnalyticsTitle => "Timetable Tab";
 
+        public TimetableViewModel(Lazy<IFeatureUsedService> featureUsedService,
+            Lazy<ISearchService> searchService,
+            Lazy<IPopupService> popupService,
+            Lazy<IImageGenerationService> imageGenerationService,
+            Lazy<IAccessibilityAnnouncer> accessibilityAnnouncer,
+            Lazy<IForegroundLocationListener> locationListener,
+            Lazy<IAccountService> accountService,
+            Lazy<IAccountSettings> accountSettings,
+            Lazy<IAlertService> alertService,
+            Lazy<IMessagingService> messagingService,
+            Lazy<IUserDialogService> userDialogService,
+            Lazy<INetworkService> networkService,
+            Lazy<IFavouritesService> favouritesService,
+            Lazy<ITimetableService> timetableService,
+            Lazy<IStopAlarm> stopAlarm,
+            Lazy<ITripAnnouncer> tripAnnouncer,
+            Lazy<ILocationPermissions> locationPermissions) :
+            base(accountService, accountSettings, alertService, messagingService, userDialogService, networkService,
+                favouritesService, timetableService, stopAlarm, tripAnnouncer, locationPermissions)
+        {
+            _featureUsedService = featureUsedService;
+            _searchService = searchService;
+            _popupService = popupService;
+            _imageGenerationService = imageGenerationService;
+            _accessibilityAnnouncer = accessibilityAnnouncer;
+            _locationListener = locationListener;
+
+            _loadingSemaphore = new SemaphoreSlim(1, 1);
+            _sessionToken = new SessionToken();
+            History = new Stack<TimetableHistory>();
+            NearbyStops = new ObservableCollection<NoCallOutMapPin>();
+            RealTimeVehicles = new ObservableCollection<NoCallOutMapPin>();
+            CombinedPins = new ObservableCollection<NoCallOutMapPin>();
+            DirectionOne = TravelDirection.NotApplicable;
+            DirectionTwo = TravelDirection.NotApplicable;
+            DisplayDefaultDirection = true;
+            SelectedDateTime = DateTime.Now;
+            SelectedTimeOptionDisplayText = GetTimeOptionDisplayText(SelectedDateTime);
+
+            SearchForTimetableCommand = ReactiveCommand.Create(SearchForTimetable, outputScheduler: RxApp.MainThreadScheduler).DisposeWith(EventSubscriptions);
+            SelectPlatformCommand = ReactiveCommand.CreateFromTask<string, Unit>(SelectPlatform, outputScheduler: RxApp.MainThreadScheduler).DisposeWith(EventSubscriptions);
+            ToggleFavouriteTimetableCommand = ReactiveCommand.Create(ToggleFavouriteTimetableAsync, outputScheduler: RxApp.MainThreadScheduler).DisposeWith(EventSubscriptions);
+            ShowTimePickerCommand = ReactiveCommand.CreateFromTask(SelectTimeAsync, outputScheduler: RxApp.MainThreadScheduler).DisposeWith(EventSubscriptions);
+            ToggleDisplayFavouritesOnlyCommand = ReactiveCommand.CreateFromTask(ToggleDisplayFavouritesOnlyAsync, outputScheduler: RxApp.MainThreadScheduler).DisposeWith(EventSubscriptions);
+            SelectDirectionOneCommand = ReactiveCommand.Create(SelectDirectionOne, outputScheduler: RxApp.MainThreadScheduler).DisposeWith(EventSubscriptions);
+            SelectDirectionTwoCommand = ReactiveCommand.Create(SelectDirectionTwo, outputScheduler: RxApp.MainThreadScheduler).DisposeWith(EventSubscriptions);
+            EarlierCommand = ReactiveCommand.Create(Earlier, outputScheduler: RxApp.MainThreadScheduler).DisposeWith(EventSubscriptions);
+            LaterCommand = ReactiveCommand.Create(Later, outputScheduler: RxApp.MainThreadScheduler).DisposeWith(EventSubscriptions);
+            AllDayCommand = ReactiveCommand.Create(AllDay, outputScheduler: RxApp.MainThreadScheduler).DisposeWith(EventSubscriptions);
+            RetryCommand = ReactiveCommand.Create(RetryTimetableAsync, outputScheduler: RxApp.MainThreadScheduler).DisposeWith(EventSubscriptions);
+            TripCommand = ReactiveCommand.CreateFromTask<string, Unit>(ShowTripAsync, outputScheduler: RxApp.MainThreadScheduler).DisposeWith(EventSubscriptions);
+            ToggleMapCommand = ReactiveCommand.Create(ToggleMap, outputScheduler: RxApp.MainThreadScheduler).DisposeWith(EventSubscriptions);
+            MoveToUserLocationCommand = ReactiveCommand.Create(MoveToUserLocation, outputScheduler: RxApp.MainThreadScheduler).DisposeWith(EventSubscriptions);
+            CloseCommand = ReactiveCommand.Create(CloseModal, outputScheduler: RxApp.MainThreadScheduler).DisposeWith(EventSubscriptions);
+            PopHistoryCommand = ReactiveCommand.Create(PopHistoryAsync, outputScheduler: RxApp.MainThreadScheduler).DisposeWith(EventSubscriptions);
+
+            SetupSubscriptions(EventSubscriptions);
+        }
+
         public IList<TimetableGridRowViewModel> AllGridRows { get; set; }
 
         public IList<TimetableCardViewModel> AllCards { get; set; }
@@ -921,7 +980,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable
                                                                                                _cancellationTokenSource.Token)
                                             : await _timetableService.Value.GetRoutePagedAsync(SelectedTimetableFor.Id,
                                                                                                SelectedDateTime.Date.FromQldToUtcTime(),
-                                                                                               direction: null,
+                                                                                               travelDirection: null,
                                                                                                pagination.Value,
                                                                                                SelectedDateTime.FromQldToUtcTime(),
                                                                                                TRIPS_PER_PAGE,
@@ -930,14 +989,14 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable
                                             ? await _timetableService.Value.GetRoutePagedAsync(SelectedTimetableFor.Id,
                                                                                                SelectedDateTime.Date.FromQldToUtcTime(),
                                                                                                selectedDirection,
-                                                                                               pagination: null,
+                                                                                               pageDirection: null,
                                                                                                SelectedDateTime.FromQldToUtcTime(),
                                                                                                TRIPS_PER_PAGE,
                                                                                                _cancellationTokenSource.Token)
                                             : await _timetableService.Value.GetRoutePagedAsync(SelectedTimetableFor.Id,
                                                                                                SelectedDateTime.Date.FromQldToUtcTime(),
-                                                                                               direction: null,
-                                                                                               pagination: null,
+                                                                                               travelDirection: null,
+                                                                                               pageDirection: null,
                                                                                                SelectedDateTime.FromQldToUtcTime(),
                                                                                                TRIPS_PER_PAGE,
                                                                                                _cancellationTokenSource.Token);
@@ -1325,7 +1384,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable
                     {
                         vm.Title = TimetableForName;
                         vm.IsMenuEnabled = true;
-                        vm.Init(tripId: tripId, routeLineName: TimetableForName, routeId: TimetableForId);
+                        vm.Init(tripId: tripId, routeLineName: TimetableForName, onRouteLineId: TimetableForId);
                     });
 
                     await this.PushModalPageAsNewInstanceAsync<TripNavigationViewModel, TripViewModel>(actionToPerform);
@@ -1647,7 +1706,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable
                     }
                 }
 
-                var responseData = await _timetableService.Value.GetStopGroupedAsync(serviceDate, useBusServiceDates: true, stopIds, startTime, endTime, TRIPS_PER_PAGE, _cancellationTokenSource.Token);
+                var responseData = await _timetableService.Value.GetStopGroupedAsync(serviceDate, realtime: true, stopIds, startTime, endTime, TRIPS_PER_PAGE, _cancellationTokenSource.Token);
                 var stopTimetableCards = new ObservableCollection<TimetableCardViewModel>();
                 foreach (var timetableGrouped in responseData)
                 {
