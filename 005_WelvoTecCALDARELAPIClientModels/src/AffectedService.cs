@@ -18,9 +18,10 @@ namespace WelvoTec.CALDAREL.API.Client.Models
         /// <summary>
         /// Initializes a new instance of the AffectedService class.
         /// </summary>
-        public AffectedService(string routeLineIdentifier = default(string))
+        public AffectedService(string routeLineIdentifier = default(string), ServiceNoticeSeverity? severity = default(ServiceNoticeSeverity?))
         {
             RouteLineIdentifier = routeLineIdentifier;
+            Severity = severity;
             CustomInit();
         }
 
@@ -31,6 +32,13 @@ namespace WelvoTec.CALDAREL.API.Client.Models
 
         [JsonProperty(PropertyName = "RouteLineIdentifier")]
         public string RouteLineIdentifier { get; set; }
+
+        /// <summary>
+        /// Gets or sets Severity. Possible values include: 'Major', 'Minor',
+        /// 'Informative', 'Maintenance'
+        /// </summary>
+        [JsonProperty(PropertyName = "Severity")]
+        public ServiceNoticeSeverity? Severity { get; set; }
 
         /// <summary>
         /// Validate the object. Nothing in it is required.

@@ -90,6 +90,10 @@ namespace CaldarelApi
                 route.RegionName = network.Regions.First(r => r.Id == route.RegionId).Name;
                 route.Lines = new List<Line> { new Line(route.Id, route.Name, route.Vehicle, route.RegionId, route.TextColorCode, route.HexColorCode) };
             }
+            foreach (var notice in network.Notices)
+            {
+                notice.AffectedServices?.ToList().ForEach(s => s.Severity ??= notice.OverallSeverity);
+            }
             return network;
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Essentials, the device side of what the app calls (the served package throws off a device):
-// connectivity, location and the launcher as the host or a test sets them; opened links are written to the log.
+// connectivity, location, permissions and the launcher as the host or a test sets them; opened links are written to the log.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -76,6 +76,38 @@ namespace Xamarin.Essentials
             Log.Information("Launcher opens {Uri}", uri);
             Opened.Enqueue(uri);
             return Task.CompletedTask;
+        }
+    }
+
+    public enum PermissionStatus
+    {
+        Denied,
+        Granted
+    }
+
+    public static class Permissions
+    {
+        /// <summary>
+        /// What the user grants, per permission type, as the host or a test sets it (Denied when unset); a prompt answers the same.
+        /// </summary>
+        public static ConcurrentDictionary<Type, PermissionStatus> Status { get; } = new ConcurrentDictionary<Type, PermissionStatus>();
+
+        public static Task<PermissionStatus> CheckStatusAsync<TPermission>()
+        {
+            return Task.FromResult(Status.TryGetValue(typeof(TPermission), out var status) ? status : PermissionStatus.Denied);
+        }
+
+        public static Task<PermissionStatus> RequestAsync<TPermission>()
+        {
+            return CheckStatusAsync<TPermission>();
+        }
+
+        public class LocationWhenInUse
+        {
+        }
+
+        public class LocationAlways
+        {
         }
     }
 

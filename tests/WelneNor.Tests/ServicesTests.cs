@@ -2,9 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Microsoft.Rest;
 using Plugin.Geolocator.Abstractions;
+using WelvoTec.CALDAREL.API.Client;
 using Polly.CircuitBreaker;
 using WelvoTec.CALDAREL.API.Client.Models;
 using WelvoTec.WelneNor.Common.Utility;
@@ -62,6 +66,44 @@ namespace WelneNor.Tests
 
             var group = Assert.Single(timetables).GroupedTrips.Single(g => g.RouteLineId == "KR");
             Assert.Equal(new[] { wednesdayUtc.AddHours(5.5), wednesdayUtc.AddHours(6) }, group.Trips.Select(t => t.ScheduledDepartureUtc.ToUniversalTime()));
+        }
+
+        // The first POST is refused without a token; the app's retry handler signs in with the stored account and sends it again.
+        [Fact]
+        public async Task ProfilePostedThroughTheFactoryIsReadBack()
+        {
+            var repository = new Repository();
+            var user = Guid.NewGuid().ToString("N");
+            await new API(new Uri(ServerUrl.Value), new TokenCredentials("none")).Account.RegisterAsync(new RegisterBindingModel(user, "secret", "secret"));
+            using (var transaction = repository.Transaction())
+            {
+                repository.DeleteAll<Configuration>();
+                transaction.Commit();
+            }
+            new AccountSettings(repository, null).Create(user, "secret");
+            var api = ApiFactory(repository).Current;
+
+            await api.Profile.UpdateProfileAsync(new NotificationPreferences(minSeverity: ServiceNoticeSeverity.Minor, fromProperty: "07:30:00"));
+
+            var preferences = (await api.Profile.GetProfileAsync()).NotificationPreferences;
+            Assert.Equal((ServiceNoticeSeverity.Minor, "07:30:00"), (preferences.MinSeverity, preferences.FromProperty));
+        }
+
+        // The gateway checks a registration by the HMAC-SHA512 (keyed by the Base64 client secret) of "path\ntimestamp\nbody".
+        [Fact]
+        public async Task OnlyTheRegisterRequestIsSignedWithHmacSha512()
+        {
+            var secret = Convert.ToBase64String(Encoding.UTF8.GetBytes("client secret"));
+            var credentials = new InjectTokenCredentials(null, "http://127.0.0.1/caldarel/", secret);
+            var register = new HttpRequestMessage(HttpMethod.Post, "http://127.0.0.1/caldarel/api/Account/Register") { Content = new StringContent("{}") };
+            var other = new HttpRequestMessage(HttpMethod.Post, "http://127.0.0.1/caldarel/api/profile/updateprofile");
+
+            await credentials.ProcessHttpRequestAsync(register, CancellationToken.None);
+            await credentials.ProcessHttpRequestAsync(other, CancellationToken.None);
+
+            var signed = "caldarel/api/account/register\n" + register.Headers.GetValues("timestamp").Single() + "\n{}";
+            Assert.Equal(Convert.ToBase64String(HMACSHA512.HashData(Convert.FromBase64String(secret), Encoding.UTF8.GetBytes(signed))), register.Headers.GetValues("sig").Single());
+            Assert.False(other.Headers.Contains("sig"));
         }
 
         [Fact]
