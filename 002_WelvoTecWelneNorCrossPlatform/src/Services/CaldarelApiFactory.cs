@@ -17,7 +17,8 @@ namespace WelvoTec.WelneNor.CrossPlatform.Services
         public string ClientSecret
         {
             get {
-                return "YOUR_CLIENT_SECRET";
+                // The Base64 secret shared with the API gateway is a setting of the machine that runs the app.
+                return Environment.GetEnvironmentVariable("CALDAREL_CLIENT_SECRET") ?? "YOUR_CLIENT_SECRET";
             }
         }
 
