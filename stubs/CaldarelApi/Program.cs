@@ -96,7 +96,7 @@ namespace CaldarelApi
                 {
                     throw new BadHttpRequestException($"{model.UserName} is already registered.");
                 }
-                profiles[model.UserName] = new Profile { UserId = model.UserName, NotificationPreferences = new NotificationPreferences(), Favourites = new List<Favourite>() };
+                profiles[model.UserName] = new Profile { UserId = model.UserName, NotificationPreferences = new NotificationPreferences(true, true, ServiceNoticeSeverity.Major, new DaysOfWeek(true, true, true, true, true, true, true), "00:00:00", "23:59:00"), Favourites = new List<Favourite>() };
                 return null;
             });
             Get("profile/getprofile", r => profiles[User(r)]);

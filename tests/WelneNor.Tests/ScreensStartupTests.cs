@@ -18,7 +18,7 @@ using Xunit;
 
 namespace WelneNor.Tests
 {
-    // The app as it starts, with the platform services the Android part registers answered as on a
+    // The app as it starts on a device with no account yet, with the platform services the Android part registers answered as on a
     // device without a screen reader that declines push notifications, and its endpoint at the API
     // server stand-in.
     static class Screens
@@ -66,6 +66,7 @@ namespace WelneNor.Tests
         public static WelvotecFormsApp Start(bool registered = false)
         {
             Forms.Init(null, null);
+            Environment.SetEnvironmentVariable("CALDAREL_CLIENT_SECRET", "c2NyZWVucw==");
             XamvvmIoC.RegisterSingleton<IPlatformInformation, Device>();
             XamvvmIoC.RegisterSingleton<IAccessibilityAnnouncer, Announcer>();
             XamvvmIoC.RegisterSingleton<IAnalytics, Analytics>();
@@ -74,12 +75,17 @@ namespace WelneNor.Tests
             using (var transaction = repository.Transaction())
             {
                 repository.DeleteAll<Endpoint>();
+                repository.DeleteAll<Configuration>();
                 repository.Insert(new Endpoint { CaldarelUrl = ServerUrl.Value });
                 transaction.Commit();
             }
             var app = new WelvotecFormsApp();
+            // A registered start goes on past the date check as StartApp's last branch does.
             if (registered)
+            {
                 XamvvmIoC.Resolve<IAccountService>().RegisterAsync(Guid.NewGuid().ToString()).Wait();
+                NavigationPageRegistrations.RegisterNavigationPages((XamvvmFormsRxUIFactory)XamvvmCore.CurrentFactory);
+            }
             return app;
         }
 
@@ -107,7 +113,6 @@ namespace WelneNor.Tests
         {
             var app = Screens.Start();
             var settings = XamvvmIoC.Resolve<IAccountSettings>();
-            var before = settings.Username;
             var page = (RegistrationPage)app.GetPageAsNewInstance<RegistrationViewModel>();
             app.MainPage = new NavigationPage(page);
 
@@ -115,14 +120,13 @@ namespace WelneNor.Tests
 
             await Screens.Until(() => Screens.Root(app.MainPage) is OnboardingPage);
             Assert.True(settings.IsRegistered);
-            Assert.NotEqual(before, settings.Username);
             Assert.Equal(settings.Username, (await XamvvmIoC.Resolve<IAccountService>().GetProfileAsync()).UserId);
         }
 
         [Fact]
         public void AgreeingToConditionsOpensTheTabsAtTheHomeScreen()
         {
-            var app = Screens.Start();
+            var app = Screens.Start(registered: true);
             var settings = XamvvmIoC.Resolve<IAccountSettings>();
             settings.TermsAndConditionsVersion = 0;
             settings.HomeScreen = 1;

@@ -38,6 +38,8 @@ namespace WelneNor.Tests
             var app = Screens.Start(registered: true);
             var page = (FavouritesPage)app.GetPageAsNewInstance<FavouritesViewModel>();
             app.MainPage = new NavigationPage(page);
+            app.MainPage.SendAppearing();
+            await Screens.Until(() => page.ViewModel.SourceCollection.Source?.Any() == true);
             UserDialogs.Answers.Enqueue("Add stop");
 
             await await page.ViewModel.AddFavouriteCommand.Execute();
