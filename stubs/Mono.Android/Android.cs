@@ -1,14 +1,14 @@
 // Stand-in for Mono.Android (Android's API): the types Forms.Init takes. The Android issue adds the rest.
 namespace Android.Content
 {
-    public abstract class Context
+    public abstract partial class Context
     {
     }
 }
 
 namespace Android.OS
 {
-    public sealed class Bundle
+    public sealed partial class Bundle
     {
     }
 }

@@ -17,7 +17,7 @@ using Xamarin.Forms.Internals;
 
 namespace Xamarin.Forms
 {
-    public static class Forms
+    public static partial class Forms
     {
         public static void Init(Context activity, Bundle bundle)
         {

@@ -1,0 +1,129 @@
+// Stand-in for Mono.Android's Java binding layer (Java.Lang, Java.Util, Android.Runtime): plain .NET objects
+// with no Java peer behind them.
+using System;
+
+namespace Java.Lang
+{
+    public class Object : Android.Runtime.IJavaObject, IDisposable
+    {
+        public Object()
+        {
+        }
+
+        public Object(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
+        {
+            Handle = handle;
+        }
+
+        public IntPtr Handle { get; }
+
+        public void Dispose() => Dispose(true);
+
+        protected virtual void Dispose(bool disposing)
+        {
+        }
+    }
+
+    public interface ICharSequence : Android.Runtime.IJavaObject
+    {
+    }
+
+    public sealed class String : Object, ICharSequence
+    {
+        readonly string _value;
+
+        public String(string value) => _value = value;
+
+        public override string ToString() => _value;
+    }
+
+    public sealed class Class : Object
+    {
+        Class(Type type) => Type = type;
+
+        /// <summary>
+        /// The .NET type the class stands for.
+        /// </summary>
+        public Type Type { get; }
+
+        public static Class FromType(Type type) => new Class(type);
+    }
+
+    public sealed class Integer : Object
+    {
+        readonly int _value;
+
+        public Integer(int value) => _value = value;
+
+        public int IntValue() => _value;
+
+        public static explicit operator int(Integer value) => value._value;
+
+        public static explicit operator Integer(int value) => new Integer(value);
+    }
+}
+
+namespace Java.Util
+{
+    public class Locale : Java.Lang.Object
+    {
+        public Locale(string language, string country)
+        {
+            Language = language;
+            Country = country;
+        }
+
+        public string Language { get; }
+        public string Country { get; }
+    }
+}
+
+namespace Android.Runtime
+{
+    public enum JniHandleOwnership
+    {
+        DoNotTransfer,
+        TransferLocalRef,
+        TransferGlobalRef
+    }
+
+    public interface IJavaObject
+    {
+        IntPtr Handle { get; }
+    }
+
+    public class RaiseThrowableEventArgs : EventArgs
+    {
+        public RaiseThrowableEventArgs(Exception e) => Exception = e;
+
+        public Exception Exception { get; }
+        public bool Handled { get; set; }
+    }
+
+    public static class AndroidEnvironment
+    {
+        public static event EventHandler<RaiseThrowableEventArgs> UnhandledExceptionRaiser;
+
+        /// <summary>
+        /// An exception the app's code left unhandled on the main thread; false when no handler took it.
+        /// </summary>
+        public static bool RaiseThrowable(Exception e)
+        {
+            var handler = UnhandledExceptionRaiser;
+            handler?.Invoke(null, new RaiseThrowableEventArgs(e));
+            return handler != null;
+        }
+    }
+
+    public static class Extensions
+    {
+        public static T JavaCast<T>(this IJavaObject instance) where T : class, IJavaObject => (T)instance;
+    }
+
+    public static class ResourceIdManager
+    {
+        public static void UpdateIdValues()
+        {
+        }
+    }
+}
