@@ -73,8 +73,15 @@ namespace Java.Util
             Country = country;
         }
 
+        /// <summary>
+        /// The device's language; an Australian English phone unless the host or a test sets another.
+        /// </summary>
+        public static Locale Default { get; set; } = new Locale("en", "AU");
+
         public string Language { get; }
         public string Country { get; }
+
+        public override string ToString() => string.IsNullOrEmpty(Country) ? Language : Language + "_" + Country;
     }
 }
 

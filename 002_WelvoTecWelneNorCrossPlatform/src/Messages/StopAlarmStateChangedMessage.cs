@@ -27,7 +27,13 @@ namespace WelvoTec.WelneNor.CrossPlatform.Messages
       SignalLost,
       ExcessiveRunTime,
       Resumed,
-      Cancelled
+      Cancelled,
+      None,
+      NotSet = None,
+      BackgroundTimeExceeded = ExcessiveRunTime,
+      LocationSignalLost = SignalLost,
+      NearbyLocationDetected = Triggered,
+      ApplicationUserTouch = Cancelled
     }
   }
 }

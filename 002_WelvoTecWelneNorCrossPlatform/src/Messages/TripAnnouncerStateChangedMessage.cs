@@ -24,7 +24,8 @@ namespace WelvoTec.WelneNor.CrossPlatform.Messages
     {
       Paused,
       Resumed,
-      Stopped
+      Stopped,
+      LocationSignalLost = Paused
     }
   }
 }

@@ -7,6 +7,8 @@ namespace WelvoTec.WelneNor.CrossPlatform.Notifications
     {
         MarketResearch,
         ServiceNotice,
-        Text
+        Text,
+        ServiceNoticeUpdate = ServiceNotice,
+        TextMessage = Text
     }
 }

@@ -2,6 +2,8 @@ using System.IO;
 using WelvoTec.WelneNor.CrossPlatform.Interfaces;
 using Environment = System.Environment;
 
+[assembly: Xamarin.Forms.Dependency(typeof(WelvoTec.WelneNor.Droid.Platform.AndroidSaveAndLoad))]
+
 namespace WelvoTec.WelneNor.Droid.Platform
 {
     /// <summary>
