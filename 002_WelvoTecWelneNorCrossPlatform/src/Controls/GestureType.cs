@@ -6,13 +6,16 @@ namespace WelvoTec.WelneNor.CrossPlatform.Controls
     public enum GestureDirection
     {
         SwipeUp,
-        SwipeDown
+        SwipeDown,
+        Down = SwipeDown,
+        Up = SwipeUp
     }
 
     public enum GestureType
     {
         Drag,
         Tap,
-        Unspecified
+        Unspecified,
+        None = Unspecified
     }
 }
