@@ -47,5 +47,7 @@ namespace Xamvvm
         public static void LogInfo(this object sender, string message) => XamvvmCore.Logger?.LogInfo(sender, message);
 
         public static void LogError(this object sender, Exception exception = null, string message = null) => XamvvmCore.Logger?.LogError(sender, exception, message);
+
+        public static void LogError(this object sender, string message) => XamvvmCore.Logger?.LogError(sender, null, message);
     }
 }
