@@ -7,13 +7,15 @@ namespace WelvoTec.WelneNor.CrossPlatform.Controls
     {
         SwipeUp,
         SwipeDown,
-        Down = SwipeDown
+        Down = SwipeDown,
+        Up = SwipeUp
     }
 
     public enum GestureType
     {
         Drag,
         Tap,
-        Unspecified
+        Unspecified,
+        None = Unspecified
     }
 }

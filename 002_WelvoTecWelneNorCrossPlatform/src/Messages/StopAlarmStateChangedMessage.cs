@@ -28,7 +28,12 @@ namespace WelvoTec.WelneNor.CrossPlatform.Messages
       ExcessiveRunTime,
       Resumed,
       Cancelled,
-      None
+      None,
+      NotSet = None,
+      BackgroundTimeExceeded = ExcessiveRunTime,
+      LocationSignalLost = SignalLost,
+      NearbyLocationDetected = Triggered,
+      ApplicationUserTouch = Cancelled
     }
   }
 }
