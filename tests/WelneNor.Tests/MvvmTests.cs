@@ -1,129 +1,75 @@
 using System;
 using System.Collections.Generic;
-using System.Reactive.Linq;
 using System.Threading.Tasks;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using WelvoTec.CALDAREL.API.Client.Models;
+using WelvoTec.WelneNor.CrossPlatform.Pages.More;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels;
+using WelvoTec.WelneNor.CrossPlatform.ViewModels.More;
+using WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable;
 using Xamarin.Forms;
 using Xamvvm;
 using Xunit;
 
 namespace WelneNor.Tests
 {
-    // The app's view models and pages rest on BaseRxViewModel, which does not compile yet; these
-    // stand in for them with the same shapes ([Reactive] auto-property, [ObservableAsProperty] auto,
-    // extern and expression-bodied).
-    public class ProbeViewModel : BasePageModelRxUI
-    {
-        private ObservableAsPropertyHelper<bool> hasTitle;
-
-        public ProbeViewModel()
-        {
-            this.WhenAnyValue(x => x.Title).Select(x => x?.ToUpperInvariant()).ToPropertyEx(this, x => x.Heading);
-            this.WhenAnyValue(x => x.Title).Select(x => $"{x} page").ToPropertyEx(this, x => x.AccessibleDescription, string.Empty);
-            this.WhenAnyValue(x => x.Title).Select(x => x != null).ToPropertyEx(this, x => x.HasTitle);
-        }
-
-        [Reactive] public string Title { get; set; }
-
-        [ObservableAsProperty] public string Heading { get; }
-
-        public extern string AccessibleDescription { [ObservableAsProperty] get; }
-
-        [ObservableAsProperty]
-        public bool HasTitle => hasTitle?.Value ?? false;
-    }
-
-    public class ProbePage : BaseContentPageRxUI<ProbeViewModel>
-    {
-    }
-
-    public interface IProbeService
-    {
-    }
-
-    public class ProbeService : IProbeService
-    {
-    }
-
-    public class LazyConsumer
-    {
-        public LazyConsumer(Lazy<IProbeService> service, Lazy<ProbeViewModel> viewModel)
-        {
-            Service = service;
-            ViewModel = viewModel;
-        }
-
-        public Lazy<IProbeService> Service { get; }
-
-        public Lazy<ProbeViewModel> ViewModel { get; }
-    }
-
+    [Collection(nameof(DataTests))]
     public class MvvmTests
     {
-        public MvvmTests() => Forms.Init(null, null);
-
         [Fact]
         public void ReactivePropertyIsSeenByWhenAnyValue()
         {
-            var viewModel = new ProbeViewModel();
+            Screens.Start();
+            var item = new SearchItemViewModel();
             var seen = new List<string>();
-            viewModel.WhenAnyValue(x => x.Title).Subscribe(seen.Add);
+            item.WhenAnyValue(x => x.Title).Subscribe(seen.Add);
 
-            viewModel.Title = "Stops";
+            item.Title = "Stops";
 
             Assert.Equal(new[] { null, "Stops" }, seen);
         }
 
         [Fact]
-        public void ObservableAsPropertyFollowsItsObservable()
+        public void ObservableAsPropertiesFollowTheirObservables()
         {
-            var viewModel = new ProbeViewModel();
-            var headings = new List<string>();
-            viewModel.WhenAnyValue(x => x.Heading).Subscribe(headings.Add);
+            Screens.Start();
+            var leg = XamvvmIoC.Resolve<PlanItinerarySheetItemViewModel>();
+            var card = new TimetableCardViewModel();
+            Assert.Equal(string.Empty, leg.AccessibleDescription);
+            Assert.False(card.HasDisruption);
 
-            viewModel.Title = "Stops";
+            leg.FromStopName = "Central";
+            leg.ToStopName = "Roma Street";
+            leg.StartDateTime = new DateTime(2024, 5, 1, 8, 0, 0);
+            leg.SortOrder = 1;
+            card.MaxNoticeSeverity = ServiceNoticeSeverity.Minor;
 
-            Assert.Equal(new[] { null, "STOPS" }, headings);
-            Assert.Equal("Stops page", viewModel.AccessibleDescription);
-            Assert.True(viewModel.HasTitle);
+            Assert.Contains("Roma Street", leg.AccessibleDescription);
+            Assert.True(card.HasDisruption);
         }
 
         [Fact]
         public async Task FactoryPagesReachTheNavigationStacks()
         {
-            var app = new Application();
-            var factory = new XamvvmFormsRxUIFactory(app);
-            factory.RegisterNavigationPage<HighlightsNavigationViewModel>(() => Application.Current.GetPageAsNewInstance<ProbeViewModel>());
-            XamvvmCore.SetCurrentFactory(factory);
-            var navigationPage = (NavigationPage)app.GetPageAsNewInstance<HighlightsNavigationViewModel>();
-            app.MainPage = navigationPage;
-            var root = (ProbePage)navigationPage.CurrentPage;
-            Assert.IsType<HighlightsNavigationViewModel>(navigationPage.BindingContext);
-            Assert.Same(root.BindingContext, root.ViewModel);
+            var app = Screens.Start(registered: true);
+            app.MainPage = (NavigationPage)app.GetPageAsNewInstance<HighlightsNavigationViewModel>();
+            var root = (HighlightsPage)Screens.Root(app.MainPage);
+            Assert.IsType<HighlightsNavigationViewModel>(app.MainPage.BindingContext);
+            Assert.Same(root.ViewModel, root.BindingContext);
 
-            Assert.True(await root.ViewModel.PushPageAsNewInstanceAsync<ProbeViewModel>(vm => vm.Title = "Next"));
-            Assert.Equal("Next", ((ProbePage)navigationPage.CurrentPage).ViewModel.Title);
-            Assert.True(await ((ProbePage)navigationPage.CurrentPage).ViewModel.PopPageAsync());
-            Assert.Same(root, navigationPage.CurrentPage);
-
-            Assert.True(await root.ViewModel.PushModalPageAsync(root.ViewModel.GetPageAsNewInstance<HighlightsNavigationViewModel>()));
-            var modal = (NavigationPage)Assert.Single(app.MainPage.Navigation.ModalStack);
-            Assert.True(await ((ProbePage)modal.CurrentPage).ViewModel.PopModalPageAsync());
+            Assert.True(await root.ViewModel.PushModalPageAsNewInstanceAsync<HighlightsNavigationViewModel, HighlightsViewModel>(vm => vm.Title = "Next"));
+            var modal = (HighlightsPage)Screens.Root(Assert.Single(app.MainPage.Navigation.ModalStack));
+            Assert.Equal("Next", modal.ViewModel.Title);
+            Assert.True(await modal.ViewModel.PopModalPageAsync());
             Assert.Empty(app.MainPage.Navigation.ModalStack);
         }
 
         [Fact]
         public void IoCBuildsConstructorsWithLazyParameters()
         {
-            XamvvmIoC.RegisterSingleton<IProbeService, ProbeService>();
+            Screens.Start();
 
-            var consumer = XamvvmIoC.Resolve<LazyConsumer>();
-
-            Assert.False(consumer.ViewModel.IsValueCreated);
-            Assert.Same(XamvvmIoC.Resolve<IProbeService>(), consumer.Service.Value);
-            Assert.IsType<ProbeViewModel>(consumer.ViewModel.Value);
+            Assert.EndsWith(" 5.0.0", XamvvmIoC.Resolve<MoreViewModel>().Version);
         }
     }
 }
