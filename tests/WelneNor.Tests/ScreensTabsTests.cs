@@ -51,6 +51,9 @@ namespace WelneNor.Tests
             await Screens.Until(() => page.ViewModel.SourceCollection.Source.Any(x => x.Id == "SP:201"));
             page.ViewModel.RemoveFavourite(page.ViewModel.SourceCollection.Source.First(x => x.Id == "SP:201"));
             await ProfileWhen(p => p.Favourites.All(f => f.Id != "SP:201"));
+
+            await XamvvmIoC.Resolve<IFavouritesService>().AddFavourite(WelvoTec.WelneNor.Data.Models.FavouriteType.Service, "KR", "Keswell line", null, null, null);
+            await ProfileWhen(p => p.Favourites.Any(f => f.Id == "KR"));
         }
 
         [Fact]

@@ -16,7 +16,7 @@ namespace WelvoTec.WelneNor.Data.Models
         Station,
         StationStopId,
         Service,
-        Services,
+        Services = Service,
         Route,
         Train,
         Tram,
