@@ -7,15 +7,13 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Serialization;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Hosting;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Serialization;
+using WelvoTec.CALDAREL.API.Client;
 using WelvoTec.CALDAREL.API.Client.Models;
 
 namespace CaldarelApi
@@ -170,14 +168,7 @@ namespace CaldarelApi
         // The 005 enums give a value several names, of which Newtonsoft would write any; this writes the EnumMember one.
         class EnumMemberResolver : DefaultContractResolver
         {
-            protected override JsonConverter ResolveContractConverter(Type type) => type.IsEnum ? new EnumMemberConverter() : base.ResolveContractConverter(type);
-        }
-
-        class EnumMemberConverter : StringEnumConverter
-        {
-            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) =>
-                writer.WriteValue(value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static)
-                    .Where(f => f.GetValue(null).Equals(value)).Select(f => f.GetCustomAttribute<EnumMemberAttribute>()?.Value).FirstOrDefault(n => n != null) ?? value.ToString());
+            protected override JsonConverter ResolveContractConverter(Type type) => type.IsEnum ? new API.ApiEnumConverter() : base.ResolveContractConverter(type);
         }
 
         static Task Write(HttpContext context, int status, object body)

@@ -14,7 +14,7 @@ namespace WelneNor.Tests
 {
     public class ApiServerTests
     {
-        static readonly string Url = Program.Start("--urls", "http://127.0.0.1:0").Urls.First() + "/";
+        internal static readonly string Url = Program.Start("--urls", "http://127.0.0.1:0").Urls.First() + "/";
 
         readonly API _api = new API(new Uri(Url), new TokenCredentials("none"));
 

@@ -27,7 +27,7 @@ namespace WelneNor.Tests
         internal static void UseTemporaryDataFolder()
             => Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("welnenor").FullName);
 
-        private static Repository RepositoryWithEndpoint(string url)
+        internal static Repository RepositoryWithEndpoint(string url)
         {
             var repository = new Repository();
             using (var transaction = repository.Transaction())

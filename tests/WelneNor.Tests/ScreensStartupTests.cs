@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Threading.Tasks;
 using WelvoTec.WelneNor.Common.AppObjects;
 using WelvoTec.WelneNor.Common.Interfaces;
@@ -23,8 +22,6 @@ namespace WelneNor.Tests
     // server stand-in.
     static class Screens
     {
-        static readonly Lazy<string> ServerUrl = new Lazy<string>(() => CaldarelApi.Program.Start("--urls", "http://127.0.0.1:0").Urls.First() + "/");
-
         class Device : IPlatformInformation
         {
             public string AppVersion => "5.0.0";
@@ -76,7 +73,7 @@ namespace WelneNor.Tests
             {
                 repository.DeleteAll<Endpoint>();
                 repository.DeleteAll<Configuration>();
-                repository.Insert(new Endpoint { CaldarelUrl = ServerUrl.Value });
+                repository.Insert(new Endpoint { CaldarelUrl = ApiServerTests.Url });
                 transaction.Commit();
             }
             var app = new WelvotecFormsApp();

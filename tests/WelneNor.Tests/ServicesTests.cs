@@ -28,19 +28,9 @@ namespace WelneNor.Tests
     [Collection(nameof(DataTests))]
     public class ServicesTests
     {
-        static readonly Lazy<string> ServerUrl = new Lazy<string>(() => CaldarelApi.Program.Start("--urls", "http://127.0.0.1:0").Urls.First() + "/");
-
         // The app's client as CaldarelApiFactory builds it, pointed at the API server stand-in by the stored endpoint.
         static CaldarelApiFactory ApiFactory(Repository repository)
-        {
-            using (var transaction = repository.Transaction())
-            {
-                repository.DeleteAll<Endpoint>();
-                repository.Insert(new Endpoint { CaldarelUrl = ServerUrl.Value });
-                transaction.Commit();
-            }
-            return new CaldarelApiFactory(new AccountSettings(repository, null), new EndpointFactory(repository));
-        }
+            => new CaldarelApiFactory(new AccountSettings(repository, null), new EndpointFactory(DataTests.RepositoryWithEndpoint(ApiServerTests.Url)));
 
         [Fact]
         public async Task SearchWithATypeFilterAnswersOnlyThatType()
@@ -74,7 +64,7 @@ namespace WelneNor.Tests
         {
             var repository = new Repository();
             var user = Guid.NewGuid().ToString("N");
-            await new API(new Uri(ServerUrl.Value), new TokenCredentials("none")).Account.RegisterAsync(new RegisterBindingModel(user, "secret", "secret"));
+            await new API(new Uri(ApiServerTests.Url), new TokenCredentials("none")).Account.RegisterAsync(new RegisterBindingModel(user, "secret", "secret"));
             using (var transaction = repository.Transaction())
             {
                 repository.DeleteAll<Configuration>();

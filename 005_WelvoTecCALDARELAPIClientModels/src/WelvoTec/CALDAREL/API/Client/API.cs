@@ -115,7 +115,7 @@ namespace WelvoTec.CALDAREL.API.Client
             }
         }
 
-        private class ApiEnumConverter : StringEnumConverter
+        public class ApiEnumConverter : StringEnumConverter
         {
             public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
             {
