@@ -45,7 +45,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
                       }
             };
 
-            root.SetAppThemeColor(VisualElement.BackgroundColorProperty, (Color)Application.Current.Resources["light-background-alt"], (Color)Application.Current.Resources["dark-background-card"]);
+            root.SetAppThemeColor(VisualElement.BackgroundColorProperty, (Color)GetResource("light-background-alt"), (Color)GetResource("dark-background-card"));
 
             var tapGestureRecognizer = new TapGestureRecognizer();
 
@@ -75,20 +75,20 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
 
             var clearButton = new ExtendedButton()
             {
-                Style = (Style)Application.Current.Resources["ListHeaderClearButton"]
+                Style = (Style)GetResource("ListHeaderClearButton")
             };
             // The title takes column 0 by default, so only the button needs an explicit column.
             Grid.SetColumn(clearButton, 1);
             AutomationProperties.SetIsInAccessibleTree(clearButton, true);
             clearButton.Clicked += Handle_ClearClicked;
 
-            clearButton.SetAppThemeColor(ExtendedButton.TextColorProperty, (Color)Application.Current.Resources["light-text"], (Color)Application.Current.Resources["dark-text"]);
+            clearButton.SetAppThemeColor(ExtendedButton.TextColorProperty, (Color)GetResource("light-text"), (Color)GetResource("dark-text"));
 
             // Path "." binds the whole header item, letting the converter decide visibility from
             // it with RecentSearch as the parameter, so Clear shows only where that converter
             // allows it.
-            clearButton.SetBinding(Grid.IsVisibleProperty, new Binding { Converter = Application.Current.Resources["SearchItemHeaderClearConverter"] as IValueConverter, ConverterParameter = SearchItemType.RecentSearch, Path = "." });
-            clearButton.SetBinding(AutomationProperties.NameProperty, new Binding { Converter = Application.Current.Resources["SearchItemHeaderClearAccessibilityConverter"] as IValueConverter, ConverterParameter = "Clear", Path = "." });
+            clearButton.SetBinding(Grid.IsVisibleProperty, new Binding { Converter = GetResource("SearchItemHeaderClearConverter") as IValueConverter, ConverterParameter = SearchItemType.RecentSearch, Path = "." });
+            clearButton.SetBinding(AutomationProperties.NameProperty, new Binding { Converter = GetResource("SearchItemHeaderClearAccessibilityConverter") as IValueConverter, ConverterParameter = "Clear", Path = "." });
 
             root.Children.Add(clearButton);
 

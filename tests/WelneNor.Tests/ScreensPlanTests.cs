@@ -1,0 +1,132 @@
+using System.Linq;
+using System.Reactive.Linq;
+using System.Reactive.Threading.Tasks;
+using System.Threading.Tasks;
+using Plugin.Geolocator;
+using Plugin.Geolocator.Abstractions;
+using WelvoTec.WelneNor.CrossPlatform;
+using WelvoTec.WelneNor.CrossPlatform.Controls;
+using WelvoTec.WelneNor.CrossPlatform.Interfaces;
+using WelvoTec.WelneNor.CrossPlatform.Pages;
+using WelvoTec.WelneNor.CrossPlatform.Pages.Plan;
+using WelvoTec.WelneNor.CrossPlatform.Pages.Timetable;
+using WelvoTec.WelneNor.CrossPlatform.Platform;
+using WelvoTec.WelneNor.CrossPlatform.ViewModels;
+using WelvoTec.WelneNor.CrossPlatform.ViewModels.Plan;
+using WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable;
+using Xamarin.Forms;
+using Xamvvm;
+using Xunit;
+
+namespace WelneNor.Tests
+{
+    // The Plan, Search, Timetables and Trip screens as the app creates them, behind its end-of-life
+    // screen, against the API server stand-in.
+    [Collection(nameof(DataTests))]
+    public class ScreensPlanTests
+    {
+        static WelvotecFormsApp Start()
+        {
+            var app = Screens.Start();
+            XamvvmIoC.Resolve<IAccountSettings>().Create("rider", "secret");
+            XamvvmIoC.RegisterSingleton<IGeolocator, Geolocator>();
+            XamvvmIoC.RegisterSingleton<IStopAlarm, CrossStopAlarm>();
+            XamvvmIoC.RegisterSingleton<ITripAnnouncer, CrossTripAnnouncer>();
+            new XamvvmFormsRxUIFactory(app).RegisterNavigationPages();
+            return app;
+        }
+
+        // The page a push left on top of the app's current navigation, shown.
+        static T Shown<T>() where T : Page
+        {
+            var page = WelvotecFormsApp.CurrentNavigation.NavigationStack.Last();
+            page.SendAppearing();
+            return (T)page;
+        }
+
+        [Fact]
+        public async Task AJourneyBetweenTwoStopsShowsItsOptionsAndOneOpensAsAnItineraryWithLegsAndFare()
+        {
+            var app = Start();
+            await app.MainPage.Navigation.PushAsync((Page)app.GetPageAsNewInstance<PlanJourneyViewModel>());
+            var plan = Shown<PlanJourneyPage>();
+
+            plan.ViewModel.FromLocation = new SearchItemViewModel { Id = "SP:103", Title = "Keswell Central station, stop A" };
+            plan.ViewModel.ToLocation = new SearchItemViewModel { Id = "SP:301", Title = "Marlow Heights station" };
+
+            await Screens.Until(() => plan.ViewModel.Itineraries?.Count > 0 && !plan.ViewModel.IsLoading);
+            Assert.Equal(plan.ViewModel.Itineraries.Count, plan.FindByName<RepeaterControl>("resultsRepeater").Children.Count);
+            var option = plan.ViewModel.Itineraries.First();
+
+            await option.OptionTappedCommand.Execute();
+            var itinerary = Shown<PlanItineraryPage>();
+            Assert.Equal(option.Legs.Count + 1, itinerary.FindByName<RepeaterControl>("bottomSheetRepeater").Children.Count);
+            Assert.True(itinerary.ViewModel.Items.Last().IsDestination);
+            Assert.Equal(option.TotalFare.Value.ToString("$0.00"), itinerary.FindByName<Label>("fareLabel").Text);
+        }
+
+        // A search opened by the plan screen, as its From button opens it.
+        static async Task<SearchPage> Search(WelvotecFormsApp app, string phrase)
+        {
+            await app.MainPage.Navigation.PushAsync((Page)app.GetPageAsNewInstance<PlanJourneyViewModel>());
+            var plan = Shown<PlanJourneyPage>();
+            await plan.ViewModel.FromAddressCommand.Execute();
+            var search = (SearchPage)((NavigationPage)app.MainPage.Navigation.ModalStack.Last()).CurrentPage;
+            search.SendAppearing();
+            await Screens.Until(() => search.ViewModel.IsVisible);
+            var searched = search.ViewModel.SearchCommand.FirstAsync().ToTask();
+            search.ViewModel.SearchQuery = phrase;
+            await searched;
+            await Screens.Until(() => !search.ViewModel.IsSearching);
+            return search;
+        }
+
+        [Fact]
+        public async Task ASearchByPhraseListsMatchingStopsAndTheSelectionReachesTheCaller()
+        {
+            var app = Start();
+            var search = await Search(app, "Keswell");
+
+            var results = search.ViewModel.SearchCollection.Source;
+            Assert.Contains(results, x => x.Id == "SP:103");
+            Assert.All(results, x => Assert.Contains("Keswell", x.Title + x.Description));
+
+            await search.ViewModel.ItemTappedCommand.Execute(results.First(x => x.Id == "SP:103"));
+            var plan = (PlanJourneyPage)app.MainPage.Navigation.NavigationStack.Last();
+            Assert.Equal("SP:103", plan.ViewModel.FromLocation.Id);
+            Assert.Empty(app.MainPage.Navigation.ModalStack);
+        }
+
+        [Fact]
+        public async Task ASearchWithNoMatchShowsNoResults()
+        {
+            var search = await Search(Start(), "Zzyzx");
+
+            Assert.Empty(search.ViewModel.SearchCollection.Source);
+            Assert.Equal("No results found", search.FindByName<Label>("statusLabel").Text);
+        }
+
+        [Fact]
+        public async Task AStopTimetableShowsDeparturesAndOneOpensTheTripWithItsStops()
+        {
+            var app = Start();
+            await app.MainPage.Navigation.PushAsync((Page)app.GetPageAsNewInstance<TimetableViewModel>());
+            var timetable = Shown<TimetablePage>();
+
+            timetable.ViewModel.SelectedTimeOptionDisplayText = "Tomorrow 12:00 PM";
+            await timetable.ViewModel.InitialiseTimetable(new SearchItemViewModel { Id = "SP:112", Title = "Fenwick Road stop 12", SearchResultType = WelvoTec.CALDAREL.API.Client.Models.SearchResultType.Stop });
+
+            await Screens.Until(() => timetable.ViewModel.DisplayCards?.Count > 0);
+            var card = timetable.ViewModel.DisplayCards.First(x => x.RouteCode == "40");
+            Assert.NotNull(card.FirstDeparture.DepartureDescription);
+            Assert.True(timetable.FindByName<ListView>("stopTimetableResults").IsVisible);
+
+            await card.ShowTripCommand.Execute(card.FirstDeparture.TripId);
+            var trip = (TripPage)((NavigationPage)app.MainPage.Navigation.ModalStack.Last()).CurrentPage;
+            trip.SendAppearing();
+            await Screens.Until(() => trip.ViewModel.Items.Count > 0);
+            Assert.Equal(6, trip.ViewModel.Items.Count);
+            Assert.Contains(trip.ViewModel.Items, x => x.StopId == "SP:112");
+        }
+    }
+}
