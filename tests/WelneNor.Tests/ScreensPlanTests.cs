@@ -44,18 +44,28 @@ namespace WelneNor.Tests
             return (T)page;
         }
 
+        // The plan screen shown, once it has loaded its recent journeys.
+        static async Task<PlanJourneyPage> Plan(WelvotecFormsApp app)
+        {
+            var plan = (PlanJourneyPage)app.GetPageAsNewInstance<PlanJourneyViewModel>();
+            var recent = plan.ViewModel.RecentlyViewed;
+            await app.MainPage.Navigation.PushAsync(plan);
+            plan.SendAppearing();
+            await Screens.Until(() => plan.ViewModel.RecentlyViewed != recent);
+            return plan;
+        }
+
         [Fact]
         public async Task AJourneyBetweenTwoStopsShowsItsOptionsAndOneOpensAsAnItineraryWithLegsAndFare()
         {
             var app = Start();
-            await app.MainPage.Navigation.PushAsync((Page)app.GetPageAsNewInstance<PlanJourneyViewModel>());
-            var plan = Shown<PlanJourneyPage>();
+            var plan = await Plan(app);
 
             plan.ViewModel.FromLocation = new SearchItemViewModel { Id = "SP:103", Title = "Keswell Central station, stop A" };
             plan.ViewModel.ToLocation = new SearchItemViewModel { Id = "SP:301", Title = "Marlow Heights station" };
 
-            await Screens.Until(() => plan.ViewModel.Itineraries?.Count > 0 && !plan.ViewModel.IsLoading);
-            Assert.Equal(plan.ViewModel.Itineraries.Count, plan.FindByName<RepeaterControl>("resultsRepeater").Children.Count);
+            var results = plan.FindByName<RepeaterControl>("resultsRepeater");
+            await Screens.Until(() => plan.ViewModel.Itineraries?.Count > 0 && !plan.ViewModel.IsLoading && results.Children.Count == plan.ViewModel.Itineraries.Count);
             var option = plan.ViewModel.Itineraries.First();
 
             await option.OptionTappedCommand.Execute();
@@ -68,9 +78,7 @@ namespace WelneNor.Tests
         // A search opened by the plan screen, as its From button opens it.
         static async Task<SearchPage> Search(WelvotecFormsApp app, string phrase)
         {
-            await app.MainPage.Navigation.PushAsync((Page)app.GetPageAsNewInstance<PlanJourneyViewModel>());
-            var plan = Shown<PlanJourneyPage>();
-            await plan.ViewModel.FromAddressCommand.Execute();
+            await (await Plan(app)).ViewModel.FromAddressCommand.Execute();
             var search = (SearchPage)((NavigationPage)app.MainPage.Navigation.ModalStack.Last()).CurrentPage;
             search.SendAppearing();
             await Screens.Until(() => search.ViewModel.IsVisible);
@@ -112,6 +120,7 @@ namespace WelneNor.Tests
             var app = Start();
             await app.MainPage.Navigation.PushAsync((Page)app.GetPageAsNewInstance<TimetableViewModel>());
             var timetable = Shown<TimetablePage>();
+            await Screens.Until(() => timetable.ViewModel.StatusMessage != null);
 
             timetable.ViewModel.SelectedTimeOptionDisplayText = "Tomorrow 12:00 PM";
             await timetable.ViewModel.InitialiseTimetable(new SearchItemViewModel { Id = "SP:112", Title = "Fenwick Road stop 12", SearchResultType = WelvoTec.CALDAREL.API.Client.Models.SearchResultType.Stop });
