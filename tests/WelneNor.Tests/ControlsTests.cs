@@ -14,11 +14,14 @@ using WelvoTec.WelneNor.CrossPlatform.Imports.ObservableView;
 using WelvoTec.WelneNor.CrossPlatform.Imports.ObservableView.Searching;
 using WelvoTec.WelneNor.CrossPlatform.Imports.UnifiedMaps;
 using WelvoTec.WelneNor.CrossPlatform.Utility;
+using WelvoTec.WelneNor.CrossPlatform.ViewModels;
 using Xamarin.Forms;
 using Xunit;
+using FavouriteType = WelvoTec.WelneNor.Data.Models.FavouriteType;
 
 namespace WelneNor.Tests
 {
+    [Collection(nameof(DataTests))]
     public class ControlsTests
     {
         public ControlsTests()
@@ -174,6 +177,52 @@ namespace WelneNor.Tests
             await popup.Dismiss();
             await popup.Dismiss();
             Assert.DoesNotContain(popup, PopupNavigation.Instance.PopupStack);
+        }
+
+        [Fact]
+        public void Search_and_favourite_group_headers_name_their_first_items_kind_and_only_recent_searches_clear()
+        {
+            Screens.Start();
+            foreach (var (kind, label) in new[] { (SearchItemType.RecentSearch, Strings.Search_RecentSearches_Title), (SearchItemType.FavouriteDestination, Strings.Favourite_Destinations),
+                                                  (SearchItemType.FavouriteStop, Strings.Favourite_Stops), (SearchItemType.FavouriteService, Strings.Favourite_Services), (SearchItemType.LastJourney, "") })
+            {
+                var group = new[] { new SearchItemViewModel { ItemType = kind } };
+                Assert.Equal(label.ToUpperInvariant(), new SearchItemHeaderLabelConverter().Convert(group, null, "true", null));
+                Assert.Equal($"{label}, {Strings.SearchItem_Accessibility_ListHeader_Description}", new SearchItemHeaderAccessibilityConverter().Convert(group, null, null, null));
+                Assert.Equal(kind == SearchItemType.RecentSearch, new SearchItemHeaderClearConverter().Convert(group, null, SearchItemType.RecentSearch, null));
+                Assert.Equal($"Clear {label}", new SearchItemHeaderClearAccessibilityConverter().Convert(group, null, "Clear", null));
+            }
+            foreach (var (kind, label) in new[] { (FavouriteType.Music, Strings.Favourite_Destinations), (FavouriteType.TrainStop, Strings.Favourite_Stops), (FavouriteType.Service, Strings.Favourite_Services) })
+            {
+                var group = new[] { new FavouriteItemViewModel(kind) };
+                Assert.Equal(label, new SearchItemHeaderLabelConverter().Convert(group, null, null, null));
+                Assert.Equal($"{label}, {Strings.Favourite_Accessibility_GroupHeader_Description}", new FavouriteHeaderAccessibilityConverter().Convert(group, null, null, null));
+            }
+            Assert.Equal(string.Empty, new SearchItemHeaderLabelConverter().Convert(Array.Empty<object>(), null, "true", null));
+            Assert.Equal(Strings.TravelOption_WalkOption.ToUpperInvariant(),
+                         new PlanTravelOptionsHeaderLabelConverter().Convert(new[] { new PlanTravelOptionItemViewModel { TravelOptionType = TravelOptionType.WalkingDistance } }, null, "true", null));
+        }
+
+        [Fact]
+        public void Search_item_icons_follow_favourite_and_vehicle_type_and_a_vehicle_pin_shows_its_stop_type()
+        {
+            Screens.Start();
+            var stop = new SearchItemViewModel { FavouriteType = FavouriteType.Stop, VehicleType = VehicleType.TRAM, IsDarkMode = true };
+
+            Assert.Equal("stop_tram_dark", ((FileImageSource)new SearchItemIconConverter().Convert(stop, null, null, null)).File);
+            Assert.Equal("stop_train_light", ((FileImageSource)VehicleTypeImageConverter.Convert(VehicleType.TRAIN, false, VehicleTypeImageCategory.Pin)).File);
+            Assert.Equal("mode_train_default_light", ((FileImageSource)new VehicleTypeImageConverter().Convert(VehicleType.TRAIN, null, "Service", null)).File);
+            Assert.Null(VehicleTypeImageConverter.Convert(null, false));
+        }
+
+        [Fact]
+        public void Timetable_and_fare_texts_name_a_known_platform_only_debarking_and_the_price()
+        {
+            Assert.Equal($"{Strings.TimetablePage_Platform_Title} 2", new StopPlatformFormattingConverter().Convert("2", null, null, null));
+            Assert.Equal(string.Empty, new StopPlatformFormattingConverter().Convert(string.Empty, null, null, null));
+            Assert.Equal(Strings.TimetablePage_CanOnlyDebark_Title, new StopCanBoardDebarkConverter().Convert(DepartureBoardingKind.CanDebarkOnly, null, null, null));
+            Assert.Equal(string.Empty, new StopCanBoardDebarkConverter().Convert(DepartureBoardingKind.NormalStop, null, null, null));
+            Assert.Equal($"Adult, {3.5:C2}", new FareDetailAccessibleDescriptionConverter().Convert(new FareDetail("Adult", 3.5), null, null, null));
         }
 
         private static IEnumerable<Element> Descendants(Element element)
