@@ -6,6 +6,7 @@ using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
 using WelvoTec.WelneNor.CrossPlatform;
 using WelvoTec.WelneNor.CrossPlatform.Controls;
+using WelvoTec.WelneNor.CrossPlatform.Imports.UnifiedMaps;
 using WelvoTec.WelneNor.CrossPlatform.Interfaces;
 using WelvoTec.WelneNor.CrossPlatform.Pages;
 using WelvoTec.WelneNor.CrossPlatform.Pages.Plan;
@@ -73,6 +74,12 @@ namespace WelneNor.Tests
             Assert.Equal(option.Legs.Count + 1, itinerary.FindByName<RepeaterControl>("bottomSheetRepeater").Children.Count);
             Assert.True(itinerary.ViewModel.Items.Last().IsDestination);
             Assert.Equal(option.TotalFare.Value.ToString("$0.00"), itinerary.FindByName<Label>("fareLabel").Text);
+
+            // A tapped leg moves the map from the whole journey onto that leg.
+            var leg = (View)itinerary.FindByName<RepeaterControl>("bottomSheetRepeater").Children.First(x => ((PlanItinerarySheetItemViewModel)x.BindingContext).Positions.Any());
+            ((TapGestureRecognizer)leg.GestureRecognizers.Single()).SendTapped(leg);
+            var lats = ((PlanItinerarySheetItemViewModel)leg.BindingContext).Positions.Select(x => x.Lat.Value).ToList();
+            await Screens.Until(() => System.Math.Abs((itinerary.FindByName<UnifiedMap>("mapView").VisibleRegion?.Center.Latitude ?? 0) - (lats.Min() + lats.Max()) / 2) < 0.001);
         }
 
         // A search opened by the plan screen, as its From button opens it.

@@ -19,7 +19,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages {
             return location;
         }
 
-        private async void DetailSheet_Repeated(object sender, ItemEventArgs e) {
+        private async void DetailSheet_Repeated(object sender, EventArgs e) {
             // On Android, taps are dropped while the detail sheet reports it cannot take them.
             if (Device.RuntimePlatform == Device.Android && !detailSheet.CanTapItem) return;
             if ((sender as VisualElement)?.BindingContext is PlanItinerarySheetItemViewModel viewModel) {
