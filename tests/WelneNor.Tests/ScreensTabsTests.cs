@@ -6,6 +6,9 @@ using Acr.UserDialogs;
 using WelvoTec.CALDAREL.API.Client.Models;
 using WelvoTec.WelneNor.CrossPlatform;
 using WelvoTec.WelneNor.CrossPlatform.Interfaces;
+using WelvoTec.WelneNor.Common.Domain.Location;
+using WelvoTec.WelneNor.CrossPlatform.Notifications;
+using WelvoTec.WelneNor.CrossPlatform.Platform;
 using WelvoTec.WelneNor.CrossPlatform.Pages;
 using WelvoTec.WelneNor.CrossPlatform.Pages.More;
 using WelvoTec.WelneNor.CrossPlatform.Pages.PushedContent;
@@ -54,6 +57,24 @@ namespace WelneNor.Tests
 
             await XamvvmIoC.Resolve<IFavouritesService>().AddFavourite(WelvoTec.WelneNor.Data.Models.FavouriteType.Service, "KR", "Keswell line", null, null, null);
             await ProfileWhen(p => p.Favourites.Any(f => f.Id == "KR"));
+        }
+
+        [Fact]
+        public async Task ARunningStopAlarmTappedInActiveAlertsIsCancelled()
+        {
+            var app = Screens.Start(registered: true);
+            XamvvmIoC.RegisterSingleton<Plugin.Geolocator.Abstractions.IGeolocator, Plugin.Geolocator.Geolocator>();
+            XamvvmIoC.RegisterSingleton<IStopAlarm, CrossStopAlarm>();
+            var alerts = XamvvmIoC.Resolve<IAlertService>();
+            alerts.AddAlert(new StopAlarmNotification("SP:101", new LatLngCommon(0, 0), "Keswell Road", VehicleType.Bus));
+            var page = (ActiveAlertsPage)app.GetPageAsNewInstance<ActiveAlertsViewModel>();
+            page.SendAppearing();
+            var list = page.FindByName<ListView>("activeAlertsList");
+            await Screens.Until(() => list.ItemsSource != null);
+
+            UserDialogs.Answers.Enqueue(WelvoTec.WelneNor.CrossPlatform.i18n.Resx.Strings.PushAlerts_CancelAlert);
+            list.NotifyRowTapped(0, 0);
+            Assert.Empty(alerts.GetActiveAlerts());
         }
 
         [Fact]

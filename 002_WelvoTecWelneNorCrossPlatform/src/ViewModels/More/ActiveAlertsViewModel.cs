@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reactive;
+using System.Threading.Tasks;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using WelvoTec.WelneNor.Common.Interfaces;
@@ -42,7 +43,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.More
 
             Title = Strings.PageTitle_ActiveAlerts;
             CloseCommand = ReactiveCommand.Create(() => { this.PopModalPageAsync(true); });
-            OpenAnnouncerDialogCommand = ReactiveCommand.Create<ActiveAlertItem>(OpenAnnouncerDialog);
+            OpenAnnouncerDialogCommand = ReactiveCommand.CreateFromTask<ActiveAlertItem>(x => { OpenAnnouncerDialog(x); return Task.CompletedTask; });
             CloseCommand.DisposeWith(EventSubscriptions);
             OpenAnnouncerDialogCommand.DisposeWith(EventSubscriptions);
             RefreshItems();
