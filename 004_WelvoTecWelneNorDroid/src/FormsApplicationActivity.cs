@@ -97,7 +97,6 @@ namespace WelvoTec.WelneNor.Droid
             // Attached before base.OnCreate so exceptions thrown during the rest of startup reach
             // the handler.
             AndroidEnvironment.UnhandledExceptionRaiser += AndroidEnvironment_UnhandledExceptionRaiser;
-            TaskScheduler.UnobservedTaskException += TaskScheduler_UnobservedTaskException;
 			
             base.OnCreate(savedInstanceState);
 
