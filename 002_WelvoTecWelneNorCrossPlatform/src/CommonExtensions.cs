@@ -18,13 +18,6 @@ namespace WelvoTec.WelneNor.CrossPlatform
         }
 
         /// <summary>
-        /// Also covers strings, as sequences of characters.
-        /// </summary>
-        public static bool IsNullOrEmpty<T>(this IEnumerable<T> source) => System.Linq.CollectionExtensions.IsNullOrEmpty(source);
-
-        public static bool IsNullOrEmpty<T>(this T? item) where T : struct => !item.HasValue;
-
-        /// <summary>
         /// Equal within a thousandth, so layout rounding noise does not count as a difference.
         /// </summary>
         public static bool AboutEqual(this double value, double other) => Math.Abs(value - other) < 0.001;

@@ -1,6 +1,7 @@
 namespace WelvoTec.WelneNor.CrossPlatform.Mapping
 {
     using System.ComponentModel;
+    using System.Linq;
     using System.Runtime.CompilerServices;
     using WelvoTec.WelneNor.CrossPlatform.Converters;
     using WelvoTec.WelneNor.CrossPlatform.Extensions;
