@@ -94,6 +94,8 @@ namespace Android.App
 
         public Activity Parent { get; }
 
+        internal bool IsStopped { get; private set; }
+
         public Views.View CurrentFocus { get; set; }
 
         FragmentManager _fragmentManager;
@@ -107,6 +109,10 @@ namespace Android.App
         public void Finish() => IsFinishing = true;
 
         protected virtual void OnCreate(Bundle savedInstanceState) => Application?.Dispatch(c => c.OnActivityCreated(this, savedInstanceState));
+
+        protected virtual void OnRestart()
+        {
+        }
 
         protected virtual void OnStart() => Application?.Dispatch(c => c.OnActivityStarted(this));
 
@@ -134,13 +140,26 @@ namespace Android.App
             OnCreate(savedInstanceState);
         }
 
-        public void PerformStart() => OnStart();
+        /// <summary>
+        /// A stopped activity is restarted first.
+        /// </summary>
+        public void PerformStart()
+        {
+            if (IsStopped)
+                OnRestart();
+            IsStopped = false;
+            OnStart();
+        }
 
         public void PerformResume() => OnResume();
 
         public void PerformPause() => OnPause();
 
-        public void PerformStop() => OnStop();
+        public void PerformStop()
+        {
+            IsStopped = true;
+            OnStop();
+        }
 
         public void PerformNewIntent(Intent intent) => OnNewIntent(intent);
 

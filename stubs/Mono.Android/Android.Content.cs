@@ -70,8 +70,9 @@ namespace Android.Content
         public Context CreateConfigurationContext(Configuration overrideConfiguration) => this;
 
         /// <summary>
-        /// Delivered to the running activity of the intent's class when there is one (SingleTop: paused, given the
-        /// intent and resumed), otherwise kept in ActivityManager.StartedActivities.
+        /// Delivered to the running activity of the intent's class when there is one (SingleTop: one in front is paused,
+        /// given the intent and resumed; a stopped one is given the intent and brought to the front: restarted, started
+        /// and resumed), otherwise kept in ActivityManager.StartedActivities.
         /// </summary>
         public virtual void StartActivity(Intent intent)
         {
@@ -82,8 +83,12 @@ namespace Android.Content
                 activityManager.StartedActivities.Add(intent);
                 return;
             }
-            running.PerformPause();
+            var stopped = running.IsStopped;
+            if (!stopped)
+                running.PerformPause();
             running.PerformNewIntent(intent);
+            if (stopped)
+                running.PerformStart();
             running.PerformResume();
         }
 
