@@ -43,6 +43,9 @@ namespace Android.Content
             return File.Exists(path) ? XElement.Load(path) : new XElement("manifest");
         });
 
+        [ThreadStatic]
+        static List<Intent> receiverStarts;
+
         protected Context()
         {
         }
@@ -76,6 +79,11 @@ namespace Android.Content
         /// </summary>
         public virtual void StartActivity(Intent intent)
         {
+            if (receiverStarts != null)
+            {
+                receiverStarts.Add(intent);
+                return;
+            }
             var activityManager = (ActivityManager)services[ActivityService];
             var running = activityManager.Activities.LastOrDefault(a => a.GetType() == intent.ComponentType);
             if (running == null)
@@ -98,7 +106,16 @@ namespace Android.Content
 
         public bool StopService(Intent name) => ((ActivityManager)services[ActivityService]).StopService(name);
 
-        public void SendBroadcast(Intent intent) => ((BroadcastReceiver)Activator.CreateInstance(intent.ComponentType)).OnReceive(this, intent);
+        /// <summary>
+        /// The receiver runs; the activities it starts come up only after it returns, as a start is asynchronous on Android.
+        /// </summary>
+        public void SendBroadcast(Intent intent)
+        {
+            var starts = receiverStarts = new List<Intent>();
+            ((BroadcastReceiver)Activator.CreateInstance(intent.ComponentType)).OnReceive(this, intent);
+            receiverStarts = null;
+            starts.ForEach(StartActivity);
+        }
     }
 
     public class ContextWrapper : Context
