@@ -135,6 +135,11 @@ namespace WelvoTec.WelneNor.Droid
                 {
                     ViewModelPendingIntentFactory.Handle(Intent);
                 }
+                // Opened from the paused trip announcer notification: asked here, now the app is in front.
+                if (Intent.HasExtra("TripAnnouncerPausedDescription"))
+                {
+                    MessagingCenter.Send(new TripAnnouncerStateChangedMessage(XamvvmIoC.Resolve<ITripAnnouncer>().GetTripId(), TripAnnouncerStateChangedMessage.TripAnnouncerStateChangedReason.LocationSignalLost, Intent.GetStringExtra("TripAnnouncerPausedDescription")), TripAnnouncerStateChangedMessage.MessageName);
+                }
                 // Cleared so the same intent is not handled again on the next resume.
                 Intent = null; //clear after processing
             }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Acr.UserDialogs;
 using Android.App;
 using Android.Content;
 using Android.Speech.Tts;
@@ -18,6 +19,7 @@ using WelvoTec.WelneNor.CrossPlatform.Interfaces;
 using WelvoTec.WelneNor.CrossPlatform.Notifications;
 using WelvoTec.WelneNor.CrossPlatform.Pages.PushedContent;
 using WelvoTec.WelneNor.CrossPlatform.i18n;
+using WelvoTec.WelneNor.CrossPlatform.i18n.Resx;
 using WelvoTec.WelneNor.Droid;
 using WelvoTec.WelneNor.Droid.Services.StopAlarm;
 using WelvoTec.WelneNor.Droid.Services.TripAnnouncer;
@@ -67,16 +69,22 @@ namespace WelneNor.Tests
             Assert.False(Running<StopAlarmService>(activity));
         }
 
+        // Keswell Road, Mill Lane and Harbour a minute apart from a minute ago, and the path through them.
+        static (Trip Trip, string Path) KeswellTrip()
+        {
+            var stops = new[] { "Keswell Road", "Mill Lane", "Harbour" }.Select((name, i) =>
+                new StopInfo(DateTime.UtcNow.AddMinutes(i - 1), i + 1, DepartureBoardingKind.None, new Stop($"SP:{i}", name, StopType.Bus, $"SP:{i}", "1", false, new LatLng(0, i * 0.01)))).ToList();
+            return (new Trip("T1", "KR", "Keswell", stops), stops.Select(s => new Position(0, s.Stop.Position.Lng.Value)).Encode());
+        }
+
         [Fact]
         public async Task TheTripAnnouncerSpeaksTheNextStopAsPositionsAlongTheTripArrive()
         {
             var activity = Start();
-            var stops = new[] { "Keswell Road", "Mill Lane", "Harbour" }.Select((name, i) =>
-                new StopInfo(DateTime.UtcNow.AddMinutes(i - 1), i + 1, DepartureBoardingKind.None, new Stop($"SP:{i}", name, StopType.Bus, $"SP:{i}", "1", false, new LatLng(0, i * 0.01)))).ToList();
-            var path = stops.Select(s => new Position(0, s.Stop.Position.Lng.Value)).Encode();
+            var (trip, path) = KeswellTrip();
 
             var announcer = XamvvmIoC.Resolve<ITripAnnouncer>();
-            announcer.Start(new Trip("T1", "KR", "Keswell", stops), path, "Keswell", "KR");
+            announcer.Start(trip, path, "Keswell", "KR");
 
             Assert.True(Running<TripAnnouncerService>(activity));
             // Fixes are taken at most every 5 s; these move towards Mill Lane, still over 1/4 of the leg from it.
@@ -88,6 +96,25 @@ namespace WelneNor.Tests
             Assert.Contains(TextToSpeech.Spoken, s => s.Trim() == "Next stop Mill Lane");
             announcer.Stop();
             Assert.False(Running<TripAnnouncerService>(activity));
+        }
+
+        [Fact]
+        public void TappingThePausedTripAnnouncersNotificationAsksInTheAppToReenableOrCancelIt()
+        {
+            var activity = Start();
+            var announcer = XamvvmIoC.Resolve<ITripAnnouncer>();
+            var (trip, path) = KeswellTrip();
+            announcer.Start(trip, path, "Keswell", "KR");
+            activity.PerformPause();
+            activity.PerformStop();
+            announcer.PauseOnError(Strings.TripAnnouncer_Paused_NoSignal);
+            var paused = ((NotificationManager)activity.GetSystemService(Context.NotificationService)).Shown.Values.Single(n => n.Title == Strings.TripAnnouncer_Paused_Title);
+            // Cancel, in the app's prompt, ends the announcer.
+            UserDialogs.Answers.Enqueue(Strings.Prompt_Cancel_Title);
+
+            paused.ContentIntent.Send();
+
+            Assert.Null(announcer.GetTripId());
         }
 
         [Fact]
