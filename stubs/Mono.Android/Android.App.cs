@@ -220,7 +220,7 @@ namespace Android.App
     }
 
     /// <summary>
-    /// The activities and services the app runs, and the activities it asked for that were not running.
+    /// The activities and services the app runs, and the other apps' activities it asked for.
     /// </summary>
     public class ActivityManager : Java.Lang.Object
     {

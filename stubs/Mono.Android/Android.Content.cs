@@ -75,7 +75,8 @@ namespace Android.Content
         /// <summary>
         /// Delivered to the running activity of the intent's class when there is one (SingleTop: one in front is paused,
         /// given the intent and resumed; a stopped one is given the intent and brought to the front: restarted, started
-        /// and resumed), otherwise kept in ActivityManager.StartedActivities.
+        /// and resumed); an activity of the app that is not running is created with the intent (a cold start); another
+        /// app's is kept in ActivityManager.StartedActivities.
         /// </summary>
         public virtual void StartActivity(Intent intent)
         {
@@ -86,6 +87,15 @@ namespace Android.Content
             }
             var activityManager = (ActivityManager)services[ActivityService];
             var running = activityManager.Activities.LastOrDefault(a => a.GetType() == intent.ComponentType);
+            if (running == null && typeof(Activity).IsAssignableFrom(intent.ComponentType))
+            {
+                running = (Activity)Activator.CreateInstance(intent.ComponentType);
+                running.Intent = intent;
+                running.PerformCreate(null);
+                running.PerformStart();
+                running.PerformResume();
+                return;
+            }
             if (running == null)
             {
                 activityManager.StartedActivities.Add(intent);
