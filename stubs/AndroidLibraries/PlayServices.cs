@@ -1,9 +1,13 @@
-// Stand-in for Google Play services Analytics and Firebase (Analytics, Instance ID): what the app sends is
-// kept (Tracker.Sent, FirebaseAnalytics.Events); the instance ID is a token made for this install.
+// Stand-in for Google Play services Analytics and Firebase (Analytics, Instance ID, Cloud Messaging): what the
+// app sends is kept (Tracker.Sent, FirebaseAnalytics.Events); the instance ID is a token made for this install; a
+// push message the host or a test delivers (FirebaseMessagingService.Deliver) reaches the app's messaging service.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Android.App;
 using Android.Content;
 using Android.OS;
 
@@ -99,5 +103,37 @@ namespace Firebase.Iid
         /// The push token of this install; null while there is none.
         /// </summary>
         public string Token { get; set; } = Guid.NewGuid().ToString("N");
+    }
+}
+
+namespace Firebase.Messaging
+{
+    /// <summary>
+    /// A message from the push server, with the data it carries.
+    /// </summary>
+    public class RemoteMessage : Java.Lang.Object
+    {
+        public RemoteMessage(IDictionary<string, string> data) => Data = data;
+
+        public IDictionary<string, string> Data { get; }
+    }
+
+    public abstract class FirebaseMessagingService : Service
+    {
+        /// <summary>
+        /// A message arriving at the device: the service the app declares for messaging events is created and handed it.
+        /// </summary>
+        public static void Deliver(RemoteMessage message)
+        {
+            var service = Application.Context.GetType().Assembly.GetTypes()
+                .Single(t => t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains("com.google.firebase.MESSAGING_EVENT")));
+            ((FirebaseMessagingService)Activator.CreateInstance(service)).OnMessageReceived(message);
+        }
+
+        public override IBinder OnBind(Intent intent) => null;
+
+        public virtual void OnMessageReceived(RemoteMessage message)
+        {
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -8,6 +9,7 @@ using Android.App;
 using Android.Content;
 using Android.Speech.Tts;
 using AndroidHost;
+using Firebase.Messaging;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
 using WelvoTec.CALDAREL.API.Client.Models;
@@ -18,6 +20,7 @@ using WelvoTec.WelneNor.CrossPlatform.Extensions;
 using WelvoTec.WelneNor.CrossPlatform.Interfaces;
 using WelvoTec.WelneNor.CrossPlatform.Notifications;
 using WelvoTec.WelneNor.CrossPlatform.Pages.PushedContent;
+using WelvoTec.WelneNor.CrossPlatform.ViewModels;
 using WelvoTec.WelneNor.CrossPlatform.i18n;
 using WelvoTec.WelneNor.CrossPlatform.i18n.Resx;
 using WelvoTec.WelneNor.Droid;
@@ -115,6 +118,44 @@ namespace WelneNor.Tests
             paused.ContentIntent.Send();
 
             Assert.Null(announcer.GetTripId());
+        }
+
+        static void PushNotice(int noticeId) => FirebaseMessagingService.Deliver(new RemoteMessage(new Dictionary<string, string>
+            { ["type_id"] = "ServiceNotice", ["notice_id"] = noticeId.ToString(), ["alert"] = "Fewer Keswell line trains at weekends" }));
+
+        [Fact]
+        public async Task APushedNoticeInFrontIsADialogWhoseViewDetailsOpensTheNotice()
+        {
+            Start();
+            NavigationPageRegistrations.RegisterNavigationPages((XamvvmFormsRxUIFactory)XamvvmCore.CurrentFactory);
+            UserDialogs.Answers.Enqueue(Strings.PushAlert_ServiceNotice_ViewDetailsButton);
+
+            PushNotice(2);
+
+            await Screens.Until(() => Host.Shown(Xamarin.Forms.Application.Current.MainPage) is NoticePage notice && notice.ViewModel?.NoticeId == 2);
+        }
+
+        [Fact]
+        public async Task APushedNoticeBehindIsANotificationWhoseTapOpensTheNoticeOnAColdStart()
+        {
+            var activity = Host.Start(ApiServerTests.Url, TextWriter.Null);
+            Environment.SetEnvironmentVariable("CALDAREL_CLIENT_SECRET", "c2NyZWVucw==");
+            await XamvvmIoC.Resolve<IAccountService>().RegisterAsync(Guid.NewGuid().ToString());
+            activity.PerformPause();
+            activity.PerformStop();
+            PushNotice(2);
+            var notification = ((NotificationManager)activity.GetSystemService(Context.NotificationService)).Shown[2];
+            // The app is closed: its activities are destroyed.
+            ((ActivityManager)activity.GetSystemService(Context.ActivityService)).Activities.ToList().ForEach(a => a.PerformDestroy());
+
+            notification.ContentIntent.Send();
+
+            // Past the date check, as StartApp's last branch goes on for a registered account, the home screen shows the notice.
+            XamvvmIoC.Resolve<IAccountSettings>().HomeScreen = 1;
+            NavigationPageRegistrations.RegisterNavigationPages((XamvvmFormsRxUIFactory)XamvvmCore.CurrentFactory);
+            var app = Xamarin.Forms.Application.Current;
+            app.MainPage = new Xamarin.Forms.NavigationPage((Xamarin.Forms.Page)app.GetPageAsNewInstance<FavouritesViewModel>());
+            await Screens.Until(() => Host.Shown(app.MainPage) is NoticePage notice && notice.ViewModel?.NoticeId == 2);
         }
 
         [Fact]
