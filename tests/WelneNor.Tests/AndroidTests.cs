@@ -55,7 +55,7 @@ namespace WelneNor.Tests
             var activity = Start();
             Permissions.Status[typeof(Permissions.LocationAlways)] = PermissionStatus.Granted;
             var stopAlarm = XamvvmIoC.Resolve<IStopAlarm>();
-            var alarm = new StopAlarmNotification("SP:101", new LatLngCommon(0, 0), "Keswell Road", VehicleType.Bus, 200);
+            var alarm = new StopAlarmNotification("SI:101", new LatLngCommon(0, 0), "Keswell Road", VehicleType.Bus, 200);
 
             Assert.True(await stopAlarm.Add(alarm, CancellationToken.None));
             Assert.True(Running<StopAlarmService>(activity));
@@ -72,7 +72,7 @@ namespace WelneNor.Tests
         {
             var activity = Start();
             var stops = new[] { "Keswell Road", "Mill Lane", "Harbour" }.Select((name, i) =>
-                new StopInfo(DateTime.UtcNow.AddMinutes(i - 1), i + 1, DepartureBoardingKind.None, new Stop($"SP:{i}", name, StopType.Bus, $"SP:{i}", "1", false, new LatLng(0, i * 0.01)))).ToList();
+                new StopInfo(DateTime.UtcNow.AddMinutes(i - 1), i + 1, DepartureBoardingKind.None, new Stop($"SI:{i}", name, StopType.Bus, $"SI:{i}", "1", false, new LatLng(0, i * 0.01)))).ToList();
             var path = stops.Select(s => new Position(0, s.Stop.Position.Lng.Value)).Encode();
 
             var announcer = XamvvmIoC.Resolve<ITripAnnouncer>();

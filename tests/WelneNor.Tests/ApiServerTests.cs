@@ -23,8 +23,8 @@ namespace WelneNor.Tests
         {
             var results = await _api.Search.GetAsync("orrin", new SearchType?[] { SearchType.Stops }, true);
 
-            Assert.Equal(new[] { "ST:Orrin", "SP:201", "SP:202", "SP:203" }, results.Select(r => r.Id));
-            Assert.Equal(new[] { "SP:201", "SP:202", "SP:203" }, results[0].Relations.Where(r => r.RelationType == SearchResultRelationType.Child).Select(r => r.Id));
+            Assert.Equal(new[] { "ST:Orrin", "SI:201", "SI:202", "SI:203" }, results.Select(r => r.Id));
+            Assert.Equal(new[] { "SI:201", "SI:202", "SI:203" }, results[0].Relations.Where(r => r.RelationType == SearchResultRelationType.Child).Select(r => r.Id));
         }
 
         // Monday 3 March 2025 (UTC+10): the 7:00 train to Orrin Junction, a walk to its bus stop, the 7:15 bus to Hollin Hill.
@@ -33,7 +33,7 @@ namespace WelneNor.Tests
         [InlineData(TimeMode.ArriveBefore, 21, 30)]
         public async Task PlanChangesWithinAStationAndPricesTheZones(TimeMode mode, int hour, int minute)
         {
-            var options = await _api.Plan.PlanMethodAsync("SP:301", "SP:115", mode, new DateTime(2025, 3, 2, hour, minute, 0, DateTimeKind.Utc), WalkSpeed.Normal, 500);
+            var options = await _api.Plan.PlanMethodAsync("SI:301", "SI:115", mode, new DateTime(2025, 3, 2, hour, minute, 0, DateTimeKind.Utc), WalkSpeed.Normal, 500);
 
             var best = options.Itineraries[0];
             Assert.Equal(new[] { TravelMode.Train, TravelMode.Walk, TravelMode.Bus }, best.Legs.Select(l => l.TravelMode));

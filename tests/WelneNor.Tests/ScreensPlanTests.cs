@@ -1,9 +1,11 @@
+using System;
 using System.Linq;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
+using WelvoTec.CALDAREL.API.Client.Models;
 using WelvoTec.WelneNor.CrossPlatform;
 using WelvoTec.WelneNor.CrossPlatform.Controls;
 using WelvoTec.WelneNor.CrossPlatform.Imports.UnifiedMaps;
@@ -62,8 +64,8 @@ namespace WelneNor.Tests
             var app = Start();
             var plan = await Plan(app);
 
-            plan.ViewModel.FromLocation = new SearchItemViewModel { Id = "SP:103", Title = "Keswell Central station, stop A" };
-            plan.ViewModel.ToLocation = new SearchItemViewModel { Id = "SP:301", Title = "Marlow Heights station" };
+            plan.ViewModel.FromLocation = new SearchItemViewModel { Id = "SI:103", Title = "Keswell Central station, stop A" };
+            plan.ViewModel.ToLocation = new SearchItemViewModel { Id = "SI:301", Title = "Marlow Heights station" };
 
             var results = plan.FindByName<RepeaterControl>("resultsRepeater");
             await Screens.Until(() => plan.ViewModel.Itineraries?.Count > 0 && !plan.ViewModel.IsLoading && results.Children.Count == plan.ViewModel.Itineraries.Count);
@@ -103,12 +105,12 @@ namespace WelneNor.Tests
             var search = await Search(app, "Keswell");
 
             var results = search.ViewModel.SearchCollection.Source;
-            Assert.Contains(results, x => x.Id == "SP:103");
+            Assert.Contains(results, x => x.Id == "SI:103");
             Assert.All(results, x => Assert.Contains("Keswell", x.Title + x.Description));
 
-            await search.ViewModel.ItemTappedCommand.Execute(results.First(x => x.Id == "SP:103"));
+            await search.ViewModel.ItemTappedCommand.Execute(results.First(x => x.Id == "SI:103"));
             var plan = (PlanJourneyPage)app.MainPage.Navigation.NavigationStack.Last();
-            Assert.Equal("SP:103", plan.ViewModel.FromLocation.Id);
+            Assert.Equal("SI:103", plan.ViewModel.FromLocation.Id);
             Assert.Empty(app.MainPage.Navigation.ModalStack);
         }
 
@@ -130,7 +132,7 @@ namespace WelneNor.Tests
             await Screens.Until(() => timetable.ViewModel.StatusMessage != null);
 
             timetable.ViewModel.SelectedTimeOptionDisplayText = "Tomorrow 12:00 PM";
-            await timetable.ViewModel.InitialiseTimetable(new SearchItemViewModel { Id = "SP:112", Title = "Fenwick Road stop 12", SearchResultType = WelvoTec.CALDAREL.API.Client.Models.SearchResultType.Stop });
+            await timetable.ViewModel.InitialiseTimetable(new SearchItemViewModel { Id = "SI:112", Title = "Fenwick Road stop 12", SearchResultType = SearchResultType.Stop });
 
             await Screens.Until(() => timetable.ViewModel.DisplayCards?.Count > 0);
             var card = timetable.ViewModel.DisplayCards.First(x => x.RouteCode == "40");
@@ -142,7 +144,45 @@ namespace WelneNor.Tests
             trip.SendAppearing();
             await Screens.Until(() => trip.ViewModel.Items.Count > 0);
             Assert.Equal(6, trip.ViewModel.Items.Count);
-            Assert.Contains(trip.ViewModel.Items, x => x.StopId == "SP:112");
+            Assert.Contains(trip.ViewModel.Items, x => x.StopId == "SI:112");
+        }
+
+        // A trip page as a timetable card opens it, shown once it lists the trip's stops.
+        static async Task<TripPage> Trip(WelvotecFormsApp app, string tripId, string routeId)
+        {
+            var navigation = (NavigationPage)app.GetPageAsNewInstance<TripNavigationViewModel>();
+            var trip = (TripPage)navigation.CurrentPage;
+            trip.ViewModel.Init(tripId, routeId, routeId);
+            await app.MainPage.Navigation.PushModalAsync(navigation);
+            trip.SendAppearing();
+            await Screens.Until(() => trip.ViewModel.Items.Count > 0);
+            return trip;
+        }
+
+        // Trip ids name the run's start in the network's local time (UtcOffsetHours 10).
+        internal static string TripId(string routeId, int days, string time) => $"{routeId}_Outbound_{DateTime.UtcNow.AddHours(10).AddDays(days):yyyyMMdd}{time}";
+
+        [Fact]
+        public async Task ATripOpenedWhileTheAnnouncerRunsMarksTheAnnouncersStop()
+        {
+            var app = Start();
+            var timetables = XamvvmIoC.Resolve<ITimetableService>();
+            var announced = await timetables.GetTripRealtimeAsync(TripId("KR", 1, "1200"));
+            var announcer = XamvvmIoC.Resolve<ITripAnnouncer>();
+            announcer.Start(announced, await timetables.GetTripMapPathAsync(announced.Id), "Keswell", "KR");
+            // Fixes are taken at most every 5 s; this one is past half way from Keswell Central to Orrin Junction.
+            LatLng from = announced.Departures[0].Stop.Position, to = announced.Departures[1].Stop.Position;
+            for (var i = 0; i < 40 && announcer.GetCurrentStopId() == null; i++)
+            {
+                ((Geolocator)XamvvmIoC.Resolve<IGeolocator>()).Report(new Plugin.Geolocator.Abstractions.Position((from.Lat.Value + to.Lat.Value * 2) / 3, (from.Lng.Value + to.Lng.Value * 2) / 3));
+                await Task.Delay(250);
+            }
+
+            var trip = await Trip(app, announced.Id, "KR");
+
+            // The row of Orrin Junction, the stop the announcer names next.
+            await Screens.Until(() => trip.ViewModel.Items[1].IsCurrent);
+            announcer.Stop();
         }
     }
 }

@@ -47,13 +47,13 @@ namespace WelneNor.Tests
 
             await await page.ViewModel.AddFavouriteCommand.Execute();
             var search = (SearchViewModel)((NavigationPage)app.MainPage.Navigation.ModalStack.Last()).CurrentPage.BindingContext;
-            var stop = (await XamvvmIoC.Resolve<ISearchService>().SearchAsync("orrin", new SearchType?[] { SearchType.Stops })).First(r => r.Id == "SP:201");
+            var stop = (await XamvvmIoC.Resolve<ISearchService>().SearchAsync("orrin", new SearchType?[] { SearchType.Stops })).First(r => r.Id == "SI:201");
             search.SelectionCommand.Execute(stop.ToViewModel(null));
 
-            await ProfileWhen(p => p.Favourites.Any(f => f.Id == "SP:201"));
-            await Screens.Until(() => page.ViewModel.SourceCollection.Source.Any(x => x.Id == "SP:201"));
-            page.ViewModel.RemoveFavourite(page.ViewModel.SourceCollection.Source.First(x => x.Id == "SP:201"));
-            await ProfileWhen(p => p.Favourites.All(f => f.Id != "SP:201"));
+            await ProfileWhen(p => p.Favourites.Any(f => f.Id == "SI:201"));
+            await Screens.Until(() => page.ViewModel.SourceCollection.Source.Any(x => x.Id == "SI:201"));
+            page.ViewModel.RemoveFavourite(page.ViewModel.SourceCollection.Source.First(x => x.Id == "SI:201"));
+            await ProfileWhen(p => p.Favourites.All(f => f.Id != "SI:201"));
 
             await XamvvmIoC.Resolve<IFavouritesService>().AddFavourite(WelvoTec.WelneNor.Data.Models.FavouriteType.Service, "KR", "Keswell line", null, null, null);
             await ProfileWhen(p => p.Favourites.Any(f => f.Id == "KR"));
@@ -66,7 +66,7 @@ namespace WelneNor.Tests
             XamvvmIoC.RegisterSingleton<Plugin.Geolocator.Abstractions.IGeolocator, Plugin.Geolocator.Geolocator>();
             XamvvmIoC.RegisterSingleton<IStopAlarm, CrossStopAlarm>();
             var alerts = XamvvmIoC.Resolve<IAlertService>();
-            alerts.AddAlert(new StopAlarmNotification("SP:101", new LatLngCommon(0, 0), "Keswell Road", VehicleType.Bus));
+            alerts.AddAlert(new StopAlarmNotification("SI:101", new LatLngCommon(0, 0), "Keswell Road", VehicleType.Bus));
             var page = (ActiveAlertsPage)app.GetPageAsNewInstance<ActiveAlertsViewModel>();
             page.SendAppearing();
             var list = page.FindByName<ListView>("activeAlertsList");

@@ -52,7 +52,7 @@ namespace WelneNor.Tests
             var repository = new Repository();
             var wednesdayUtc = new DateTime(2024, 4, 30, 14, 0, 0, DateTimeKind.Utc);
 
-            var timetables = await new TimetableService(ApiFactory(repository), repository).GetStopGroupedAsync(wednesdayUtc, false, new[] { "SP:101" }, groupSize: 2);
+            var timetables = await new TimetableService(ApiFactory(repository), repository).GetStopGroupedAsync(wednesdayUtc, false, new[] { "SI:101" }, groupSize: 2);
 
             var group = Assert.Single(timetables).GroupedTrips.Single(g => g.RouteLineId == "KR");
             Assert.Equal(new[] { wednesdayUtc.AddHours(5.5), wednesdayUtc.AddHours(6) }, group.Trips.Select(t => t.ScheduledDepartureUtc.ToUniversalTime()));
@@ -103,13 +103,13 @@ namespace WelneNor.Tests
             var service = new SearchService(null, repository);
             service.ClearRecentSearches();
 
-            service.AddRecentSearch(new SearchResult { Id = "SP:101", Type = SearchResultType.Stop });
+            service.AddRecentSearch(new SearchResult { Id = "SI:101", Type = SearchResultType.Stop });
             service.AddRecentSearch(new SearchResult { Id = "KR", Type = SearchResultType.Route });
-            service.AddRecentSearch(new SearchResult { Id = "SP:102", Type = SearchResultType.Stop });
-            service.AddRecentSearch(new SearchResult { Id = "SP:101", Type = SearchResultType.Stop });
+            service.AddRecentSearch(new SearchResult { Id = "SI:102", Type = SearchResultType.Stop });
+            service.AddRecentSearch(new SearchResult { Id = "SI:101", Type = SearchResultType.Stop });
 
-            Assert.Equal(new[] { "SP:101", "SP:102" }, service.GetRecentSearches(5, SearchResultType.Stop).Select(r => r.Id));
-            Assert.Equal(new[] { "SP:101", "SP:102" }, service.GetRecentSearches(2).Select(r => r.Id));
+            Assert.Equal(new[] { "SI:101", "SI:102" }, service.GetRecentSearches(5, SearchResultType.Stop).Select(r => r.Id));
+            Assert.Equal(new[] { "SI:101", "SI:102" }, service.GetRecentSearches(2).Select(r => r.Id));
         }
 
         // Test double for the network: every request fails.
