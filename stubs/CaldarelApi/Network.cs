@@ -196,7 +196,7 @@ namespace CaldarelApi
             StopRelationshipType = StopRelationshipType.PerSchedule,
             TripRelationship = TripRelationshipType.PerSchedule,
             DelayFlags = new List<DelayFlags?> { run.Delay > 0 ? DelayFlags.UnknownReason : DelayFlags.None },
-            StopOrder = i
+            StopOrder = i + 1
         };
 
         // Where a live run is now: between the stops it last left and calls at next.
@@ -249,7 +249,7 @@ namespace CaldarelApi
         {
             var stop = FindStop(run.Pattern.Stops[i]);
             var live = realtime && run.Live;
-            return new StopTimetableTrip(run.Scheduled(i), run.Service.Route, stop.Id, run.Id, run.Pattern.Headsign, Boarding(run, i), i, live,
+            return new StopTimetableTrip(run.Scheduled(i), run.Service.Route, stop.Id, run.Id, run.Pattern.Headsign, Boarding(run, i), i + 1, live,
                 live ? Realtime(run, i) : null, Description(run, i), null, stop.Platform, live ? Vehicle(run) : null,
                 Severity(run.Service.Route.Id, new[] { stop.Id }, run.Scheduled(i)));
         }
@@ -308,7 +308,7 @@ namespace CaldarelApi
                     VehiclePosition = Vehicle(run), MaxSeverity = Severity(route.Id, pattern.Stops, run.Scheduled(0)),
                     Departures = pattern.Stops.Select((id, i) => new TimetableTripDeparture
                     {
-                        StopId = id, StopIdentifier = FindStop(id).StopId, ScheduledDepartUtc = run.Scheduled(i), CanBoardDebark = Boarding(run, i), Order = i,
+                        StopId = id, StopIdentifier = FindStop(id).StopId, ScheduledDepartUtc = run.Scheduled(i), CanBoardDebark = Boarding(run, i), Order = i + 1,
                         Realtime = Realtime(run, i) is RealTimeTripStop rt ? new TimetableTripRealTime
                         {
                             StopId = id, StopIdentifier = FindStop(id).StopId, LastUpdatedAtUtc = rt.LastUpdatedAtUtc, ExpectedDepartureUtc = rt.ExpectedDepartureUtc, State = rt.State,
@@ -337,7 +337,7 @@ namespace CaldarelApi
             var route = run.Service.Route;
             var live = realtime && run.Live;
             return new Trip(run.Id, route.Id, route.Name,
-                run.Pattern.Stops.Select((id, i) => new StopInfo(run.Scheduled(i), i, Boarding(run, i), FindStop(id), Description(run, i), live ? Realtime(run, i) : null)).ToList(),
+                run.Pattern.Stops.Select((id, i) => new StopInfo(run.Scheduled(i), i + 1, Boarding(run, i), FindStop(id), Description(run, i), live ? Realtime(run, i) : null)).ToList(),
                 live ? Vehicle(run) : null, live, route.RegionName, $"{route.Code} {run.Pattern.Headsign}", null,
                 Severity(route.Id, run.Pattern.Stops, run.Scheduled(0)), Summary(route.Id, run.Pattern.Stops, run.Scheduled(0)), route.Lines, PathOf(run.Pattern));
         }

@@ -13,7 +13,6 @@ using WelvoTec.CALDAREL.API.Client.Models;
 using WelvoTec.WelneNor.Common.Domain.Location;
 using WelvoTec.WelneNor.Common.Interfaces;
 using WelvoTec.WelneNor.CrossPlatform;
-using WelvoTec.WelneNor.CrossPlatform.Extensions;
 using WelvoTec.WelneNor.CrossPlatform.Interfaces;
 using WelvoTec.WelneNor.CrossPlatform.Notifications;
 using WelvoTec.WelneNor.CrossPlatform.Pages.PushedContent;
@@ -68,24 +67,29 @@ namespace WelneNor.Tests
         }
 
         [Fact]
-        public async Task TheTripAnnouncerSpeaksTheNextStopAsPositionsAlongTheTripArrive()
+        public async Task TheTripAnnouncerSpeaksTheNextStopAndItsArrivalAsPositionsAlongTheTripArrive()
         {
-            var activity = Start();
-            var stops = new[] { "Keswell Road", "Mill Lane", "Harbour" }.Select((name, i) =>
-                new StopInfo(DateTime.UtcNow.AddMinutes(i - 1), i + 1, DepartureBoardingKind.None, new Stop($"SI:{i}", name, StopType.Bus, $"SI:{i}", "1", false, new LatLng(0, i * 0.01)))).ToList();
-            var path = stops.Select(s => new Position(0, s.Stop.Position.Lng.Value)).Encode();
+            var activity = Host.Start(ApiServerTests.Url, TextWriter.Null);
+            var timetables = XamvvmIoC.Resolve<ITimetableService>();
+            // Tomorrow's noon train from Keswell Central.
+            var trip = await timetables.GetTripRealtimeAsync(ScreensPlanTests.TripId("KR", 1, "1200"));
+            LatLng from = trip.Departures[0].Stop.Position, to = trip.Departures[1].Stop.Position;
+            Position Along(double share) => new Position(from.Lat.Value + (to.Lat.Value - from.Lat.Value) * share, from.Lng.Value + (to.Lng.Value - from.Lng.Value) * share);
 
             var announcer = XamvvmIoC.Resolve<ITripAnnouncer>();
-            announcer.Start(new Trip("T1", "KR", "Keswell", stops), path, "Keswell", "KR");
+            announcer.Start(trip, await timetables.GetTripMapPathAsync(trip.Id), "Keswell", "KR");
 
             Assert.True(Running<TripAnnouncerService>(activity));
-            // Fixes are taken at most every 5 s; these move towards Mill Lane, still over 1/4 of the leg from it.
-            for (var i = 0; i < 40 && !TextToSpeech.Spoken.Any(s => s.Trim() == "Next stop Mill Lane"); i++)
+            // Fixes are taken at most every 5 s: past half way to the train's first stop after Keswell Central, then within 1/4 of the leg from it.
+            foreach (var (share, said) in new[] { (0.6, "Next stop Orrin Junction station"), (0.9, "Arriving at Orrin Junction station") })
             {
-                CrossGeolocator.Current.Report(new Position(0, 0.0055 + i * 0.00004));
-                await Task.Delay(250);
+                for (var i = 0; i < 40 && !TextToSpeech.Spoken.Any(s => s.Trim().StartsWith(said)); i++)
+                {
+                    CrossGeolocator.Current.Report(Along(share + i * 0.001));
+                    await Task.Delay(250);
+                }
+                Assert.Contains(TextToSpeech.Spoken, s => s.Trim().StartsWith(said));
             }
-            Assert.Contains(TextToSpeech.Spoken, s => s.Trim() == "Next stop Mill Lane");
             announcer.Stop();
             Assert.False(Running<TripAnnouncerService>(activity));
         }
