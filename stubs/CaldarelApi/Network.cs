@@ -195,7 +195,7 @@ namespace CaldarelApi
             StopRelationshipFlags = new List<StopRelationshipFlags?>(),
             StopRelationshipType = StopRelationshipType.PerSchedule,
             TripRelationship = TripRelationshipType.PerSchedule,
-            DelayFlags = new List<DelayFlags?> { run.Delay > 0 ? DelayFlags.UnknownReason : DelayFlags.None },
+            DelayFlags = run.Delay > 0 ? new List<DelayFlags?> { DelayFlags.UnknownReason } : null,
             StopOrder = i + 1
         };
 

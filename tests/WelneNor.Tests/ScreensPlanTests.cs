@@ -163,6 +163,18 @@ namespace WelneNor.Tests
         internal static string TripId(string routeId, int days, string time) => $"{routeId}_Outbound_{DateTime.UtcNow.AddHours(10).AddDays(days):yyyyMMdd}{time}";
 
         [Fact]
+        public async Task AnOnTimeTripShowsNoDelay()
+        {
+            // Today's first ferry: it has real time, and network.json gives it no delay.
+            var trip = await Trip(Start(), TripId("F7", 0, "0615"), "F7");
+
+            var delay = trip.FindByName<RealTimeDelayButton>("realTimeDelayButton");
+            await Screens.Until(() => delay.DelayReason != null);
+            Assert.True(trip.ViewModel.Items[0].IsRealTime);
+            Assert.False(delay.IsVisible);
+        }
+
+        [Fact]
         public async Task ATripOpenedWhileTheAnnouncerRunsMarksTheAnnouncersStop()
         {
             var app = Start();
