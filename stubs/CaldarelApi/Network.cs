@@ -354,8 +354,10 @@ namespace CaldarelApi
             }).ToList();
         }
 
-        static SearchResultRelation Relation(SearchResultRelationType type, Location location) =>
-            new SearchResultRelation { RelationType = type, Id = location.Id, Title = location.Description, Type = SearchResultType.Stop, Position = location.Position };
+        // A stop with a platform is titled by it ("Platform 1"), others by their description ("..., stop A"): as the app's stop
+        // filter reads these titles, they then name the stop as the timetable's cards do.
+        static SearchResultRelation Relation(SearchResultRelationType type, Location location) => new SearchResultRelation { RelationType = type, Id = location.Id,
+            Title = location is Stop { Platform: not null } stop ? $"Platform {stop.Platform}" : location.Description, Type = SearchResultType.Stop, Position = location.Position };
 
         // A stop or station itself (also as the stop that places it), and a station's stops or a stop's station and the stops beside it.
         static List<SearchResultRelation> RelationsOf(Location place)

@@ -123,16 +123,23 @@ namespace WelneNor.Tests
             Assert.Equal("No results found", search.FindByName<Label>("statusLabel").Text);
         }
 
-        [Fact]
-        public async Task AStopTimetableShowsDeparturesAndOneOpensTheTripWithItsStops()
+        // The Timetables screen shown, with the timetable of a stop or station from tomorrow noon.
+        static async Task<TimetablePage> Timetable(WelvotecFormsApp app, SearchItemViewModel item)
         {
-            var app = Start();
             await app.MainPage.Navigation.PushAsync((Page)app.GetPageAsNewInstance<TimetableViewModel>());
             var timetable = Shown<TimetablePage>();
             await Screens.Until(() => timetable.ViewModel.StatusMessage != null);
 
             timetable.ViewModel.SelectedTimeOptionDisplayText = "Tomorrow 12:00 PM";
-            await timetable.ViewModel.InitialiseTimetable(new SearchItemViewModel { Id = "SI:112", Title = "Fenwick Road stop 12", SearchResultType = SearchResultType.Stop });
+            await timetable.ViewModel.InitialiseTimetable(item);
+            return timetable;
+        }
+
+        [Fact]
+        public async Task AStopTimetableShowsDeparturesAndOneOpensTheTripWithItsStops()
+        {
+            var app = Start();
+            var timetable = await Timetable(app, new SearchItemViewModel { Id = "SI:112", Title = "Fenwick Road stop 12", SearchResultType = SearchResultType.Stop });
 
             await Screens.Until(() => timetable.ViewModel.DisplayCards?.Count > 0);
             var card = timetable.ViewModel.DisplayCards.First(x => x.RouteCode == "40");
@@ -145,6 +152,20 @@ namespace WelneNor.Tests
             await Screens.Until(() => trip.ViewModel.Items.Count > 0);
             Assert.Equal(6, trip.ViewModel.Items.Count);
             Assert.Contains(trip.ViewModel.Items, x => x.StopId == "SI:112");
+        }
+
+        [Fact]
+        public async Task AStationsStopFilterShowsTheDeparturesOfTheChosenStop()
+        {
+            var timetable = await Timetable(Start(), new SearchItemViewModel { Id = "ST:Keswell", Title = "Keswell Central station", SearchResultType = SearchResultType.Stop });
+            var picker = timetable.FindByName<Picker>("platformPicker");
+            await Screens.Until(() => timetable.ViewModel.DisplayCards?.Count > 1 && !timetable.ViewModel.IsLoading && picker.ItemsSource != null);
+
+            // The first entry after "all": platform 1, where the Keswell line's trains leave (route 40's buses leave from stop A).
+            picker.SelectedIndex = 1;
+
+            await Screens.Until(() => timetable.ViewModel.DisplayCards.Count < 2);
+            Assert.Equal("KR", Assert.Single(timetable.ViewModel.DisplayCards).RouteCode);
         }
 
         // A trip page as a timetable card opens it, shown once it lists the trip's stops.
