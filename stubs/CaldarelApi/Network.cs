@@ -195,8 +195,8 @@ namespace CaldarelApi
             StopRelationshipFlags = new List<StopRelationshipFlags?>(),
             StopRelationshipType = StopRelationshipType.PerSchedule,
             TripRelationship = TripRelationshipType.PerSchedule,
-            DelayFlags = new List<DelayFlags?> { run.Delay > 0 ? DelayFlags.UnknownReason : DelayFlags.None },
-            StopOrder = i
+            DelayFlags = run.Delay > 0 ? new List<DelayFlags?> { DelayFlags.UnknownReason } : null,
+            StopOrder = i + 1
         };
 
         // Where a live run is now: between the stops it last left and calls at next.
@@ -249,7 +249,7 @@ namespace CaldarelApi
         {
             var stop = FindStop(run.Pattern.Stops[i]);
             var live = realtime && run.Live;
-            return new StopTimetableTrip(run.Scheduled(i), run.Service.Route, stop.Id, run.Id, run.Pattern.Headsign, Boarding(run, i), i, live,
+            return new StopTimetableTrip(run.Scheduled(i), run.Service.Route, stop.Id, run.Id, run.Pattern.Headsign, Boarding(run, i), i + 1, live,
                 live ? Realtime(run, i) : null, Description(run, i), null, stop.Platform, live ? Vehicle(run) : null,
                 Severity(run.Service.Route.Id, new[] { stop.Id }, run.Scheduled(i)));
         }
@@ -308,7 +308,7 @@ namespace CaldarelApi
                     VehiclePosition = Vehicle(run), MaxSeverity = Severity(route.Id, pattern.Stops, run.Scheduled(0)),
                     Departures = pattern.Stops.Select((id, i) => new TimetableTripDeparture
                     {
-                        StopId = id, StopIdentifier = FindStop(id).StopId, ScheduledDepartUtc = run.Scheduled(i), CanBoardDebark = Boarding(run, i), Order = i,
+                        StopId = id, StopIdentifier = FindStop(id).StopId, ScheduledDepartUtc = run.Scheduled(i), CanBoardDebark = Boarding(run, i), Order = i + 1,
                         Realtime = Realtime(run, i) is RealTimeTripStop rt ? new TimetableTripRealTime
                         {
                             StopId = id, StopIdentifier = FindStop(id).StopId, LastUpdatedAtUtc = rt.LastUpdatedAtUtc, ExpectedDepartureUtc = rt.ExpectedDepartureUtc, State = rt.State,
@@ -337,7 +337,7 @@ namespace CaldarelApi
             var route = run.Service.Route;
             var live = realtime && run.Live;
             return new Trip(run.Id, route.Id, route.Name,
-                run.Pattern.Stops.Select((id, i) => new StopInfo(run.Scheduled(i), i, Boarding(run, i), FindStop(id), Description(run, i), live ? Realtime(run, i) : null)).ToList(),
+                run.Pattern.Stops.Select((id, i) => new StopInfo(run.Scheduled(i), i + 1, Boarding(run, i), FindStop(id), Description(run, i), live ? Realtime(run, i) : null)).ToList(),
                 live ? Vehicle(run) : null, live, route.RegionName, $"{route.Code} {run.Pattern.Headsign}", null,
                 Severity(route.Id, run.Pattern.Stops, run.Scheduled(0)), Summary(route.Id, run.Pattern.Stops, run.Scheduled(0)), route.Lines, PathOf(run.Pattern));
         }
@@ -354,8 +354,10 @@ namespace CaldarelApi
             }).ToList();
         }
 
-        static SearchResultRelation Relation(SearchResultRelationType type, Location location) =>
-            new SearchResultRelation { RelationType = type, Id = location.Id, Title = location.Description, Type = SearchResultType.Stop, Position = location.Position };
+        // A stop with a platform is titled by it ("Platform 1"), others by their description ("..., stop A"): as the app's stop
+        // filter reads these titles, they then name the stop as the timetable's cards do.
+        static SearchResultRelation Relation(SearchResultRelationType type, Location location) => new SearchResultRelation { RelationType = type, Id = location.Id,
+            Title = location is Stop { Platform: not null } stop ? $"Platform {stop.Platform}" : location.Description, Type = SearchResultType.Stop, Position = location.Position };
 
         // A stop or station itself (also as the stop that places it), and a station's stops or a stop's station and the stops beside it.
         static List<SearchResultRelation> RelationsOf(Location place)
