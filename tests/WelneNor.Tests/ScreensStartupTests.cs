@@ -1,8 +1,10 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using WelvoTec.WelneNor.Common.AppObjects;
 using WelvoTec.WelneNor.Common.Interfaces;
 using WelvoTec.WelneNor.CrossPlatform;
+using WelvoTec.WelneNor.CrossPlatform.Controls;
 using WelvoTec.WelneNor.CrossPlatform.Interfaces;
 using WelvoTec.WelneNor.CrossPlatform.Notifications;
 using WelvoTec.WelneNor.CrossPlatform.Pages;
@@ -106,14 +108,18 @@ namespace WelneNor.Tests
         }
 
         [Fact]
-        public async Task RegistrationStoresTheAccountAndGoesOnToOnboarding()
+        public async Task TheRegistrationPageOpensTheConditionsAndItsButtonRegistersAndGoesOnToOnboarding()
         {
             var app = Screens.Start();
             var settings = XamvvmIoC.Resolve<IAccountSettings>();
             var page = (RegistrationPage)app.GetPageAsNewInstance<RegistrationViewModel>();
             app.MainPage = new NavigationPage(page);
+            app.MainPage.SendAppearing();
 
-            page.ViewModel.RegisterCommand.Execute(null);
+            var link = page.FindByName<HyperlinkLabel>("linkLabel");
+            ((TapGestureRecognizer)link.GestureRecognizers.Single()).SendTapped(link);
+            await Screens.Until(() => Xamarin.Essentials.Launcher.Opened.Any(u => u.AbsolutePath.EndsWith("conditions-of-use")));
+            ((IButtonController)page.FindByName<Button>("registerButton")).SendClicked();
 
             await Screens.Until(() => Screens.Root(app.MainPage) is OnboardingPage);
             Assert.True(settings.IsRegistered);
