@@ -91,6 +91,20 @@ namespace WelneNor.Tests
         }
 
         [Fact]
+        public async Task TheMoreRowsAreBuiltWithTheirTitlesWhenTheMorePageAppears()
+        {
+            var app = Screens.Start();
+            var more = (MorePage)app.GetPageAsNewInstance<MoreViewModel>();
+            app.MainPage = new NavigationPage(more);
+            app.MainPage.SendAppearing();
+            var list = (ListView)more.Content;
+            await Screens.Until(() => list.ItemsSource != null);
+
+            var rows = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
+            Assert.Equal(more.ViewModel.Items.Select(x => ((MoreDrawerItemViewModel)x).Title), rows.Select(x => ((Grid)((ViewCell)x).View).Children.OfType<Label>().Single().Text));
+        }
+
+        [Fact]
         public async Task ANoticeOpensFromTheDisruptionSummary()
         {
             var app = Screens.Start();

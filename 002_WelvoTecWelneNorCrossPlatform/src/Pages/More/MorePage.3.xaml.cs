@@ -28,8 +28,8 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.More
                 };
                 grid.SetAppThemeColor(
                     VisualElement.BackgroundColorProperty,
-                    (Color)Application.Current.Resources["light-background"],
-                    (Color)Application.Current.Resources["dark-background"]);
+                    (Color)FindResource("light-background"),
+                    (Color)FindResource("dark-background"));
 
                 var image = new Image();
 
@@ -47,8 +47,8 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.More
                 label.SetBinding(Label.TextProperty, "Title");
                 label.SetAppThemeColor(
                     Label.TextColorProperty,
-                    (Color)Application.Current.Resources["light-text"],
-                    (Color)Application.Current.Resources["dark-text"]);
+                    (Color)FindResource("light-text"),
+                    (Color)FindResource("dark-text"));
 
                 label.VerticalOptions = LayoutOptions.Center;
                 label.HorizontalOptions = LayoutOptions.FillAndExpand;
