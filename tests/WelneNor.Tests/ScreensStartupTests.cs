@@ -142,5 +142,26 @@ namespace WelneNor.Tests
             Assert.Same(tabs.Children[1], tabs.CurrentPage);
             Assert.IsType<FavouritesPage>(Screens.Root(tabs.CurrentPage));
         }
+
+        [Fact]
+        public void RetryAfterTheConditionsFailedToLoadReloadsThemWithoutAgreeing()
+        {
+            var app = Screens.Start(registered: true);
+            var settings = XamvvmIoC.Resolve<IAccountSettings>();
+            settings.TermsAndConditionsVersion = 0;
+            var page = (AgreeToConditionsPage)app.GetPageAsNewInstance<AgreeToConditionsViewModel>();
+            app.MainPage = new NavigationPage(page);
+            app.MainPage.SendAppearing();
+            var web = page.FindByName<HybridWebView>("WebView");
+            var reloads = 0;
+            ((IWebViewController)web).ReloadRequested += (s, e) => reloads++;
+            ((IWebViewController)web).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, web.Source, page.ViewModel.Url, WebNavigationResult.Failure));
+
+            ((IButtonController)page.FindByName<Button>("RetryButton")).SendClicked();
+
+            Assert.Equal(1, reloads);
+            Assert.Equal(0, settings.TermsAndConditionsVersion);
+            Assert.Same(page, Screens.Root(app.MainPage));
+        }
     }
 }

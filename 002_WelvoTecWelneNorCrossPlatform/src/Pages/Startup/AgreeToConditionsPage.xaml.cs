@@ -27,8 +27,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.Startup
             WebView.LoadFailed += WebView_LoadFailed;
             WebView.LoadStarted += WebView_LoadStarted;
             WebView.LoadFinished += WebView_LoadFinished;
-
-            this.BindCommand(ViewModel, vm => vm.AgreeCommand, v => v.RetryButton).DisposeWith(eventSubscriptions);
+            RetryButton.Clicked += RetryButton_Clicked;
         }
 
         private void WebView_LoadFailed(object sender, Controls.HybridWebView.LoadFailedEventArgs e)
@@ -70,6 +69,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.Startup
                 WebView.LoadFailed -= WebView_LoadFailed;
                 WebView.LoadStarted -= WebView_LoadStarted;
                 WebView.LoadFinished -= WebView_LoadFinished;
+                RetryButton.Clicked -= RetryButton_Clicked;
             }
         }
     }
