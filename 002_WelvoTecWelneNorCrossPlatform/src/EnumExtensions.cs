@@ -57,6 +57,7 @@ namespace WelvoTec.WelneNor.CrossPlatform
                 case FavouriteType.Shop:
                 case FavouriteType.Music:
                 case FavouriteType.Friend:
+                case FavouriteType.Destination:
                     label = Strings.Favourite_Destinations;
                     break;
                 case FavouriteType.RecentSearch:
@@ -119,6 +120,7 @@ namespace WelvoTec.WelneNor.CrossPlatform
                 case FavouriteType.Shop:
                 case FavouriteType.Music:
                 case FavouriteType.Friend:
+                case FavouriteType.Destination:
                     return "e";
                 default:
                     return "z";
@@ -312,7 +314,7 @@ namespace WelvoTec.WelneNor.CrossPlatform
         }
 
         /// <summary>
-        /// Must list the same eight kinds that share the destinations label and the "e" sort key,
+        /// Must list the same kinds that share the destinations label and the "e" sort key,
         /// or grouping and filtering will disagree.
         /// </summary>
         public static bool IsFavouriteDestination(this FavouriteType type)
@@ -323,7 +325,8 @@ namespace WelvoTec.WelneNor.CrossPlatform
                type == FavouriteType.Sport ||
                type == FavouriteType.Shop ||
                type == FavouriteType.Music ||
-               type == FavouriteType.Friend;
+               type == FavouriteType.Friend ||
+               type == FavouriteType.Destination;
 
         private static string GetStopIcon(VehicleType type, bool isDarkMode)
         {

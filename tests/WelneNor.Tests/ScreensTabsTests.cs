@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Linq;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
@@ -14,6 +15,7 @@ using WelvoTec.WelneNor.CrossPlatform.Pages.More;
 using WelvoTec.WelneNor.CrossPlatform.Pages.PushedContent;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels.More;
+using WelvoTec.WelneNor.CrossPlatform.i18n.Resx;
 using Xamarin.Forms;
 using Xamvvm;
 using Xunit;
@@ -57,6 +59,31 @@ namespace WelneNor.Tests
 
             await XamvvmIoC.Resolve<IFavouritesService>().AddFavourite(WelvoTec.WelneNor.Data.Models.FavouriteType.Service, "KR", "Keswell line", null, null, null);
             await ProfileWhen(p => p.Favourites.Any(f => f.Id == "KR"));
+        }
+
+        [Fact]
+        public async Task TheEmptyStopAndServiceSlotsAndTheFootersReadTheirTexts()
+        {
+            var app = Screens.Start(registered: true);
+            var repository = new WelvoTec.WelneNor.Data.Repository();
+            using (var transaction = repository.Transaction())
+            {
+                repository.DeleteAll<WelvoTec.WelneNor.Data.Models.Favourite>();
+                transaction.Commit();
+            }
+            var page = (FavouritesPage)app.GetPageAsNewInstance<FavouritesViewModel>();
+            app.MainPage = new NavigationPage(page);
+            app.MainPage.SendAppearing();
+            var list = page.FindByName<ListView>("favouriteList");
+            await Screens.Until(() => (list.ItemsSource as IEnumerable)?.Cast<object>().Any() == true);
+
+            // Read on the main thread, where the list's rows are swapped in.
+            var groups = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
+            var rows = await Device.InvokeOnMainThreadAsync(() => Enumerable.Range(0, groups.Count).SelectMany(i => groups.GetGroup(i).Cast<ViewCell>())
+                .Select(c => string.Join(" | ", c.View.Descendants().OfType<Label>().Where(l => l.IsVisible && !string.IsNullOrEmpty(l.Text)).Select(l => l.Text))).ToList());
+            Assert.Equal(new[] { $"{Strings.Favourites_Add_Stop_Title} | {Strings.Favourites_Add_Stop_Example}", Strings.Favourites_Add_Stop_Description,
+                $"{Strings.Favourites_Add_Service_Title} | {Strings.Favourites_Add_Service_Example}", Strings.Favourites_Add_Service_Description }, rows.Take(4));
+            Assert.Equal(Strings.Favourites_Add_Destination_Description, rows.Last());
         }
 
         [Fact]

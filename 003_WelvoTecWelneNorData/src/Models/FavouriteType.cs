@@ -7,6 +7,7 @@ namespace WelvoTec.WelneNor.Data.Models
     {
         Unknown,
         Stop,
+        Train = Stop,
         StopId,
         NicknameStop,
         NonOPALStop,
@@ -17,8 +18,7 @@ namespace WelvoTec.WelneNor.Data.Models
         StationStopId,
         Service,
         Services = Service,
-        Route,
-        Train,
+        Route = Service,
         Tram,
         AdHoc,
         Home,
