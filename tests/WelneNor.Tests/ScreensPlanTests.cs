@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
@@ -119,6 +120,22 @@ namespace WelneNor.Tests
 
             Assert.Empty(search.ViewModel.SearchCollection.Source);
             Assert.Equal("No results found", search.FindByName<Label>("statusLabel").Text);
+        }
+
+        [Fact]
+        public async Task ASearchOpenedFromTheTimetablesTabListsTheStopTyped()
+        {
+            var app = Start();
+            await app.MainPage.Navigation.PushAsync((Page)app.GetPageAsNewInstance<TimetableViewModel>());
+            await await Shown<TimetablePage>().ViewModel.SearchForTimetableCommand.Execute();
+            var search = (SearchPage)((NavigationPage)app.MainPage.Navigation.ModalStack.Last()).CurrentPage;
+            search.SendAppearing();
+            await Screens.Until(() => search.ViewModel.IsVisible);
+
+            search.FindByName<SearchBar>("searchBar").Text = "Lanyard";
+
+            var list = search.FindByName<ListView>("searchList");
+            await Screens.Until(() => (list.ItemsSource as IEnumerable<SearchItemViewModel>)?.Any(x => x.Title.StartsWith("Lanyard Street")) == true);
         }
 
         [Fact]

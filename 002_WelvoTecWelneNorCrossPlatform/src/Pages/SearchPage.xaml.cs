@@ -64,6 +64,9 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
                     v => v.statusLabel.Text)
                 .DisposeWith(eventSubscriptions);
 
+            // Each change binds the list anew and ends the binding before it, so a stale binding
+            // of the other collection can't overwrite ItemsSource.
+            var itemsSourceBinding = new SerialDisposable().DisposeWith(eventSubscriptions);
             this
                 .WhenAnyValue(
                     x => x.ViewModel.ShouldDisplayDefault,
@@ -78,24 +81,22 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
                         if (x.Item1 && ((x.Item2 == ModalDisplayMode.Default) || (x.Item2 == ModalDisplayMode.PlanFrom)
                                     || (x.Item2 == ModalDisplayMode.PlanTo) || (x.Item2 == ModalDisplayMode.Timetable)))
                         {
-                            this
+                            itemsSourceBinding.Disposable = this
                                 .OneWayBind(
                                     ViewModel,
                                     vm => vm.SearchCollection.Groups,
-                                    v => v.searchList.ItemsSource)
-                                .DisposeWith(eventSubscriptions);
+                                    v => v.searchList.ItemsSource);
                             // Grouping must be switched on together with the grouped source.
                             // Otherwise the list would try to render each group as a single row.
                             searchList.IsGroupingEnabled = true;
                         }
                         else
                         {
-                            this
+                            itemsSourceBinding.Disposable = this
                                 .OneWayBind(
                                     ViewModel,
                                     vm => vm.SearchCollection.View,
-                                    v => v.searchList.ItemsSource)
-                                .DisposeWith(eventSubscriptions);
+                                    v => v.searchList.ItemsSource);
                             // The flat View has no groups, so grouping is switched off to match.
                             searchList.IsGroupingEnabled = false;
                         }
