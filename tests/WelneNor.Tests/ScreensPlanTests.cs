@@ -9,6 +9,7 @@ using WelvoTec.WelneNor.CrossPlatform;
 using WelvoTec.WelneNor.CrossPlatform.Controls;
 using WelvoTec.WelneNor.CrossPlatform.Imports.UnifiedMaps;
 using WelvoTec.WelneNor.CrossPlatform.Interfaces;
+using WelvoTec.WelneNor.CrossPlatform.Messages;
 using WelvoTec.WelneNor.CrossPlatform.Pages;
 using WelvoTec.WelneNor.CrossPlatform.Pages.Plan;
 using WelvoTec.WelneNor.CrossPlatform.Pages.Timetable;
@@ -160,6 +161,43 @@ namespace WelneNor.Tests
             await Screens.Until(() => trip.ViewModel.Items.Count > 0);
             Assert.Equal(6, trip.ViewModel.Items.Count);
             Assert.Contains(trip.ViewModel.Items, x => x.StopId == "SP:112");
+        }
+
+        // Test double for the device's location settings: on, and allowed by the user.
+        class LocationAllowed : ILocationPermissions
+        {
+            public bool IsLocationEnabled() => true;
+            public Task<bool> IsLocationEnabledAndAllowed(bool backgroundRequired = false) => Task.FromResult(true);
+            public Task<bool> NativePromptToAllowLocationAsync(bool backgroundRequired = false) => Task.FromResult(true);
+        }
+
+        [Fact]
+        public async Task AStopAlarmResumedWhileItsTripIsShownIsResumedOnce()
+        {
+            var app = Start();
+            XamvvmIoC.RegisterSingleton<ILocationPermissions, LocationAllowed>();
+            var tripId = (await XamvvmIoC.Resolve<ITimetableService>().GetRoutePagedAsync("40", System.DateTime.UtcNow)).Trips.First().Id;
+            var trip = (TripPage)app.GetPageAsNewInstance<TripViewModel>();
+            trip.ViewModel.Init(tripId, "40", "40");
+            app.MainPage = new NavigationPage(trip);
+            app.MainPage.SendAppearing();
+            await Screens.Until(() => trip.ViewModel.Items.Count > 0 && trip.ViewModel.FromStop != null);
+            var stop = trip.ViewModel.Items.Last();
+            Acr.UserDialogs.UserDialogs.Answers.Enqueue(WelvoTec.WelneNor.CrossPlatform.i18n.Resx.Strings.Add_Stop_Alarm);
+            await trip.ViewModel.ShowStopOptionsCommand.Execute(stop);
+            await Screens.Until(() => stop.HasAlarm);
+            var resumes = 0;
+            MessagingCenter.Subscribe<StopAlarmStateChangedMessage>(this, StopAlarmStateChangedMessage.MessageName, m => resumes += m.Reason == StopAlarmStateChangedMessage.StopAlarmStateChangedReason.Resumed ? 1 : 0);
+
+            var alarms = XamvvmIoC.Resolve<IStopAlarm>();
+            alarms.PauseOnError(stop.StopId, StopAlarmStateChangedMessage.StopAlarmStateChangedReason.SignalLost);
+            alarms.ResumeOnError(stop.StopId);
+            await Task.Delay(1000);
+
+            MessagingCenter.Unsubscribe<StopAlarmStateChangedMessage>(this, StopAlarmStateChangedMessage.MessageName);
+            Assert.Equal(1, resumes);
+            Assert.True(stop.HasAlarm);
+            alarms.Cancel(stop.StopId);
         }
     }
 }

@@ -1257,7 +1257,6 @@ Tap to learn more.";
             var stopType = FromStop?.ServiceType ?? ToStop?.ServiceType;
             var vehicleType = stopType.Value.ToVehicleType();
             var alarm = new StopAlarmNotification(item.StopId, new LatLngCommon(item.Position.Lat.GetValueOrDefault(), item.Position.Lng.GetValueOrDefault()), item.Description, vehicleType, 400, true);
-            _stopAlarm.ResumeOnError(alarm.Id);
             Device.BeginInvokeOnMainThread(() =>
             {
                 item.HasAlarm = _stopAlarm.Alarms.Select(x => x.Id).Contains(item.StopId);
