@@ -136,7 +136,7 @@ namespace WelneNor.Tests
             search.FindByName<SearchBar>("searchBar").Text = "Lanyard";
 
             var list = search.FindByName<ListView>("searchList");
-            await Screens.Until(() => (list.ItemsSource as IEnumerable<SearchItemViewModel>)?.Any(x => x.Title.StartsWith("Lanyard Street")) == true);
+            await Screens.Until(() => (list.ItemsSource as IEnumerable<SearchItemViewModel>)?.Any(x => x.Title?.StartsWith("Lanyard Street") == true) == true);
         }
 
         [Fact]
