@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
@@ -10,6 +11,7 @@ using WelvoTec.WelneNor.CrossPlatform;
 using WelvoTec.WelneNor.CrossPlatform.Controls;
 using WelvoTec.WelneNor.CrossPlatform.Imports.UnifiedMaps;
 using WelvoTec.WelneNor.CrossPlatform.Interfaces;
+using WelvoTec.WelneNor.CrossPlatform.Messages;
 using WelvoTec.WelneNor.CrossPlatform.Pages;
 using WelvoTec.WelneNor.CrossPlatform.Pages.Plan;
 using WelvoTec.WelneNor.CrossPlatform.Pages.Timetable;
@@ -123,6 +125,22 @@ namespace WelneNor.Tests
             Assert.Equal("No results found", search.FindByName<Label>("statusLabel").Text);
         }
 
+        [Fact]
+        public async Task ASearchOpenedFromTheTimetablesTabListsTheStopTyped()
+        {
+            var app = Start();
+            await app.MainPage.Navigation.PushAsync((Page)app.GetPageAsNewInstance<TimetableViewModel>());
+            await await Shown<TimetablePage>().ViewModel.SearchForTimetableCommand.Execute();
+            var search = (SearchPage)((NavigationPage)app.MainPage.Navigation.ModalStack.Last()).CurrentPage;
+            search.SendAppearing();
+            await Screens.Until(() => search.ViewModel.IsVisible);
+
+            search.FindByName<SearchBar>("searchBar").Text = "Lanyard";
+
+            var list = search.FindByName<ListView>("searchList");
+            await Screens.Until(() => (list.ItemsSource as IEnumerable<SearchItemViewModel>)?.Any(x => x.Title?.StartsWith("Lanyard Street") == true) == true);
+        }
+
         // The Timetables screen shown, with the timetable of a stop or station from tomorrow noon.
         static async Task<TimetablePage> Timetable(WelvotecFormsApp app, SearchItemViewModel item)
         {
@@ -216,6 +234,43 @@ namespace WelneNor.Tests
             // The row of Orrin Junction, the stop the announcer names next.
             await Screens.Until(() => trip.ViewModel.Items[1].IsCurrent);
             announcer.Stop();
+        }
+
+        // Test double for the device's location settings: on, and allowed by the user.
+        class LocationAllowed : ILocationPermissions
+        {
+            public bool IsLocationEnabled() => true;
+            public Task<bool> IsLocationEnabledAndAllowed(bool backgroundRequired = false) => Task.FromResult(true);
+            public Task<bool> NativePromptToAllowLocationAsync(bool backgroundRequired = false) => Task.FromResult(true);
+        }
+
+        [Fact]
+        public async Task AStopAlarmResumedWhileItsTripIsShownIsResumedOnce()
+        {
+            var app = Start();
+            XamvvmIoC.RegisterSingleton<ILocationPermissions, LocationAllowed>();
+            var tripId = (await XamvvmIoC.Resolve<ITimetableService>().GetRoutePagedAsync("40", System.DateTime.UtcNow)).Trips.First().Id;
+            var trip = (TripPage)app.GetPageAsNewInstance<TripViewModel>();
+            trip.ViewModel.Init(tripId, "40", "40");
+            app.MainPage = new NavigationPage(trip);
+            app.MainPage.SendAppearing();
+            await Screens.Until(() => trip.ViewModel.Items.Count > 0 && trip.ViewModel.FromStop != null);
+            var stop = trip.ViewModel.Items.Last();
+            Acr.UserDialogs.UserDialogs.Answers.Enqueue(WelvoTec.WelneNor.CrossPlatform.i18n.Resx.Strings.Add_Stop_Alarm);
+            await trip.ViewModel.ShowStopOptionsCommand.Execute(stop);
+            await Screens.Until(() => stop.HasAlarm);
+            var resumes = 0;
+            MessagingCenter.Subscribe<StopAlarmStateChangedMessage>(this, StopAlarmStateChangedMessage.MessageName, m => resumes += m.Reason == StopAlarmStateChangedMessage.StopAlarmStateChangedReason.Resumed ? 1 : 0);
+
+            var alarms = XamvvmIoC.Resolve<IStopAlarm>();
+            alarms.PauseOnError(stop.StopId, StopAlarmStateChangedMessage.StopAlarmStateChangedReason.SignalLost);
+            alarms.ResumeOnError(stop.StopId);
+            await Task.Delay(1000);
+
+            MessagingCenter.Unsubscribe<StopAlarmStateChangedMessage>(this, StopAlarmStateChangedMessage.MessageName);
+            Assert.Equal(1, resumes);
+            Assert.True(stop.HasAlarm);
+            alarms.Cancel(stop.StopId);
         }
     }
 }

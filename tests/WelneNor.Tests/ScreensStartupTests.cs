@@ -1,8 +1,10 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using WelvoTec.WelneNor.Common.AppObjects;
 using WelvoTec.WelneNor.Common.Interfaces;
 using WelvoTec.WelneNor.CrossPlatform;
+using WelvoTec.WelneNor.CrossPlatform.Controls;
 using WelvoTec.WelneNor.CrossPlatform.Interfaces;
 using WelvoTec.WelneNor.CrossPlatform.Notifications;
 using WelvoTec.WelneNor.CrossPlatform.Pages;
@@ -106,14 +108,18 @@ namespace WelneNor.Tests
         }
 
         [Fact]
-        public async Task RegistrationStoresTheAccountAndGoesOnToOnboarding()
+        public async Task TheRegistrationPageOpensTheConditionsAndItsButtonRegistersAndGoesOnToOnboarding()
         {
             var app = Screens.Start();
             var settings = XamvvmIoC.Resolve<IAccountSettings>();
             var page = (RegistrationPage)app.GetPageAsNewInstance<RegistrationViewModel>();
             app.MainPage = new NavigationPage(page);
+            app.MainPage.SendAppearing();
 
-            page.ViewModel.RegisterCommand.Execute(null);
+            var link = page.FindByName<HyperlinkLabel>("linkLabel");
+            ((TapGestureRecognizer)link.GestureRecognizers.Single()).SendTapped(link);
+            await Screens.Until(() => Xamarin.Essentials.Launcher.Opened.Any(u => u.AbsolutePath.EndsWith("conditions-of-use")));
+            ((IButtonController)page.FindByName<Button>("registerButton")).SendClicked();
 
             await Screens.Until(() => Screens.Root(app.MainPage) is OnboardingPage);
             Assert.True(settings.IsRegistered);
@@ -135,6 +141,27 @@ namespace WelneNor.Tests
             Assert.Equal(1, settings.TermsAndConditionsVersion);
             Assert.Same(tabs.Children[1], tabs.CurrentPage);
             Assert.IsType<FavouritesPage>(Screens.Root(tabs.CurrentPage));
+        }
+
+        [Fact]
+        public void RetryAfterTheConditionsFailedToLoadReloadsThemWithoutAgreeing()
+        {
+            var app = Screens.Start(registered: true);
+            var settings = XamvvmIoC.Resolve<IAccountSettings>();
+            settings.TermsAndConditionsVersion = 0;
+            var page = (AgreeToConditionsPage)app.GetPageAsNewInstance<AgreeToConditionsViewModel>();
+            app.MainPage = new NavigationPage(page);
+            app.MainPage.SendAppearing();
+            var web = page.FindByName<HybridWebView>("WebView");
+            var reloads = 0;
+            ((IWebViewController)web).ReloadRequested += (s, e) => reloads++;
+            ((IWebViewController)web).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, web.Source, page.ViewModel.Url, WebNavigationResult.Failure));
+
+            ((IButtonController)page.FindByName<Button>("RetryButton")).SendClicked();
+
+            Assert.Equal(1, reloads);
+            Assert.Equal(0, settings.TermsAndConditionsVersion);
+            Assert.Same(page, Screens.Root(app.MainPage));
         }
     }
 }
