@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -17,6 +18,7 @@ using WelvoTec.WelneNor.CrossPlatform.Extensions;
 using WelvoTec.WelneNor.CrossPlatform.Interfaces;
 using WelvoTec.WelneNor.CrossPlatform.Notifications;
 using WelvoTec.WelneNor.CrossPlatform.Pages.PushedContent;
+using WelvoTec.WelneNor.CrossPlatform.Utility;
 using WelvoTec.WelneNor.CrossPlatform.i18n;
 using WelvoTec.WelneNor.Droid;
 using WelvoTec.WelneNor.Droid.Services.StopAlarm;
@@ -100,6 +102,20 @@ namespace WelneNor.Tests
             new ViewModelPendingIntentFactory().Create<object>(activity, new ServiceNoticePushNotification("Buses replace trains", 1)).Send();
 
             Assert.IsType<NoticePage>(Host.Shown(Xamarin.Forms.Application.Current.MainPage));
+        }
+
+        [Fact]
+        public void ASurveyPushedInTheBackgroundIsPostedUnderItsCampaign()
+        {
+            var activity = Start();
+            var settings = XamvvmIoC.Resolve<IAccountSettings>();
+            settings.Create("rider", "secret");
+            settings.SaveProfile(new Profile(notificationPreferences: new NotificationPreferences(true, true, ServiceNoticeSeverity.Minor, new DaysOfWeek())));
+            var survey = PushNotificationParser.Parse(new Dictionary<string, string> { { "type_id", "marketresearch" }, { "campaign_id", "7" }, { "title", "Your trip" }, { "alert", "Tell us about it" }, { "url", "https://example.org/survey" } });
+
+            XamvvmIoC.Resolve<IPushNotificationManager>().PushReceived(survey, false, null, activity);
+
+            Assert.Equal("Your trip", ((NotificationManager)activity.GetSystemService(Context.NotificationService)).Shown[7].Title);
         }
     }
 }

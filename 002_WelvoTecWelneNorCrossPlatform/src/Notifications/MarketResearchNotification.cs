@@ -13,7 +13,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Notifications
     }
 
     /// <summary>
-    /// Assigns the CampaignId and Url declared in this class, plus the inherited Title and Alert.
+    /// Assigns the inherited CampaignId, Title, Alert and Url.
     /// </summary>
     public MarketResearchNotification(int campaignId, string title, string alert, string url)
     {
@@ -22,12 +22,6 @@ namespace WelvoTec.WelneNor.CrossPlatform.Notifications
       Alert = alert;
       Url = url;
     }
-
-    [DataMember]
-    public int CampaignId { get; set; }
-
-    [DataMember]
-    public string Url { get; set; }
 
     /// <summary>
     /// Always MarketResearch, whatever the other members hold.
