@@ -84,7 +84,7 @@ namespace WelneNor.Tests
             // Fixes are taken at most every 5 s; these move towards Mill Lane, still over 1/4 of the leg from it.
             for (var i = 0; i < 40 && !TextToSpeech.Spoken.Any(s => s.Trim() == "Next stop Mill Lane"); i++)
             {
-                CrossGeolocator.Current.Report(new Position(0, 0.0055 + i * 0.00004));
+                CrossGeolocator.Current.Report(new Position(0, 0.0055 + i * 0.00004) { Timestamp = DateTimeOffset.Now });
                 await Task.Delay(250);
             }
             Assert.Contains(TextToSpeech.Spoken, s => s.Trim() == "Next stop Mill Lane");
