@@ -16,6 +16,7 @@ using WelvoTec.WelneNor.Common.Interfaces;
 using WelvoTec.WelneNor.CrossPlatform;
 using WelvoTec.WelneNor.CrossPlatform.Extensions;
 using WelvoTec.WelneNor.CrossPlatform.Interfaces;
+using WelvoTec.WelneNor.CrossPlatform.Messages;
 using WelvoTec.WelneNor.CrossPlatform.Notifications;
 using WelvoTec.WelneNor.CrossPlatform.Pages.PushedContent;
 using WelvoTec.WelneNor.CrossPlatform.Utility;
@@ -67,6 +68,29 @@ namespace WelneNor.Tests
 
             Assert.Empty(stopAlarm.Alarms);
             Assert.False(Running<StopAlarmService>(activity));
+        }
+
+        [Fact]
+        public async Task StopAlarmsPausedOrTriggeredInTheBackgroundPostANotificationNamingTheirStop()
+        {
+            var activity = Start();
+            Permissions.Status[typeof(Permissions.LocationAlways)] = PermissionStatus.Granted;
+            var stopAlarm = XamvvmIoC.Resolve<IStopAlarm>();
+            var alarms = new[] { "Keswell Road", "Mill Lane", "Harbour" }.Select((name, i) => new StopAlarmNotification($"SP:20{i}", new LatLngCommon(0, i), name, VehicleType.Bus, 200)).ToList();
+            foreach (var alarm in alarms)
+                Assert.True(await stopAlarm.Add(alarm, CancellationToken.None));
+            activity.PerformPause();
+            activity.PerformStop();
+
+            CrossGeolocator.Current.Report(new Position(0, 0.001) { Timestamp = DateTimeOffset.Now });
+            stopAlarm.PauseOnError("SP:201", StopAlarmStateChangedMessage.StopAlarmStateChangedReason.SignalLost);
+            stopAlarm.PauseOnError("SP:202", StopAlarmStateChangedMessage.StopAlarmStateChangedReason.ExcessiveRunTime);
+
+            var shown = ((NotificationManager)activity.GetSystemService(Context.NotificationService)).Shown;
+            Assert.Equal(new[] { "You are within 200 m of Keswell Road.", "The stop alarm for Mill Lane has lost your location signal.", "The stop alarm for Harbour has been running for 45 minutes and has been turned off." },
+                alarms.Select(a => shown[a.Id.GetHashCode()].Text));
+            stopAlarm.Cancel("SP:201");
+            stopAlarm.Cancel("SP:202");
         }
 
         [Fact]
