@@ -2,6 +2,7 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
+using AiForms.Layouts;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
 using WelvoTec.WelneNor.CrossPlatform;
@@ -68,6 +69,9 @@ namespace WelneNor.Tests
             var results = plan.FindByName<RepeaterControl>("resultsRepeater");
             await Screens.Until(() => plan.ViewModel.Itineraries?.Count > 0 && !plan.ViewModel.IsLoading && results.Children.Count == plan.ViewModel.Itineraries.Count);
             var option = plan.ViewModel.Itineraries.First();
+            // A walk between stops shows the walk icon and its distance, not a route badge.
+            var walk = ((View)results.Children.First()).FindByName<RepeatableFlex>("legsRepeater").Children.Cast<PlanJourneyOptionLegView>().First(x => x.ViewModel.RouteCode == null);
+            await Screens.Until(() => walk.FindByName<Image>("walkingIcon").IsVisible && walk.FindByName<Label>("walkingDistanceLabel").Text == $"{walk.ViewModel.DistanceMetres}m");
 
             await option.OptionTappedCommand.Execute();
             var itinerary = Shown<PlanItineraryPage>();

@@ -13,6 +13,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Extensions
             TravelMode.SeaBus => VehicleType.Seabus,
             TravelMode.SkyTrain => VehicleType.SkyTrain,
             TravelMode.WestCoastExpress => VehicleType.WestCoastExpress,
+            TravelMode.Walk => VehicleType.Walk,
             TravelMode.Unknown => VehicleType.Unknown,
             _ => VehicleType.AllModes
         };
