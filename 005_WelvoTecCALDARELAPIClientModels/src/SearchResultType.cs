@@ -24,6 +24,7 @@ namespace WelvoTec.CALDAREL.API.Client.Models
         RouteLine,
         // A name assigned another member is the app's name for that value.
         Route = RouteLine,
+        Service = RouteLine,
         [EnumMember(Value = "Stop")]
         Stop,
         StopResult = Stop,
@@ -49,8 +50,6 @@ namespace WelvoTec.CALDAREL.API.Client.Models
         [EnumMember(Value = "Destination")]
         Destination,
         [EnumMember(Value = "Favourite")]
-        Favourite,
-        [EnumMember(Value = "Service")]
-        Service
+        Favourite
     }
 }

@@ -54,8 +54,6 @@ namespace WelvoTec.CALDAREL.API.Client.Models
                     return "Destination";
                 case SearchResultType.Favourite:
                     return "Favourite";
-                case SearchResultType.Service:
-                    return "Service";
             }
             return null;
         }
@@ -100,8 +98,6 @@ namespace WelvoTec.CALDAREL.API.Client.Models
                     return SearchResultType.Destination;
                 case "Favourite":
                     return SearchResultType.Favourite;
-                case "Service":
-                    return SearchResultType.Service;
             }
             return null;
         }

@@ -16,6 +16,9 @@ using WelvoTec.WelneNor.CrossPlatform.Platform;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels.Plan;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable;
+using WelvoTec.WelneNor.Data;
+using WelvoTec.WelneNor.Data.Models;
+using VehicleType = WelvoTec.CALDAREL.API.Client.Models.VehicleType;
 using Xamarin.Forms;
 using Xamvvm;
 using Xunit;
@@ -123,6 +126,39 @@ namespace WelneNor.Tests
 
             Assert.Empty(search.ViewModel.SearchCollection.Source);
             Assert.Equal("No results found", search.FindByName<Label>("statusLabel").Text);
+        }
+
+        [Fact]
+        public async Task AFavouriteServiceChosenInTheTimetableSearchLoadsItsTimetable()
+        {
+            var app = Start();
+            var repository = new Repository();
+            var favourite = new Favourite { FavoutireType = FavouriteType.Service, Identifier = "KR", Name = "KR Keswell line", Description = "Keswell", VehicleTypeId = (int)VehicleType.Train };
+            using (var transaction = repository.Transaction())
+            {
+                repository.Insert(favourite);
+                transaction.Commit();
+            }
+            await app.MainPage.Navigation.PushAsync((Page)app.GetPageAsNewInstance<TimetableViewModel>());
+            var timetable = Shown<TimetablePage>();
+            await Screens.Until(() => timetable.ViewModel.StatusMessage != null);
+            timetable.ViewModel.SelectedTimeOptionDisplayText = "Tomorrow 12:00 PM";
+
+            await timetable.ViewModel.SearchForTimetableCommand.Execute();
+            var search = (SearchPage)((NavigationPage)app.MainPage.Navigation.ModalStack.Last()).CurrentPage;
+            search.SendAppearing();
+            bool Chosen(SearchItemViewModel x) => x.ItemType == SearchItemType.FavouriteService && x.Id == "KR";
+            await Screens.Until(() => search.ViewModel.SearchCollection?.Source.Any(Chosen) == true);
+            await search.ViewModel.ItemTappedCommand.Execute(search.ViewModel.SearchCollection.Source.First(Chosen));
+
+            await Screens.Until(() => timetable.ViewModel.DisplayCards?.Count > 0);
+            Assert.Equal("KR", timetable.ViewModel.SelectedTimetableFor.Id);
+            Assert.Empty(app.MainPage.Navigation.ModalStack);
+            using (var transaction = repository.Transaction())
+            {
+                repository.Delete(favourite);
+                transaction.Commit();
+            }
         }
 
         [Fact]
