@@ -129,7 +129,7 @@ namespace WelneNor.Tests
         }
 
         [Fact]
-        public async Task AFavouriteServiceChosenInTheTimetableSearchLoadsItsTimetable()
+        public async Task AFavouriteServiceChosenInTheTimetableSearchLoadsItsTimetableWhoseRowsNameThePlatform()
         {
             var app = Start();
             var repository = new Repository();
@@ -154,6 +154,9 @@ namespace WelneNor.Tests
             await Screens.Until(() => timetable.ViewModel.DisplayCards?.Count > 0);
             Assert.Equal("KR", timetable.ViewModel.SelectedTimetableFor.Id);
             Assert.Empty(app.MainPage.Navigation.ModalStack);
+            // The rows name each departure's platform as the timetable formats it.
+            var row = (ViewCell)timetable.FindByName<ListView>("stopTimetableResults").TemplatedItems[0];
+            Assert.Contains("Platform 1", ((Grid)row.View).Children.OfType<StackLayout>().SelectMany(x => x.Children).OfType<Label>().Select(x => x.Text));
             using (var transaction = repository.Transaction())
             {
                 repository.Delete(favourite);
