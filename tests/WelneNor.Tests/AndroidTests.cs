@@ -18,9 +18,11 @@ using WelvoTec.WelneNor.Common.Interfaces;
 using WelvoTec.WelneNor.CrossPlatform;
 using WelvoTec.WelneNor.CrossPlatform.Extensions;
 using WelvoTec.WelneNor.CrossPlatform.Interfaces;
+using WelvoTec.WelneNor.CrossPlatform.Messages;
 using WelvoTec.WelneNor.CrossPlatform.Notifications;
 using WelvoTec.WelneNor.CrossPlatform.Pages.PushedContent;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels;
+using WelvoTec.WelneNor.CrossPlatform.Utility;
 using WelvoTec.WelneNor.CrossPlatform.i18n;
 using WelvoTec.WelneNor.CrossPlatform.i18n.Resx;
 using WelvoTec.WelneNor.Droid;
@@ -72,6 +74,29 @@ namespace WelneNor.Tests
             Assert.False(Running<StopAlarmService>(activity));
         }
 
+        [Fact]
+        public async Task StopAlarmsPausedOrTriggeredInTheBackgroundPostANotificationNamingTheirStop()
+        {
+            var activity = Start();
+            Permissions.Status[typeof(Permissions.LocationAlways)] = PermissionStatus.Granted;
+            var stopAlarm = XamvvmIoC.Resolve<IStopAlarm>();
+            var alarms = new[] { "Keswell Road", "Mill Lane", "Harbour" }.Select((name, i) => new StopAlarmNotification($"SI:20{i}", new LatLngCommon(0, i), name, VehicleType.Bus, 200)).ToList();
+            foreach (var alarm in alarms)
+                Assert.True(await stopAlarm.Add(alarm, CancellationToken.None));
+            activity.PerformPause();
+            activity.PerformStop();
+
+            CrossGeolocator.Current.Report(new Position(0, 0.001) { Timestamp = DateTimeOffset.Now });
+            stopAlarm.PauseOnError("SI:201", StopAlarmStateChangedMessage.StopAlarmStateChangedReason.SignalLost);
+            stopAlarm.PauseOnError("SI:202", StopAlarmStateChangedMessage.StopAlarmStateChangedReason.ExcessiveRunTime);
+
+            var shown = ((NotificationManager)activity.GetSystemService(Context.NotificationService)).Shown;
+            Assert.Equal(new[] { "You are within 200 m of Keswell Road.", "The stop alarm for Mill Lane has lost your location signal.", "The stop alarm for Harbour has been running for 45 minutes and has been turned off." },
+                alarms.Select(a => shown[a.Id.GetHashCode()].Text));
+            stopAlarm.Cancel("SI:201");
+            stopAlarm.Cancel("SI:202");
+        }
+
         // Keswell Road, Mill Lane and Harbour a minute apart from a minute ago, and the path through them.
         static (Trip Trip, string Path) KeswellTrip()
         {
@@ -88,7 +113,7 @@ namespace WelneNor.Tests
             // Tomorrow's noon train from Keswell Central.
             var trip = await timetables.GetTripRealtimeAsync(ScreensPlanTests.TripId("KR", 1, "1200"));
             LatLng from = trip.Departures[0].Stop.Position, to = trip.Departures[1].Stop.Position;
-            Position Along(double share) => new Position(from.Lat.Value + (to.Lat.Value - from.Lat.Value) * share, from.Lng.Value + (to.Lng.Value - from.Lng.Value) * share);
+            Position Along(double share) => new Position(from.Lat.Value + (to.Lat.Value - from.Lat.Value) * share, from.Lng.Value + (to.Lng.Value - from.Lng.Value) * share) { Timestamp = DateTimeOffset.Now };
 
             var announcer = XamvvmIoC.Resolve<ITripAnnouncer>();
             announcer.Start(trip, await timetables.GetTripMapPathAsync(trip.Id), "Keswell", "KR");
@@ -175,6 +200,20 @@ namespace WelneNor.Tests
             new ViewModelPendingIntentFactory().Create<object>(activity, new ServiceNoticePushNotification("Buses replace trains", 1)).Send();
 
             Assert.IsType<NoticePage>(Host.Shown(Xamarin.Forms.Application.Current.MainPage));
+        }
+
+        [Fact]
+        public void ASurveyPushedInTheBackgroundIsPostedUnderItsCampaign()
+        {
+            var activity = Start();
+            var settings = XamvvmIoC.Resolve<IAccountSettings>();
+            settings.Create("rider", "secret");
+            settings.SaveProfile(new Profile(notificationPreferences: new NotificationPreferences(true, true, ServiceNoticeSeverity.Minor, new DaysOfWeek())));
+            var survey = PushNotificationParser.Parse(new Dictionary<string, string> { { "type_id", "marketresearch" }, { "campaign_id", "7" }, { "title", "Your trip" }, { "alert", "Tell us about it" }, { "url", "https://example.org/survey" } });
+
+            XamvvmIoC.Resolve<IPushNotificationManager>().PushReceived(survey, false, null, activity);
+
+            Assert.Equal("Your trip", ((NotificationManager)activity.GetSystemService(Context.NotificationService)).Shown[7].Title);
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
+using AiForms.Layouts;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
 using WelvoTec.CALDAREL.API.Client.Models;
@@ -19,6 +20,11 @@ using WelvoTec.WelneNor.CrossPlatform.Platform;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels.Plan;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable;
+using WelvoTec.WelneNor.Data;
+using WelvoTec.WelneNor.Data.Models;
+using Favourite = WelvoTec.WelneNor.Data.Models.Favourite;
+using FavouriteType = WelvoTec.WelneNor.Data.Models.FavouriteType;
+using VehicleType = WelvoTec.CALDAREL.API.Client.Models.VehicleType;
 using Xamarin.Forms;
 using Xamvvm;
 using Xunit;
@@ -72,6 +78,9 @@ namespace WelneNor.Tests
             var results = plan.FindByName<RepeaterControl>("resultsRepeater");
             await Screens.Until(() => plan.ViewModel.Itineraries?.Count > 0 && !plan.ViewModel.IsLoading && results.Children.Count == plan.ViewModel.Itineraries.Count);
             var option = plan.ViewModel.Itineraries.First();
+            // A walk between stops shows the walk icon and its distance, not a route badge.
+            var walk = ((View)results.Children.First()).FindByName<RepeatableFlex>("legsRepeater").Children.Cast<PlanJourneyOptionLegView>().First(x => x.ViewModel.RouteCode == null);
+            await Screens.Until(() => walk.FindByName<Image>("walkingIcon").IsVisible && walk.FindByName<Label>("walkingDistanceLabel").Text == $"{walk.ViewModel.DistanceMetres}m");
 
             await option.OptionTappedCommand.Execute();
             var itinerary = Shown<PlanItineraryPage>();
@@ -123,6 +132,42 @@ namespace WelneNor.Tests
 
             Assert.Empty(search.ViewModel.SearchCollection.Source);
             Assert.Equal("No results found", search.FindByName<Label>("statusLabel").Text);
+        }
+
+        [Fact]
+        public async Task AFavouriteServiceChosenInTheTimetableSearchLoadsItsTimetableWhoseRowsNameThePlatform()
+        {
+            var app = Start();
+            var repository = new Repository();
+            var favourite = new Favourite { FavoutireType = FavouriteType.Service, Identifier = "KR", Name = "KR Keswell line", Description = "Keswell", VehicleTypeId = (int)VehicleType.Train };
+            using (var transaction = repository.Transaction())
+            {
+                repository.Insert(favourite);
+                transaction.Commit();
+            }
+            await app.MainPage.Navigation.PushAsync((Page)app.GetPageAsNewInstance<TimetableViewModel>());
+            var timetable = Shown<TimetablePage>();
+            await Screens.Until(() => timetable.ViewModel.StatusMessage != null);
+            timetable.ViewModel.SelectedTimeOptionDisplayText = "Tomorrow 12:00 PM";
+
+            await timetable.ViewModel.SearchForTimetableCommand.Execute();
+            var search = (SearchPage)((NavigationPage)app.MainPage.Navigation.ModalStack.Last()).CurrentPage;
+            search.SendAppearing();
+            bool Chosen(SearchItemViewModel x) => x.ItemType == SearchItemType.FavouriteService && x.Id == "KR";
+            await Screens.Until(() => search.ViewModel.SearchCollection?.Source.Any(Chosen) == true);
+            await search.ViewModel.ItemTappedCommand.Execute(search.ViewModel.SearchCollection.Source.First(Chosen));
+
+            await Screens.Until(() => timetable.ViewModel.DisplayCards?.Count > 0);
+            Assert.Equal("KR", timetable.ViewModel.SelectedTimetableFor.Id);
+            Assert.Empty(app.MainPage.Navigation.ModalStack);
+            // The rows name each departure's platform as the timetable formats it.
+            var row = (ViewCell)timetable.FindByName<ListView>("stopTimetableResults").TemplatedItems[0];
+            Assert.Contains("Platform 1", ((Grid)row.View).Children.OfType<StackLayout>().SelectMany(x => x.Children).OfType<Label>().Select(x => x.Text));
+            using (var transaction = repository.Transaction())
+            {
+                repository.Delete(favourite);
+                transaction.Commit();
+            }
         }
 
         [Fact]
