@@ -1,9 +1,11 @@
 // Stand-in for Xamarin.Forms.Platform.Android's activity and helpers, without a screen: LoadApplication makes
-// the app current and shows its MainPage (appearing, disappearing), the activity's lifecycle runs the app's
-// (start, sleep, resume); the flags, ViewInitialized, ExportRenderer and the colour, context and view
-// extensions the app calls.
+// the app current and shows its pages as the renderers do (appearing, disappearing on a new MainPage, a modal
+// push or pop, a navigation push or pop, a tab change), the activity's lifecycle runs the app's (start, sleep,
+// resume); the flags, ViewInitialized, ExportRenderer and the colour, context and view extensions the app calls.
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using Android.OS;
 using AndroidX.AppCompat.App;
 using AView = Android.Views.View;
@@ -41,7 +43,7 @@ namespace Xamarin.Forms.Platform.Android
     public class FormsAppCompatActivity : AppCompatActivity
     {
         Xamarin.Forms.Application _application;
-        Page _shown;
+        List<Page> _shown = new List<Page>();
         bool _stopped;
 
         public global::Android.Graphics.Color StatusBarColor { get; private set; }
@@ -51,20 +53,51 @@ namespace Xamarin.Forms.Platform.Android
             _application = application ?? throw new ArgumentNullException(nameof(application));
             Xamarin.Forms.Application.SetCurrentApplication(application);
             application.PropertyChanged += ApplicationOnPropertyChanged;
-            ShowMainPage();
+            application.ModalPushed += OnNavigated;
+            application.ModalPopped += OnNavigated;
+            ShowPages();
         }
 
         void ApplicationOnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == nameof(Xamarin.Forms.Application.MainPage))
-                ShowMainPage();
+                ShowPages();
         }
 
-        void ShowMainPage()
+        void OnNavigated(object sender, EventArgs e) => ShowPages();
+
+        // The page in front (the top modal page, else MainPage) and the pages it shows (a navigation page's current
+        // page, a tabbed page's selected tab) appear; those no longer shown disappear. A push, pop or tab change of
+        // a shown page shows the pages anew.
+        void ShowPages()
         {
-            _shown?.SendDisappearing();
-            _shown = _application.MainPage;
-            _shown?.SendAppearing();
+            var shown = new List<Page>();
+            for (var page = _application.MainPage?.Navigation.ModalStack.LastOrDefault() ?? _application.MainPage; page != null; page = (page as IPageContainer<Page>)?.CurrentPage)
+                shown.Add(Watch(page));
+            foreach (var page in _shown.Except(shown).Reverse())
+                page.SendDisappearing();
+            _shown = shown;
+            foreach (var page in shown)
+                page.SendAppearing();
+        }
+
+        Page Watch(Page page)
+        {
+            if (page is NavigationPage navigation)
+            {
+                navigation.Pushed -= OnNavigated;
+                navigation.Pushed += OnNavigated;
+                navigation.Popped -= OnNavigated;
+                navigation.Popped += OnNavigated;
+                navigation.PoppedToRoot -= OnNavigated;
+                navigation.PoppedToRoot += OnNavigated;
+            }
+            else if (page is MultiPage<Page> tabs)
+            {
+                tabs.CurrentPageChanged -= OnNavigated;
+                tabs.CurrentPageChanged += OnNavigated;
+            }
+            return page;
         }
 
         public void SetStatusBarColor(global::Android.Graphics.Color color) => StatusBarColor = color;
@@ -89,7 +122,11 @@ namespace Xamarin.Forms.Platform.Android
         protected override void OnDestroy()
         {
             if (_application != null)
+            {
                 _application.PropertyChanged -= ApplicationOnPropertyChanged;
+                _application.ModalPushed -= OnNavigated;
+                _application.ModalPopped -= OnNavigated;
+            }
             base.OnDestroy();
         }
     }

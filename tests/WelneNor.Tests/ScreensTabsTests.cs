@@ -12,8 +12,11 @@ using WelvoTec.WelneNor.CrossPlatform.Platform;
 using WelvoTec.WelneNor.CrossPlatform.Pages;
 using WelvoTec.WelneNor.CrossPlatform.Pages.More;
 using WelvoTec.WelneNor.CrossPlatform.Pages.PushedContent;
+using WelvoTec.WelneNor.CrossPlatform.Pages.Startup;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels.More;
+using WelvoTec.WelneNor.CrossPlatform.ViewModels.Startup;
+using WelvoTec.WelneNor.CrossPlatform.i18n.Resx;
 using Xamarin.Forms;
 using Xamvvm;
 using Xunit;
@@ -88,6 +91,24 @@ namespace WelneNor.Tests
 
             var profile = await ProfileWhen(p => p.NotificationPreferences.FromProperty == "06:45:00");
             Assert.Equal(page.ViewModel.ReceiveServiceNotifications, profile.NotificationPreferences.ReceivePushNotifications);
+        }
+
+        [Fact]
+        public async Task PreferencesOpenFromTheMoreTabAndShowATappedThemeAsOn()
+        {
+            var app = Screens.Start(registered: true);
+            app.MainPage = new NavigationPage((Page)app.GetPageAsNewInstance<TabbedNavigationViewModel>());
+            var tabs = (TabbedNavigationPage)Screens.Root(app.MainPage);
+            var more = (MorePage)Screens.Root(tabs.Children[3]);
+
+            tabs.CurrentPage = tabs.Children[3];
+            var items = ((ListView)more.Content).ItemsSource.Cast<MoreDrawerItemViewModel>();
+            await more.ViewModel.ItemSelectedCommand.Execute(items.Single(x => x.Title == Strings.PageTitle_Preferences));
+            await Screens.Until(() => more.Navigation.NavigationStack.Last() is PreferencesPage);
+            var dark = ((PreferencesPage)more.Navigation.NavigationStack.Last()).FindByName<Grid>("darkThemeButton");
+            ((TapGestureRecognizer)dark.GestureRecognizers.Single()).SendTapped(dark);
+
+            await Screens.Until(() => AutomationProperties.GetName(dark) == "Dark theme. Switch button, on.");
         }
 
         [Fact]
