@@ -30,7 +30,7 @@ namespace WelneNor.Tests
         }
 
         [Fact]
-        public void ObservableAsPropertiesFollowTheirObservables()
+        public async Task ObservableAsPropertiesFollowTheirObservables()
         {
             Screens.Start();
             var leg = XamvvmIoC.Resolve<PlanItinerarySheetItemViewModel>();
@@ -44,8 +44,7 @@ namespace WelneNor.Tests
             leg.SortOrder = 1;
             card.MaxNoticeSeverity = ServiceNoticeSeverity.Minor;
 
-            Assert.Contains("Roma Street", leg.AccessibleDescription);
-            Assert.True(card.HasDisruption);
+            await Screens.Until(() => leg.AccessibleDescription.Contains("Roma Street") && card.HasDisruption);
         }
 
         [Fact]

@@ -71,9 +71,9 @@ namespace WelneNor.Tests
 
             await option.OptionTappedCommand.Execute();
             var itinerary = Shown<PlanItineraryPage>();
-            Assert.Equal(option.Legs.Count + 1, itinerary.FindByName<RepeaterControl>("bottomSheetRepeater").Children.Count);
+            await Screens.Until(() => itinerary.FindByName<RepeaterControl>("bottomSheetRepeater").Children.Count == option.Legs.Count + 1);
             Assert.True(itinerary.ViewModel.Items.Last().IsDestination);
-            Assert.Equal(option.TotalFare.Value.ToString("$0.00"), itinerary.FindByName<Label>("fareLabel").Text);
+            await Screens.Until(() => itinerary.FindByName<Label>("fareLabel").Text == option.TotalFare.Value.ToString("$0.00"));
 
             // A tapped leg moves the map from the whole journey onto that leg.
             var leg = (View)itinerary.FindByName<RepeaterControl>("bottomSheetRepeater").Children.First(x => ((PlanItinerarySheetItemViewModel)x.BindingContext).Positions.Any());
@@ -118,7 +118,7 @@ namespace WelneNor.Tests
             var search = await Search(Start(), "Zzyzx");
 
             Assert.Empty(search.ViewModel.SearchCollection.Source);
-            Assert.Equal("No results found", search.FindByName<Label>("statusLabel").Text);
+            await Screens.Until(() => search.FindByName<Label>("statusLabel").Text == "No results found");
         }
 
         [Fact]
@@ -135,7 +135,7 @@ namespace WelneNor.Tests
             await Screens.Until(() => timetable.ViewModel.DisplayCards?.Count > 0);
             var card = timetable.ViewModel.DisplayCards.First(x => x.RouteCode == "40");
             Assert.NotNull(card.FirstDeparture.DepartureDescription);
-            Assert.True(timetable.FindByName<ListView>("stopTimetableResults").IsVisible);
+            await Screens.Until(() => timetable.FindByName<ListView>("stopTimetableResults").IsVisible);
 
             await card.ShowTripCommand.Execute(card.FirstDeparture.TripId);
             var trip = (TripPage)((NavigationPage)app.MainPage.Navigation.ModalStack.Last()).CurrentPage;

@@ -1,5 +1,7 @@
 using System;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
+using Splat;
 using WelvoTec.WelneNor.Common.AppObjects;
 using WelvoTec.WelneNor.Common.Interfaces;
 using WelvoTec.WelneNor.CrossPlatform;
@@ -60,6 +62,16 @@ namespace WelneNor.Tests
             public override void PlatformInitialize() { }
             public override void PushAction(BasePushNotification n, string title, string message, Action open, object context = null) { }
         }
+
+        class NoTestRunner : IModeDetector
+        {
+            public bool? InUnitTestRunner() => false;
+        }
+
+        // ReactiveUI schedules as on the device (its main-thread scheduler on the Forms main thread), not as it does
+        // when it finds a test runner (on the current thread).
+        [ModuleInitializer]
+        internal static void AsOnTheDevice() => ModeDetector.OverrideModeDetector(new NoTestRunner());
 
         // The activity that loads the app onto the platform, as FormsApplicationActivity does.
         class Activity : FormsAppCompatActivity

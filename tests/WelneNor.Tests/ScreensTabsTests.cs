@@ -76,7 +76,7 @@ namespace WelneNor.Tests
             await Screens.Until(() => list.ItemsSource != null);
 
             UserDialogs.Answers.Enqueue(WelvoTec.WelneNor.CrossPlatform.i18n.Resx.Strings.PushAlerts_CancelAlert);
-            list.NotifyRowTapped(0, 0);
+            await Xamarin.Forms.Device.InvokeOnMainThreadAsync(() => list.NotifyRowTapped(0, 0));
             Assert.Empty(alerts.GetActiveAlerts());
         }
 
