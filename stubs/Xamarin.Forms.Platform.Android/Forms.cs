@@ -1,7 +1,7 @@
 // Stand-in for Xamarin.Forms.Platform.Android's Forms.Init, without a device: it sets the platform
 // services (a main thread of its own that runs what is posted to it, timers, a ticker for animations,
-// an application store in a folder), the device info of a phone screen and the system resources
-// that Xamarin.Forms needs before an Application is created.
+// an application store in a folder, the device's theme as the host or a test sets it), the device info
+// of a phone screen and the system resources that Xamarin.Forms needs before an Application is created.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -27,6 +27,17 @@ namespace Xamarin.Forms
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
         }
 
+        static OSAppTheme theme = OSAppTheme.Light;
+
+        /// <summary>
+        /// The host or a test changes the device's theme; the app hears of it as from Android's configuration change.
+        /// </summary>
+        public static void ChangeTheme(OSAppTheme theme)
+        {
+            Forms.theme = theme;
+            Application.Current?.TriggerThemeChanged(new AppThemeChangedEventArgs(theme));
+        }
+
         class PlatformServices : IPlatformServices
         {
             static readonly BlockingCollection<Action> mainThreadQueue = new BlockingCollection<Action>();
@@ -44,7 +55,7 @@ namespace Xamarin.Forms
 
             public string RuntimePlatform => Device.Android;
 
-            public OSAppTheme RequestedTheme => OSAppTheme.Light;
+            public OSAppTheme RequestedTheme => theme;
 
             public void BeginInvokeOnMainThread(Action action) => mainThreadQueue.Add(action);
 

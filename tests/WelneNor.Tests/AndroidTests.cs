@@ -17,12 +17,17 @@ using WelvoTec.WelneNor.CrossPlatform.Extensions;
 using WelvoTec.WelneNor.CrossPlatform.Interfaces;
 using WelvoTec.WelneNor.CrossPlatform.Notifications;
 using WelvoTec.WelneNor.CrossPlatform.Pages.PushedContent;
+using WelvoTec.WelneNor.CrossPlatform.Services;
+using WelvoTec.WelneNor.CrossPlatform.Themes;
 using WelvoTec.WelneNor.CrossPlatform.i18n;
+using WelvoTec.WelneNor.Data;
 using WelvoTec.WelneNor.Droid;
 using WelvoTec.WelneNor.Droid.Services.StopAlarm;
 using WelvoTec.WelneNor.Droid.Services.TripAnnouncer;
 using WelvoTec.WelneNor.Droid.Utilities;
 using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using Xamvvm;
 using Xunit;
 
@@ -47,6 +52,20 @@ namespace WelneNor.Tests
             Assert.All(new object[] { XamvvmIoC.Resolve<IPlatformInformation>(), XamvvmIoC.Resolve<IPushNotificationManager>(), XamvvmIoC.Resolve<IAnalytics>(),
                 XamvvmIoC.Resolve<ISpeechService>(), XamvvmIoC.Resolve<IAccessibilityAnnouncer>(), XamvvmIoC.Resolve<IStopAlarm>(), XamvvmIoC.Resolve<ITripAnnouncer>(),
                 XamvvmIoC.Resolve<IGeolocator>(), XamvvmIoC.Resolve<ILocalize>() }, s => Assert.Equal(typeof(MainApplication).Assembly, s.GetType().Assembly));
+        }
+
+        [Fact]
+        public void WithTheDevicesThemeChosenTheAppTurnsDarkAndLightWithTheDevice()
+        {
+            var settings = new AccountSettings(new Repository(), null);
+            settings.Create("rider", "secret");
+            settings.Theme = (int)OSAppTheme.Unspecified;
+            var activity = (FormsAppCompatActivity)Start();
+
+            Forms.ChangeTheme(OSAppTheme.Dark);
+            Assert.Equal(((Color)Colors.Instance["dark-background-card"]).ToAndroid(), activity.StatusBarColor);
+            Forms.ChangeTheme(OSAppTheme.Light);
+            Assert.Equal(((Color)Colors.Instance["brand-navy"]).ToAndroid(), activity.StatusBarColor);
         }
 
         [Fact]
