@@ -1,9 +1,11 @@
-// Stand-in for the Android system starting the app: it creates the application and the launcher activity
-// that the app declares ([Application], [Activity(MainLauncher = true)]), runs their lifecycle (OnCreate,
-// OnStart, OnResume) and prints the page shown and its text. Given the API server's URL, it first stores
-// it as the app's Endpoint setting, as a provisioned device would.
+// Stand-in for the Android system starting the app on a phone of the network's region (its time zone and an
+// English (Australia) culture): it creates the application and the launcher activity that the app declares
+// ([Application], [Activity(MainLauncher = true)]), runs their lifecycle (OnCreate, OnStart, OnResume) and
+// prints the page shown and its text. Given the API server's URL, it first stores it as the app's Endpoint
+// setting, as a provisioned device would.
 //   dotnet run --project stubs/AndroidHost [-- http://127.0.0.1:5080/]
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -22,11 +24,24 @@ namespace AndroidHost
     {
         public static int Main(string[] args)
         {
+            AsAPhoneOfTheRegion();
             var activity = Start(args.FirstOrDefault(), Console.Out);
             activity.PerformPause();
             activity.PerformStop();
             activity.PerformDestroy();
             return 0;
+        }
+
+        /// <summary>
+        /// Makes this process a phone of the network's region (network.json's UtcOffsetHours 10): its clock in
+        /// Brisbane's time zone (UTC+10, no daylight saving) and its culture that of the device's locale, as Android
+        /// gives them to the app.
+        /// </summary>
+        public static void AsAPhoneOfTheRegion()
+        {
+            Environment.SetEnvironmentVariable("TZ", "Australia/Brisbane");
+            TimeZoneInfo.ClearCachedData();
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo(Java.Util.Locale.Default.ToString().Replace('_', '-'));
         }
 
         /// <summary>

@@ -1,9 +1,11 @@
+using System;
 using System.Linq;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
+using Rg.Plugins.Popup.Services;
 using WelvoTec.WelneNor.CrossPlatform;
 using WelvoTec.WelneNor.CrossPlatform.Controls;
 using WelvoTec.WelneNor.CrossPlatform.Imports.UnifiedMaps;
@@ -67,6 +69,8 @@ namespace WelneNor.Tests
 
             var results = plan.FindByName<RepeaterControl>("resultsRepeater");
             await Screens.Until(() => plan.ViewModel.Itineraries?.Count > 0 && !plan.ViewModel.IsLoading && results.Children.Count == plan.ViewModel.Itineraries.Count);
+            // Leaving now: the options leave from the present time in the network's region (UTC+10) on.
+            Assert.All(plan.ViewModel.Itineraries, x => Assert.True(x.StartTime >= DateTime.UtcNow.AddHours(10).AddMinutes(-1)));
             var option = plan.ViewModel.Itineraries.First();
 
             await option.OptionTappedCommand.Execute();
@@ -129,7 +133,10 @@ namespace WelneNor.Tests
             var timetable = Shown<TimetablePage>();
             await Screens.Until(() => timetable.ViewModel.StatusMessage != null);
 
-            timetable.ViewModel.SelectedTimeOptionDisplayText = "Tomorrow 12:00 PM";
+            await timetable.ViewModel.ShowTimePickerCommand.Execute();
+            var picker = (TimeOptionPickerPopup)PopupNavigation.Instance.PopupStack.Last();
+            picker.SelectedDateTime = DateTime.Today.AddDays(1).AddHours(12);
+            await picker.DoneCommand.Execute(Tuple.Create(picker.SelectedTimeOption, picker.SelectedDateTime));
             await timetable.ViewModel.InitialiseTimetable(new SearchItemViewModel { Id = "SP:112", Title = "Fenwick Road stop 12", SearchResultType = WelvoTec.CALDAREL.API.Client.Models.SearchResultType.Stop });
 
             await Screens.Until(() => timetable.ViewModel.DisplayCards?.Count > 0);

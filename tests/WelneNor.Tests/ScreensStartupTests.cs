@@ -68,10 +68,15 @@ namespace WelneNor.Tests
             public bool? InUnitTestRunner() => false;
         }
 
-        // ReactiveUI schedules as on the device (its main-thread scheduler on the Forms main thread), not as it does
-        // when it finds a test runner (on the current thread).
+        // The tests run on the phone the host makes of the program's: in the network's region, with ReactiveUI
+        // scheduling as on the device (its main-thread scheduler on the Forms main thread), not as it does when it
+        // finds a test runner (on the current thread).
         [ModuleInitializer]
-        internal static void AsOnTheDevice() => ModeDetector.OverrideModeDetector(new NoTestRunner());
+        internal static void AsOnTheDevice()
+        {
+            AndroidHost.Host.AsAPhoneOfTheRegion();
+            ModeDetector.OverrideModeDetector(new NoTestRunner());
+        }
 
         // The activity that loads the app onto the platform, as FormsApplicationActivity does.
         class Activity : FormsAppCompatActivity
