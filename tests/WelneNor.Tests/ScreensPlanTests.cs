@@ -8,6 +8,7 @@ using AiForms.Layouts;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
 using WelvoTec.CALDAREL.API.Client.Models;
+using Rg.Plugins.Popup.Services;
 using WelvoTec.WelneNor.CrossPlatform;
 using WelvoTec.WelneNor.CrossPlatform.Controls;
 using WelvoTec.WelneNor.CrossPlatform.Imports.UnifiedMaps;
@@ -77,16 +78,18 @@ namespace WelneNor.Tests
 
             var results = plan.FindByName<RepeaterControl>("resultsRepeater");
             await Screens.Until(() => plan.ViewModel.Itineraries?.Count > 0 && !plan.ViewModel.IsLoading && results.Children.Count == plan.ViewModel.Itineraries.Count);
+            // Leaving now: the options leave from the present time in the network's region (UTC+10) on.
+            Assert.All(plan.ViewModel.Itineraries, x => Assert.True(x.StartTime >= DateTime.UtcNow.AddHours(10).AddMinutes(-1)));
             var option = plan.ViewModel.Itineraries.First();
             // A walk between stops shows the walk icon and its distance, not a route badge.
-            var walk = ((View)results.Children.First()).FindByName<RepeatableFlex>("legsRepeater").Children.Cast<PlanJourneyOptionLegView>().First(x => x.ViewModel.RouteCode == null);
-            await Screens.Until(() => walk.FindByName<Image>("walkingIcon").IsVisible && walk.FindByName<Label>("walkingDistanceLabel").Text == $"{walk.ViewModel.DistanceMetres}m");
+            var legs = ((View)results.Children.First()).FindByName<RepeatableFlex>("legsRepeater");
+            await Screens.Until(() => legs.Children.Cast<PlanJourneyOptionLegView>().Any(x => x.ViewModel != null && x.ViewModel.RouteCode == null && x.FindByName<Image>("walkingIcon").IsVisible && x.FindByName<Label>("walkingDistanceLabel").Text == $"{x.ViewModel.DistanceMetres}m"));
 
             await option.OptionTappedCommand.Execute();
             var itinerary = Shown<PlanItineraryPage>();
-            Assert.Equal(option.Legs.Count + 1, itinerary.FindByName<RepeaterControl>("bottomSheetRepeater").Children.Count);
+            await Screens.Until(() => itinerary.FindByName<RepeaterControl>("bottomSheetRepeater").Children.Count == option.Legs.Count + 1);
             Assert.True(itinerary.ViewModel.Items.Last().IsDestination);
-            Assert.Equal(option.TotalFare.Value.ToString("$0.00"), itinerary.FindByName<Label>("fareLabel").Text);
+            await Screens.Until(() => itinerary.FindByName<Label>("fareLabel").Text == option.TotalFare.Value.ToString("$0.00"));
 
             // A tapped leg moves the map from the whole journey onto that leg.
             var leg = (View)itinerary.FindByName<RepeaterControl>("bottomSheetRepeater").Children.First(x => ((PlanItinerarySheetItemViewModel)x.BindingContext).Positions.Any());
@@ -131,7 +134,7 @@ namespace WelneNor.Tests
             var search = await Search(Start(), "Zzyzx");
 
             Assert.Empty(search.ViewModel.SearchCollection.Source);
-            Assert.Equal("No results found", search.FindByName<Label>("statusLabel").Text);
+            await Screens.Until(() => search.FindByName<Label>("statusLabel").Text == "No results found");
         }
 
         [Fact]
@@ -193,7 +196,10 @@ namespace WelneNor.Tests
             var timetable = Shown<TimetablePage>();
             await Screens.Until(() => timetable.ViewModel.StatusMessage != null);
 
-            timetable.ViewModel.SelectedTimeOptionDisplayText = "Tomorrow 12:00 PM";
+            await timetable.ViewModel.ShowTimePickerCommand.Execute();
+            var picker = (TimeOptionPickerPopup)PopupNavigation.Instance.PopupStack.Last();
+            picker.SelectedDateTime = DateTime.Today.AddDays(1).AddHours(12);
+            await picker.DoneCommand.Execute(Tuple.Create(picker.SelectedTimeOption, picker.SelectedDateTime));
             await timetable.ViewModel.InitialiseTimetable(item);
             return timetable;
         }
@@ -207,7 +213,7 @@ namespace WelneNor.Tests
             await Screens.Until(() => timetable.ViewModel.DisplayCards?.Count > 0);
             var card = timetable.ViewModel.DisplayCards.First(x => x.RouteCode == "40");
             Assert.NotNull(card.FirstDeparture.DepartureDescription);
-            Assert.True(timetable.FindByName<ListView>("stopTimetableResults").IsVisible);
+            await Screens.Until(() => timetable.FindByName<ListView>("stopTimetableResults").IsVisible);
 
             await card.ShowTripCommand.Execute(card.FirstDeparture.TripId);
             var trip = (TripPage)((NavigationPage)app.MainPage.Navigation.ModalStack.Last()).CurrentPage;

@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
+using Splat;
 using WelvoTec.WelneNor.Common.AppObjects;
 using WelvoTec.WelneNor.Common.Interfaces;
 using WelvoTec.WelneNor.CrossPlatform;
@@ -14,6 +16,7 @@ using WelvoTec.WelneNor.CrossPlatform.ViewModels.Startup;
 using WelvoTec.WelneNor.Data;
 using WelvoTec.WelneNor.Data.Models;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using Xamvvm;
 using Xunit;
 
@@ -62,9 +65,32 @@ namespace WelneNor.Tests
             public override void PushAction(BasePushNotification n, string title, string message, Action open, object context = null) { }
         }
 
+        class NoTestRunner : IModeDetector
+        {
+            public bool? InUnitTestRunner() => false;
+        }
+
+        // The tests run on the phone the host makes of the program's: in the network's region, with ReactiveUI
+        // scheduling as on the device (its main-thread scheduler on the Forms main thread), not as it does when it
+        // finds a test runner (on the current thread).
+        [ModuleInitializer]
+        internal static void AsOnTheDevice()
+        {
+            AndroidHost.Host.AsAPhoneOfTheRegion();
+            ModeDetector.OverrideModeDetector(new NoTestRunner());
+        }
+
+        // The activity that loads the app onto the platform, as FormsApplicationActivity does.
+        class Activity : FormsAppCompatActivity
+        {
+            public Activity(Xamarin.Forms.Application app) => LoadApplication(app);
+        }
+
         public static WelvotecFormsApp Start(bool registered = false)
         {
             Forms.Init(null, null);
+            // What the last test's app posted to the main thread runs before the data is reset.
+            Xamarin.Forms.Device.InvokeOnMainThreadAsync(() => { }).Wait();
             Environment.SetEnvironmentVariable("CALDAREL_CLIENT_SECRET", "c2NyZWVucw==");
             XamvvmIoC.RegisterSingleton<IPlatformInformation, Device>();
             XamvvmIoC.RegisterSingleton<IAccessibilityAnnouncer, Announcer>();
@@ -79,6 +105,7 @@ namespace WelneNor.Tests
                 transaction.Commit();
             }
             var app = new WelvotecFormsApp();
+            new Activity(app);
             // A registered start goes on past the date check as StartApp's last branch does.
             if (registered)
             {
@@ -88,11 +115,13 @@ namespace WelneNor.Tests
             return app;
         }
 
+        // Read on the main thread, where the app changes its pages and lists.
         public static async Task Until(Func<bool> done)
         {
-            for (var i = 0; i < 200 && !done(); i++)
+            Task<bool> Done() => Xamarin.Forms.Device.InvokeOnMainThreadAsync(done);
+            for (var i = 0; i < 200 && !await Done(); i++)
                 await Task.Delay(50);
-            Assert.True(done());
+            Assert.True(await Done());
         }
 
         public static Page Root(Page page) => ((NavigationPage)page).RootPage;

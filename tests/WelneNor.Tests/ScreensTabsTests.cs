@@ -13,8 +13,10 @@ using WelvoTec.WelneNor.CrossPlatform.Platform;
 using WelvoTec.WelneNor.CrossPlatform.Pages;
 using WelvoTec.WelneNor.CrossPlatform.Pages.More;
 using WelvoTec.WelneNor.CrossPlatform.Pages.PushedContent;
+using WelvoTec.WelneNor.CrossPlatform.Pages.Startup;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels.More;
+using WelvoTec.WelneNor.CrossPlatform.ViewModels.Startup;
 using WelvoTec.WelneNor.CrossPlatform.i18n.Resx;
 using Xamarin.Forms;
 using Xamvvm;
@@ -100,7 +102,7 @@ namespace WelneNor.Tests
             await Screens.Until(() => list.ItemsSource != null);
 
             UserDialogs.Answers.Enqueue(WelvoTec.WelneNor.CrossPlatform.i18n.Resx.Strings.PushAlerts_CancelAlert);
-            list.NotifyRowTapped(0, 0);
+            await Xamarin.Forms.Device.InvokeOnMainThreadAsync(() => list.NotifyRowTapped(0, 0));
             Assert.Empty(alerts.GetActiveAlerts());
         }
 
@@ -129,6 +131,24 @@ namespace WelneNor.Tests
 
             var rows = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
             Assert.Equal(more.ViewModel.Items.Select(x => ((MoreDrawerItemViewModel)x).Title), rows.Select(x => ((Grid)((ViewCell)x).View).Children.OfType<Label>().Single().Text));
+        }
+
+        [Fact]
+        public async Task PreferencesOpenFromTheMoreTabAndShowATappedThemeAsOn()
+        {
+            var app = Screens.Start(registered: true);
+            app.MainPage = new NavigationPage((Page)app.GetPageAsNewInstance<TabbedNavigationViewModel>());
+            var tabs = (TabbedNavigationPage)Screens.Root(app.MainPage);
+            var more = (MorePage)Screens.Root(tabs.Children[3]);
+
+            tabs.CurrentPage = tabs.Children[3];
+            var items = ((ListView)more.Content).ItemsSource.Cast<MoreDrawerItemViewModel>();
+            await more.ViewModel.ItemSelectedCommand.Execute(items.Single(x => x.Title == Strings.PageTitle_Preferences));
+            await Screens.Until(() => more.Navigation.NavigationStack.Last() is PreferencesPage);
+            var dark = ((PreferencesPage)more.Navigation.NavigationStack.Last()).FindByName<Grid>("darkThemeButton");
+            ((TapGestureRecognizer)dark.GestureRecognizers.Single()).SendTapped(dark);
+
+            await Screens.Until(() => AutomationProperties.GetName(dark) == "Dark theme. Switch button, on.");
         }
 
         [Fact]
