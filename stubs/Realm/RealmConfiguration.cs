@@ -11,7 +11,7 @@ namespace Realms
         /// <summary>
         /// The realm's file: default.realm in the app's data folder.
         /// </summary>
-        internal string DatabasePath { get; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "default.realm");
+        internal string DatabasePath { get; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "default.realm");
 
         public ulong SchemaVersion { get; set; }
 
