@@ -56,11 +56,6 @@ namespace Android.App
             void OnActivityStopped(Activity activity);
         }
 
-        public Application()
-        {
-            Context = this;
-        }
-
         public Application(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
         {
             Context = this;
@@ -92,13 +87,9 @@ namespace Android.App
         {
         }
 
-        public Activity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
-        {
-        }
-
         public Intent Intent { get; set; }
 
-        public bool IsFinishing { get; private set; }
+        public bool IsFinishing { get; }
 
         public Activity Parent { get; }
 
@@ -111,10 +102,6 @@ namespace Android.App
         public FragmentManager FragmentManager => _fragmentManager ??= new FragmentManager(this);
 
         public Application Application => Application.Context as Application;
-
-        public Views.IWindowManager WindowManager => (Views.IWindowManager)GetSystemService(WindowService);
-
-        public void Finish() => IsFinishing = true;
 
         protected virtual void OnCreate(Bundle savedInstanceState) => Application?.Dispatch(c => c.OnActivityCreated(this, savedInstanceState));
 
@@ -197,8 +184,6 @@ namespace Android.App
     {
         int? _foregroundId;
 
-        public bool IsForeground => _foregroundId != null;
-
         public virtual void OnCreate()
         {
         }
@@ -223,8 +208,6 @@ namespace Android.App
                 ((NotificationManager)GetSystemService(NotificationService)).Cancel(_foregroundId.Value);
             _foregroundId = null;
         }
-
-        public void StopSelf() => StopService(new Intent(this, GetType()));
     }
 
     /// <summary>
@@ -250,7 +233,7 @@ namespace Android.App
                 service.OnCreate();
             }
             service.OnStartCommand(intent, 0, ++_startId);
-            return new ComponentName(context, intent.ComponentType);
+            return new ComponentName();
         }
 
         internal bool StopService(Intent intent)
@@ -276,13 +259,9 @@ namespace Android.App
         public NotificationChannel(string id, Java.Lang.ICharSequence name, NotificationImportance importance)
         {
             Id = id;
-            Name = name?.ToString();
-            Importance = importance;
         }
 
         public string Id { get; }
-        public string Name { get; }
-        public NotificationImportance Importance { get; }
         public string Description { get; set; }
     }
 
@@ -301,16 +280,6 @@ namespace Android.App
 
         public class Action : Java.Lang.Object
         {
-            public Action(int icon, string title, PendingIntent intent)
-            {
-                Icon = icon;
-                Title = title;
-                ActionIntent = intent;
-            }
-
-            public int Icon { get; }
-            public string Title { get; }
-            public PendingIntent ActionIntent { get; }
         }
 
         public class Builder : Java.Lang.Object
@@ -334,7 +303,7 @@ namespace Android.App
             public Builder SetContentIntent(PendingIntent intent) => Set(n => n.ContentIntent = intent);
             public Builder SetDeleteIntent(PendingIntent intent) => Set(n => n.DeleteIntent = intent);
             public Builder SetLights(int argb, int onMs, int offMs) => this;
-            public Builder AddAction(int icon, string title, PendingIntent intent) => Set(n => n.Actions.Add(new Action(icon, title, intent)));
+            public Builder AddAction(int icon, string title, PendingIntent intent) => Set(n => n.Actions.Add(new Action()));
             public Notification Build() => _notification;
         }
     }
@@ -429,12 +398,9 @@ namespace Android.App
 
         public DatePickerDialog(Context context, IOnDateSetListener listener, int year, int month, int dayOfMonth)
         {
-            Listener = listener;
             DatePicker = new Widget.DatePicker(context);
             DatePicker.UpdateDate(year, month, dayOfMonth);
         }
-
-        public IOnDateSetListener Listener { get; }
 
         public Widget.DatePicker DatePicker { get; }
     }

@@ -64,8 +64,6 @@ namespace Android.Content
 
         public string PackageName => (string)Manifest.Attribute("package");
 
-        public Context ApplicationContext => Application.Context;
-
         public int ThemeResId { get; private set; }
 
         public virtual void SetTheme(int resid) => ThemeResId = resid;
@@ -141,14 +139,6 @@ namespace Android.Content
 
     public class ComponentName : Java.Lang.Object
     {
-        public ComponentName(Context context, Type type)
-        {
-            PackageName = context?.PackageName;
-            ClassName = type.FullName;
-        }
-
-        public string PackageName { get; }
-        public string ClassName { get; }
     }
 
     [Flags]
@@ -162,10 +152,6 @@ namespace Android.Content
     public class Intent : Java.Lang.Object
     {
         readonly Dictionary<string, object> _extras = new Dictionary<string, object>();
-
-        public Intent()
-        {
-        }
 
         public Intent(string action) => Action = action;
 

@@ -67,7 +67,6 @@ namespace Android.Media
     {
         public interface IOnAudioFocusChangeListener : Runtime.IJavaObject
         {
-            void OnAudioFocusChange(AudioFocus focusChange);
         }
 
         public bool HasFocus { get; private set; }
@@ -104,7 +103,7 @@ namespace Android.Media
 
     public static class RingtoneManager
     {
-        public static Net.Uri GetDefaultUri(RingtoneType type) => new Net.Uri("content://settings/system/alarm_alert");
+        public static Net.Uri GetDefaultUri(RingtoneType type) => new Net.Uri();
 
         public static Ringtone GetRingtone(Content.Context context, Net.Uri ringtoneUri) => new Ringtone();
     }

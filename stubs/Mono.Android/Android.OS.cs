@@ -8,13 +8,9 @@ namespace Android.OS
 {
     public sealed partial class Bundle : Java.Lang.Object
     {
-        readonly Dictionary<string, string> _strings = new Dictionary<string, string>();
-
-        public void PutString(string key, string value) => _strings[key] = value;
-
-        public string GetString(string key) => _strings.TryGetValue(key, out var value) ? value : null;
-
-        public ICollection<string> KeySet() => _strings.Keys;
+        public void PutString(string key, string value)
+        {
+        }
     }
 
     public enum BuildVersionCodes
@@ -94,11 +90,6 @@ namespace Android.Net
 {
     public class Uri : Java.Lang.Object
     {
-        readonly string _uri;
-
-        public Uri(string uri) => _uri = uri;
-
-        public override string ToString() => _uri;
     }
 }
 

@@ -140,12 +140,6 @@ namespace Android.Views
         {
         }
 
-        public bool PerformClick()
-        {
-            Click?.Invoke(this, EventArgs.Empty);
-            return Click != null;
-        }
-
         public virtual bool OnTouchEvent(MotionEvent e) => false;
         public virtual bool DispatchTouchEvent(MotionEvent e) => OnTouchEvent(e);
         public virtual void Draw(Canvas canvas)
@@ -172,8 +166,6 @@ namespace Android.Views
         protected ViewGroup()
         {
         }
-
-        public int ChildCount => _children.Count;
 
         public View GetChildAt(int index) => index >= 0 && index < _children.Count ? _children[index] : null;
 
@@ -337,10 +329,6 @@ namespace Android.Widget
         {
         }
 
-        protected ImageView()
-        {
-        }
-
         public enum ScaleType
         {
             Center,
@@ -368,9 +356,6 @@ namespace Android.Widget
 
     public class RelativeLayout : ViewGroup
     {
-        public RelativeLayout(Context context) : base(context)
-        {
-        }
     }
 
     public class LinearLayout : ViewGroup
@@ -400,12 +385,8 @@ namespace Android.Widget
 
         public event EventHandler<ScrollStateChangedEventArgs> ScrollStateChanged;
 
-        public void ChangeScrollState(ScrollState state) => ScrollStateChanged?.Invoke(this, new ScrollStateChangedEventArgs(state));
-
         public class ScrollStateChangedEventArgs : EventArgs
         {
-            public ScrollStateChangedEventArgs(ScrollState scrollState) => ScrollState = scrollState;
-
             public ScrollState ScrollState { get; }
         }
     }
@@ -537,11 +518,7 @@ namespace Android.Graphics
 
         public int ToArgb() => A << 24 | R << 16 | G << 8 | B;
 
-        public static Color FromArgb(int argb) => new Color(argb >> 16 & 0xff, argb >> 8 & 0xff, argb & 0xff, argb >> 24 & 0xff);
-
         public static implicit operator int(Color color) => color.ToArgb();
-
-        public override string ToString() => $"#{ToArgb():x8}";
     }
 
     public enum TypefaceStyle
@@ -554,22 +531,15 @@ namespace Android.Graphics
 
     public class Typeface : Java.Lang.Object
     {
-        public static Typeface Default { get; } = new Typeface(null, TypefaceStyle.Normal);
+        public static Typeface Default { get; } = new Typeface(null);
 
-        Typeface(string familyName, TypefaceStyle style)
-        {
-            FamilyName = familyName;
-            Style = style;
-        }
+        Typeface(string familyName) => FamilyName = familyName;
 
         public string FamilyName { get; }
-        public TypefaceStyle Style { get; }
 
-        public static Typeface Create(string familyName, TypefaceStyle style) => new Typeface(familyName, style);
+        public static Typeface Create(string familyName, TypefaceStyle style) => new Typeface(familyName);
 
-        public static Typeface Create(Typeface family, TypefaceStyle style) => new Typeface(family?.FamilyName, style);
-
-        public static Typeface CreateFromAsset(Content.Res.AssetManager mgr, string path) => new Typeface(path, TypefaceStyle.Normal);
+        public static Typeface Create(Typeface family, TypefaceStyle style) => new Typeface(family?.FamilyName);
     }
 
     public class PorterDuff : Java.Lang.Object
@@ -598,16 +568,7 @@ namespace Android.Graphics
     {
         public RectF(float left, float top, float right, float bottom)
         {
-            Left = left;
-            Top = top;
-            Right = right;
-            Bottom = bottom;
         }
-
-        public float Left { get; }
-        public float Top { get; }
-        public float Right { get; }
-        public float Bottom { get; }
     }
 
     public class Path : Java.Lang.Object
@@ -665,9 +626,9 @@ namespace Android.Graphics.Drawables
 
     public class ColorDrawable : Drawable
     {
-        public ColorDrawable(Color color) => Color = color;
-
-        public Color Color { get; }
+        public ColorDrawable(Color color)
+        {
+        }
     }
 
     public class GradientDrawable : Drawable
@@ -692,9 +653,10 @@ namespace Android.Graphics.Drawables
 
     public class ShapeDrawable : Drawable
     {
-        public ShapeDrawable(Shapes.Shape s) => Shape = s;
+        public ShapeDrawable(Shapes.Shape s)
+        {
+        }
 
-        public Shapes.Shape Shape { get; }
         public Paint Paint { get; } = new Paint();
     }
 }
@@ -706,13 +668,6 @@ namespace Android.Graphics.Drawables.Shapes
     }
 
     public class RectShape : Shape
-    {
-    }
-}
-
-namespace Android.Content.Res
-{
-    public class AssetManager : Java.Lang.Object
     {
     }
 }

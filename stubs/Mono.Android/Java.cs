@@ -12,10 +12,7 @@ namespace Java.Lang
 
         public Object(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
         {
-            Handle = handle;
         }
-
-        public IntPtr Handle { get; }
 
         public void Dispose() => Dispose(true);
 
@@ -30,11 +27,9 @@ namespace Java.Lang
 
     public sealed class String : Object, ICharSequence
     {
-        readonly string _value;
-
-        public String(string value) => _value = value;
-
-        public override string ToString() => _value;
+        public String(string value)
+        {
+        }
     }
 
     public sealed class Class : Object
@@ -96,30 +91,16 @@ namespace Android.Runtime
 
     public interface IJavaObject
     {
-        IntPtr Handle { get; }
     }
 
     public class RaiseThrowableEventArgs : EventArgs
     {
-        public RaiseThrowableEventArgs(Exception e) => Exception = e;
-
         public Exception Exception { get; }
-        public bool Handled { get; set; }
     }
 
     public static class AndroidEnvironment
     {
         public static event EventHandler<RaiseThrowableEventArgs> UnhandledExceptionRaiser;
-
-        /// <summary>
-        /// An exception the app's code left unhandled on the main thread; false when no handler took it.
-        /// </summary>
-        public static bool RaiseThrowable(Exception e)
-        {
-            var handler = UnhandledExceptionRaiser;
-            handler?.Invoke(null, new RaiseThrowableEventArgs(e));
-            return handler != null;
-        }
     }
 
     public static class Extensions
