@@ -146,9 +146,12 @@ namespace WelneNor.Tests
             app.MainPage.SendAppearing();
 
             var link = page.FindByName<HyperlinkLabel>("linkLabel");
+            var register = page.FindByName<Button>("registerButton");
+            // Tapped once the page has bound its commands, as a user sees it.
+            await Screens.Until(() => link.Command != null && register.Command != null);
             ((TapGestureRecognizer)link.GestureRecognizers.Single()).SendTapped(link);
             await Screens.Until(() => Xamarin.Essentials.Launcher.Opened.Any(u => u.AbsolutePath.EndsWith("conditions-of-use")));
-            ((IButtonController)page.FindByName<Button>("registerButton")).SendClicked();
+            ((IButtonController)register).SendClicked();
 
             await Screens.Until(() => Screens.Root(app.MainPage) is OnboardingPage);
             Assert.True(settings.IsRegistered);
