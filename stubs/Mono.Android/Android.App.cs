@@ -280,6 +280,14 @@ namespace Android.App
 
         public class Action : Java.Lang.Object
         {
+            public Action(string title, PendingIntent intent)
+            {
+                Title = title;
+                ActionIntent = intent;
+            }
+
+            public string Title { get; }
+            public PendingIntent ActionIntent { get; }
         }
 
         public class Builder : Java.Lang.Object
@@ -303,7 +311,7 @@ namespace Android.App
             public Builder SetContentIntent(PendingIntent intent) => Set(n => n.ContentIntent = intent);
             public Builder SetDeleteIntent(PendingIntent intent) => Set(n => n.DeleteIntent = intent);
             public Builder SetLights(int argb, int onMs, int offMs) => this;
-            public Builder AddAction(int icon, string title, PendingIntent intent) => Set(n => n.Actions.Add(new Action()));
+            public Builder AddAction(int icon, string title, PendingIntent intent) => Set(n => n.Actions.Add(new Action(title, intent)));
             public Notification Build() => _notification;
         }
     }

@@ -106,18 +106,28 @@ namespace Realms
         {
             lock (_objects)
             {
-                var stored = new StoredRealm { SchemaVersion = _config.SchemaVersion };
-                foreach (var objects in _objects)
-                    stored.Objects[objects.Key.FullName] = JArray.FromObject(objects.Value, Serializer);
                 Directory.CreateDirectory(Path.GetDirectoryName(_config.DatabasePath));
-                File.WriteAllText(_config.DatabasePath, JsonConvert.SerializeObject(stored));
+                File.WriteAllText(_config.DatabasePath, Serialized());
             }
         }
 
+        private string Serialized()
+        {
+            var stored = new StoredRealm { SchemaVersion = _config.SchemaVersion };
+            foreach (var objects in _objects)
+                stored.Objects[objects.Key.FullName] = JArray.FromObject(objects.Value, Serializer);
+            return JsonConvert.SerializeObject(stored);
+        }
+
         /// <summary>
-        /// Drops what changed since the last commit by reading the file again.
+        /// Drops what changed since the last commit by reading the file again; when nothing changed, the objects stay.
         /// </summary>
-        internal void Rollback() => Fill(Read());
+        internal void Rollback()
+        {
+            lock (_objects)
+                if (!File.Exists(_config.DatabasePath) || File.ReadAllText(_config.DatabasePath) != Serialized())
+                    Fill(Read());
+        }
 
         private StoredRealm Read() => File.Exists(_config.DatabasePath)
             ? JsonConvert.DeserializeObject<StoredRealm>(File.ReadAllText(_config.DatabasePath), new JsonSerializerSettings { DateParseHandling = DateParseHandling.None })
@@ -127,13 +137,15 @@ namespace Realms
         {
             lock (RealmSchema.DefaultTypes)
             {
+                // Each table is replaced whole, so that a reader meanwhile finds the old objects or the new, never none.
                 foreach (var type in RealmSchema.DefaultTypes)
                 {
-                    var objects = ObjectsOf(type);
-                    objects.Clear();
+                    var objects = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(type));
                     if (stored != null && stored.Objects.TryGetValue(type.FullName, out var items))
                         foreach (var item in items)
                             objects.Add(item.ToObject(type, Serializer));
+                    lock (_objects)
+                        _objects[type] = objects;
                 }
             }
         }

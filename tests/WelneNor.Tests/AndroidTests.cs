@@ -112,8 +112,15 @@ namespace WelneNor.Tests
             var shown = ((NotificationManager)activity.GetSystemService(Context.NotificationService)).Shown;
             Assert.Equal(new[] { "You are within 200 m of Keswell Road.", "The stop alarm for Mill Lane has lost your location signal.", "The stop alarm for Harbour has been running for 45 minutes and has been turned off." },
                 alarms.Select(a => shown[a.Id.GetHashCode()].Text));
+
+            // The user taps Re-enable on Mill Lane's notification and Cancel on Harbour's.
+            void Tap(string id, string action) => shown[id.GetHashCode()].Actions.Single(a => a.Title == action).ActionIntent.Send();
+            Tap("SI:201", Strings.Prompt_Reenable_Title);
+            Tap("SI:202", Strings.Prompt_Cancel_Title);
+            Assert.True(alarms[1].IsActive);
+            Assert.Equal(new[] { alarms[1] }, stopAlarm.Alarms);
+            Assert.DoesNotContain("SI:201".GetHashCode(), shown.Keys);
             stopAlarm.Cancel("SI:201");
-            stopAlarm.Cancel("SI:202");
         }
 
         // Keswell Road, Mill Lane and Harbour a minute apart from a minute ago, and the path through them.
