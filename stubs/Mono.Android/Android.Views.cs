@@ -68,6 +68,12 @@ namespace Android.Views
         int ItemId { get; }
     }
 
+    public interface IMenu : Runtime.IJavaObject
+    {
+        IMenuItem Add(int groupId, int itemId, int order, string title);
+        IMenuItem FindItem(int id);
+    }
+
     public class Display : Java.Lang.Object
     {
         public void GetMetrics(Util.DisplayMetrics outMetrics)
@@ -356,6 +362,9 @@ namespace Android.Widget
 
     public class RelativeLayout : ViewGroup
     {
+        public RelativeLayout(Context context) : base(context)
+        {
+        }
     }
 
     public class LinearLayout : ViewGroup
@@ -397,14 +406,44 @@ namespace Android.Widget
         {
         }
 
+        BaseAdapter _adapter;
+
         public Drawable Divider { get; set; }
+
+        /// <summary>
+        /// Its rows are the adapter's views, made anew when the adapter tells of a change (with no screen, every row is shown).
+        /// </summary>
+        public BaseAdapter Adapter
+        {
+            get => _adapter;
+            set
+            {
+                if (_adapter != null)
+                    _adapter.Changed -= ShowRows;
+                _adapter = value;
+                if (_adapter != null)
+                    _adapter.Changed += ShowRows;
+                ShowRows();
+            }
+        }
+
+        void ShowRows()
+        {
+            RemoveAllViews();
+            for (int position = 0, count = _adapter?.Count ?? 0; position < count; position++)
+                AddView(_adapter.GetView(position, null, this));
+        }
     }
 
     public abstract class BaseAdapter : Java.Lang.Object
     {
+        internal event Action Changed;
+
         public abstract int Count { get; }
 
         public abstract View GetView(int position, View convertView, ViewGroup parent);
+
+        public void NotifyDataSetChanged() => Changed?.Invoke();
     }
 
     public abstract class BaseAdapter<T> : BaseAdapter
@@ -626,9 +665,9 @@ namespace Android.Graphics.Drawables
 
     public class ColorDrawable : Drawable
     {
-        public ColorDrawable(Color color)
-        {
-        }
+        public ColorDrawable(Color color) => Color = color;
+
+        public Color Color { get; }
     }
 
     public class GradientDrawable : Drawable

@@ -1,7 +1,8 @@
-// Stand-in for Xamarin.Forms.Platform.Android's Forms.Init, without a device: it sets the platform
-// services (a main thread of its own that runs what is posted to it, timers, a ticker for animations,
-// an application store in a folder, the device's theme as the host or a test sets it), the device info
-// of a phone screen and the system resources that Xamarin.Forms needs before an Application is created.
+// Stand-in for Xamarin.Forms.Platform.Android's Forms.Init, without a device: it registers the renderers that
+// the loaded assemblies export and sets the platform services (a main thread of its own that runs what is posted
+// to it, timers, a ticker for animations, an application store in a folder, the device's theme as the host or a
+// test sets it), the device info of a phone screen and the system resources that Xamarin.Forms needs before an
+// Application is created.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -25,17 +26,20 @@ namespace Xamarin.Forms
             Device.Info = new PhoneInfo();
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
+            // The renderers and cell renderers that the loaded assemblies export, for the platform to make.
+            Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute), typeof(ExportCellAttribute) });
         }
 
         static OSAppTheme theme = OSAppTheme.Light;
 
         /// <summary>
-        /// The host or a test changes the device's theme; the app hears of it as from Android's configuration change.
+        /// The host or a test changes the device's theme; the app hears of it as from Android's configuration change,
+        /// on the main thread (the call returns once it has).
         /// </summary>
         public static void ChangeTheme(OSAppTheme theme)
         {
             Forms.theme = theme;
-            Application.Current?.TriggerThemeChanged(new AppThemeChangedEventArgs(theme));
+            Device.InvokeOnMainThreadAsync(() => Application.Current?.TriggerThemeChanged(new AppThemeChangedEventArgs(theme))).Wait();
         }
 
         class PlatformServices : IPlatformServices

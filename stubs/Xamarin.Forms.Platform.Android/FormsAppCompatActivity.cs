@@ -1,7 +1,8 @@
 // Stand-in for Xamarin.Forms.Platform.Android's activity and helpers, without a screen: LoadApplication makes
 // the app current and shows its pages as the renderers do (appearing, disappearing on a new MainPage, a modal
-// push or pop, a navigation push or pop, a tab change), the activity's lifecycle runs the app's (start, sleep,
-// resume); the flags, ViewInitialized, ExportRenderer and the colour, context and view extensions the app calls.
+// push or pop, a navigation push or pop, a tab change; each view of a page shown, and each added to it later,
+// gets its renderer), the activity's lifecycle runs the app's (start, sleep, resume); the flags, ViewInitialized,
+// ExportRenderer, ExportCell and the colour, context and view extensions the app calls.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -36,6 +37,14 @@ namespace Xamarin.Forms
         {
         }
     }
+
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+    public sealed class ExportCellAttribute : HandlerAttribute
+    {
+        public ExportCellAttribute(Type handler, Type target) : base(handler, target)
+        {
+        }
+    }
 }
 
 namespace Xamarin.Forms.Platform.Android
@@ -44,6 +53,7 @@ namespace Xamarin.Forms.Platform.Android
     {
         Xamarin.Forms.Application _application;
         List<Page> _shown = new List<Page>();
+        readonly HashSet<Page> _rendered = new HashSet<Page>();
         bool _stopped;
 
         public global::Android.Graphics.Color StatusBarColor { get; private set; }
@@ -83,6 +93,15 @@ namespace Xamarin.Forms.Platform.Android
 
         Page Watch(Page page)
         {
+            // Its views, and those added to it later, get their renderers on the main thread, where Android makes them.
+            lock (_rendered)
+            {
+                if (_rendered.Add(page))
+                {
+                    page.DescendantAdded += (sender, e) => OnMainThread(() => Platform.CreateRenderers(e.Element, this));
+                    OnMainThread(() => Platform.CreateRenderers(page, this));
+                }
+            }
             if (page is NavigationPage navigation)
             {
                 navigation.Pushed -= OnNavigated;
@@ -98,6 +117,14 @@ namespace Xamarin.Forms.Platform.Android
                 tabs.CurrentPageChanged += OnNavigated;
             }
             return page;
+        }
+
+        static void OnMainThread(Action action)
+        {
+            if (Device.IsInvokeRequired)
+                Device.BeginInvokeOnMainThread(action);
+            else
+                action();
         }
 
         public void SetStatusBarColor(global::Android.Graphics.Color color) => StatusBarColor = color;

@@ -37,7 +37,7 @@ namespace WelneNor.Tests
     [Collection(nameof(DataTests))]
     public class ScreensPlanTests
     {
-        static WelvotecFormsApp Start()
+        internal static WelvotecFormsApp Start()
         {
             var app = Screens.Start();
             XamvvmIoC.Resolve<IAccountSettings>().Create("rider", "secret");
@@ -56,10 +56,10 @@ namespace WelneNor.Tests
             return (T)page;
         }
 
-        // The plan screen shown, once it has loaded its recent journeys.
-        static async Task<PlanJourneyPage> Plan(WelvotecFormsApp app)
+        // The plan screen shown, made on the main thread as on the device, once it has loaded its recent journeys.
+        internal static async Task<PlanJourneyPage> Plan(WelvotecFormsApp app)
         {
-            var plan = (PlanJourneyPage)app.GetPageAsNewInstance<PlanJourneyViewModel>();
+            var plan = await Device.InvokeOnMainThreadAsync(() => (PlanJourneyPage)app.GetPageAsNewInstance<PlanJourneyViewModel>());
             var recent = plan.ViewModel.RecentlyViewed;
             await app.MainPage.Navigation.PushAsync(plan);
             plan.SendAppearing();

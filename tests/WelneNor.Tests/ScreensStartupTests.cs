@@ -16,6 +16,7 @@ using WelvoTec.WelneNor.CrossPlatform.ViewModels.Startup;
 using WelvoTec.WelneNor.Data;
 using WelvoTec.WelneNor.Data.Models;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xamarin.Forms.Platform.Android;
 using Xamvvm;
 using Xunit;
@@ -72,12 +73,14 @@ namespace WelneNor.Tests
 
         // The tests run on the phone the host makes of the program's: in the network's region, with ReactiveUI
         // scheduling as on the device (its main-thread scheduler on the Forms main thread), not as it does when it
-        // finds a test runner (on the current thread).
+        // finds a test runner (on the current thread); the app's Android part is there for Forms.Init to register
+        // its renderers.
         [ModuleInitializer]
         internal static void AsOnTheDevice()
         {
             AndroidHost.Host.AsAPhoneOfTheRegion();
             ModeDetector.OverrideModeDetector(new NoTestRunner());
+            Registrar.ExtraAssemblies = new[] { typeof(WelvoTec.WelneNor.Droid.MainApplication).Assembly };
         }
 
         // The activity that loads the app onto the platform, as FormsApplicationActivity does.
@@ -159,7 +162,7 @@ namespace WelneNor.Tests
         }
 
         [Fact]
-        public void AgreeingToConditionsOpensTheTabsAtTheHomeScreen()
+        public async Task AgreeingToConditionsOpensTheTabsAtTheHomeScreen()
         {
             var app = Screens.Start(registered: true);
             var settings = XamvvmIoC.Resolve<IAccountSettings>();
@@ -167,7 +170,8 @@ namespace WelneNor.Tests
             settings.HomeScreen = 1;
             var page = (AgreeToConditionsPage)app.GetPageAsNewInstance<AgreeToConditionsViewModel>();
 
-            page.ViewModel.AgreeCommand.Execute().Subscribe();
+            // Tapped on the main thread, where the tabs are made as on the device.
+            await Device.InvokeOnMainThreadAsync(() => page.ViewModel.AgreeCommand.Execute().Subscribe());
 
             var tabs = (TabbedNavigationPage)Screens.Root(app.MainPage);
             Assert.Equal(1, settings.TermsAndConditionsVersion);

@@ -137,7 +137,8 @@ namespace WelneNor.Tests
         public async Task PreferencesOpenFromTheMoreTabAndShowATappedThemeAsOn()
         {
             var app = Screens.Start(registered: true);
-            app.MainPage = new NavigationPage((Page)app.GetPageAsNewInstance<TabbedNavigationViewModel>());
+            // Made on the main thread, as on the device.
+            await Device.InvokeOnMainThreadAsync(() => app.MainPage = new NavigationPage((Page)app.GetPageAsNewInstance<TabbedNavigationViewModel>()));
             var tabs = (TabbedNavigationPage)Screens.Root(app.MainPage);
             var more = (MorePage)Screens.Root(tabs.Children[3]);
 
@@ -146,7 +147,8 @@ namespace WelneNor.Tests
             await more.ViewModel.ItemSelectedCommand.Execute(items.Single(x => x.Title == Strings.PageTitle_Preferences));
             await Screens.Until(() => more.Navigation.NavigationStack.Last() is PreferencesPage);
             var dark = ((PreferencesPage)more.Navigation.NavigationStack.Last()).FindByName<Grid>("darkThemeButton");
-            ((TapGestureRecognizer)dark.GestureRecognizers.Single()).SendTapped(dark);
+            // Tapped on the main thread, where the theme's change is told to the views as on the device.
+            await Device.InvokeOnMainThreadAsync(() => ((TapGestureRecognizer)dark.GestureRecognizers.Single()).SendTapped(dark));
 
             await Screens.Until(() => AutomationProperties.GetName(dark) == "Dark theme. Switch button, on.");
         }

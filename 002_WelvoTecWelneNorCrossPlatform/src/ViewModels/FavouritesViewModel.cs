@@ -110,7 +110,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels
                     .DistinctUntilChanged()
                     .ObserveOn(RxApp.MainThreadScheduler)
                     .Where(x => x)
-                    .Delay(TimeSpan.FromMilliseconds(500))
+                    .Delay(TimeSpan.FromMilliseconds(500), RxApp.MainThreadScheduler)
                     .Select(async x =>
                     {
                         await RunStartupTasks();

@@ -8,6 +8,7 @@ using WelvoTec.WelneNor.Droid.Renderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Label), typeof(CustomLabelRenderer))]
 namespace WelvoTec.WelneNor.Droid.Renderers
 {
     public class CustomLabelRenderer : LabelRenderer

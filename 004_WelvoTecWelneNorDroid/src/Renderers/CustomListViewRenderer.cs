@@ -9,6 +9,7 @@ using WelvoTec.WelneNor.Droid.Renderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Xamarin.Forms.ListView), typeof(CustomListViewRenderer))]
 namespace WelvoTec.WelneNor.Droid.Renderers
 {
     public class CustomListViewRenderer : ListViewRenderer

@@ -10,6 +10,7 @@ using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms.Platform.Android.AppCompat;
 using PorterDuff = Android.Graphics.PorterDuff;
 
+[assembly: ExportRenderer(typeof(ExtendedButton), typeof(WelvoTec.WelneNor.Droid.Renderers.ExtendedButtonRenderer))]
 namespace WelvoTec.WelneNor.Droid.Renderers;
 
 /// <summary>

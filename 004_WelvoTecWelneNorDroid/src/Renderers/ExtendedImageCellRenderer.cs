@@ -5,6 +5,7 @@ using Android.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportCell(typeof(ImageCell), typeof(WelvoTec.WelneNor.Droid.Renderers.ExtendedImageCellRenderer))]
 namespace WelvoTec.WelneNor.Droid.Renderers;
 
 /// <summary>

@@ -6,6 +6,7 @@ using Android.Runtime;
 using Android.Views;
 using WelvoTec.WelneNor.CrossPlatform.Controls;
 
+[assembly: ExportRenderer(typeof(ExtendedScrollView), typeof(WelvoTec.WelneNor.Droid.Renderers.ExtendedScrollViewRenderer))]
 namespace WelvoTec.WelneNor.Droid.Renderers;
 
 /// <summary>

@@ -11,6 +11,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms.Platform.Android.AppCompat;
 
+[assembly: ExportRenderer(typeof(ExtendedTabbedPage), typeof(WelvoTec.WelneNor.Droid.Renderers.ExtendedTabbedPageRenderer))]
 namespace WelvoTec.WelneNor.Droid.Renderers
 {
     /// <summary>

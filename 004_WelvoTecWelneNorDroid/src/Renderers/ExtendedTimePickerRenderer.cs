@@ -8,6 +8,7 @@ using Android.Graphics.Drawables.Shapes;
 using Android.Graphics;
 using Android.Runtime;
 
+[assembly: ExportRenderer(typeof(WelvoTec.WelneNor.CrossPlatform.Controls.ExtendedTimePicker), typeof(ExtendedTimePickerRenderer))]
 namespace WelvoTec.WelneNor.Droid.Renderers
 {
     public class ExtendedTimePickerRenderer : BaseTimePickerRenderer

@@ -8,6 +8,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using View = Android.Views.View;
 
+[assembly: ExportCell(typeof(ExtendedViewCell), typeof(WelvoTec.WelneNor.Droid.Renderers.ExtendedViewCellRenderer))]
 namespace WelvoTec.WelneNor.Droid.Renderers;
 
 /// <summary>

@@ -11,6 +11,7 @@ using Android.Text;
 using Android.Util;
 using Java.Lang;
 
+[assembly: ExportRenderer(typeof(HyperlinkLabel), typeof(HyperlinkLabelRenderer))]
 namespace WelvoTec.WelneNor.Droid.Renderers
 {
     /// <summary>

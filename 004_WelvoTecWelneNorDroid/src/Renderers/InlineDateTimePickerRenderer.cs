@@ -25,6 +25,7 @@ using TimePicker = Android.Widget.TimePicker;
 using View = Android.Views.View;
 using Xamarin.Essentials;
 
+[assembly: ExportRenderer(typeof(InlineDateTimePicker), typeof(WelvoTec.WelneNor.Droid.Renderers.InlineDateTimePickerRenderer))]
 namespace WelvoTec.WelneNor.Droid.Renderers
 {
     /// <summary>

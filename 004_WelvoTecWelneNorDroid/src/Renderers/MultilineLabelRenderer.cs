@@ -5,6 +5,7 @@ using WelvoTec.WelneNor.CrossPlatform.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(MultilineLabel), typeof(WelvoTec.WelneNor.Droid.Renderers.MultilineLabelRenderer))]
 namespace WelvoTec.WelneNor.Droid.Renderers;
 
 /// <summary>

@@ -6,6 +6,7 @@ using WelvoTec.WelneNor.CrossPlatform.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(NestedScrollView), typeof(WelvoTec.WelneNor.Droid.Renderers.NestedScrollViewRenderer))]
 namespace WelvoTec.WelneNor.Droid.Renderers;
 
 /// <summary>

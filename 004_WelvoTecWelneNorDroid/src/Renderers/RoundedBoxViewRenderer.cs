@@ -6,6 +6,7 @@ using Xamarin.Forms.Platform.Android;
 using UIViewExtensions = WelvoTec.WelneNor.Droid.Renderers.UIViewExtensions;
 using View = Android.Views.View;
 
+[assembly: ExportRenderer(typeof(RoundedBoxView), typeof(WelvoTec.WelneNor.Droid.Renderers.RoundedBoxViewRenderer))]
 namespace WelvoTec.WelneNor.Droid.Renderers
 {
     /// <summary>

@@ -7,6 +7,7 @@ using WelvoTec.WelneNor.CrossPlatform.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(RoundedContentView), typeof(WelvoTec.WelneNor.Droid.Renderers.RoundedContentViewRenderer))]
 namespace WelvoTec.WelneNor.Droid.Renderers;
 
 /// <summary>

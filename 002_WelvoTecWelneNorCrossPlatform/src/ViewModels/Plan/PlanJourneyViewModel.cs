@@ -212,7 +212,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Plan
                     .DistinctUntilChanged()
                     .ObserveOn(RxApp.MainThreadScheduler)
                     .Where(x => x)
-                    .Delay(TimeSpan.FromMilliseconds(500))
+                    .Delay(TimeSpan.FromMilliseconds(500), RxApp.MainThreadScheduler)
                     .Select(async x => { await RunStartupTasks(); })
                     .Subscribe()
                     .DisposeWith(eventSubscriptions);

@@ -303,7 +303,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable
                 // 500 ms, the deferred set after 1 s. DistinctUntilChanged limits each to the
                 // transitions to visible.
                 this.WhenAnyValue(x => x.IsVisible).DistinctUntilChanged().ObserveOn(RxApp.MainThreadScheduler).Where(x => x == true).Delay(TimeSpan.FromSeconds(1.0f)).Select(async x => { await RunDeferredStartupTasks(); }).Subscribe().DisposeWith(eventSubscriptions);
-                this.WhenAnyValue(x => x.IsVisible).DistinctUntilChanged().ObserveOn(RxApp.MainThreadScheduler).Where(x => x == true).Delay(TimeSpan.FromMilliseconds(500.0f)).Select(async x => { await RunStartupTasks(); }).Subscribe().DisposeWith(eventSubscriptions);
+                this.WhenAnyValue(x => x.IsVisible).DistinctUntilChanged().ObserveOn(RxApp.MainThreadScheduler).Where(x => x == true).Delay(TimeSpan.FromMilliseconds(500.0f), RxApp.MainThreadScheduler).Select(async x => { await RunStartupTasks(); }).Subscribe().DisposeWith(eventSubscriptions);
             }
             // When both lists are empty the update is skipped, so CombinedPins keeps its previous
             // content.
