@@ -19,7 +19,8 @@ namespace WelvoTec.WelneNor.CrossPlatform.Controls
                 typeof(string),
                 typeof(RealTimeDelayButton),
                 null,
-                BindingMode.TwoWay);
+                BindingMode.TwoWay,
+                propertyChanged: OnDelayReasonChanged);
 
 
         public static readonly BindableProperty IsDarkModeProperty =
@@ -32,9 +33,9 @@ namespace WelvoTec.WelneNor.CrossPlatform.Controls
                 propertyChanged: OnUiPropertyChanged);
 
         /// <summary>
-        /// The text and accessibility name are updated only in this setter. A value set through a
-        /// binding calls SetValue directly, so it skips this setter and leaves the button as it
-        /// was.
+        /// The text and accessibility name are updated in this setter. A value set through a
+        /// binding calls SetValue directly and reaches this setter through the property-changed
+        /// callback.
         /// </summary>
         public string DelayReason
         {
@@ -76,6 +77,14 @@ namespace WelvoTec.WelneNor.CrossPlatform.Controls
             if (bindable is RealTimeDelayButton instance)
             {
                 instance.RebuildUi();
+            }
+        }
+
+        private static void OnDelayReasonChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            if (bindable is RealTimeDelayButton instance)
+            {
+                instance.DelayReason = (string)newValue;
             }
         }
 
