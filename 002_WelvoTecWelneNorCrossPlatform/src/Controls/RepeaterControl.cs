@@ -64,7 +64,10 @@ namespace WelvoTec.WelneNor.CrossPlatform.Controls
         {
             RepeaterControl repeaterControl = (RepeaterControl)bindable;
             if (newValue == null)
+            {
+                repeaterControl.Children.Clear();
                 return;
+            }
 
             repeaterControl.PopulateItems();
         }
