@@ -176,9 +176,8 @@ namespace WelvoTec.WelneNor.CrossPlatform.Controls
         }
 
         /// <summary>
-        /// Takes the href of the first node in document order that has any attributes. If that node
-        /// has no href, null is returned even if a later node has one, and "read more" is then not
-        /// offered.
+        /// Takes the href of the first node in document order that has one. If no node has an
+        /// href, null is returned, and "read more" is then not offered.
         /// </summary>
         private string GetHtmlLink(string htmlText)
         {
@@ -192,6 +191,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Controls
                     .DescendantsAndSelf()
                     .Where(x => x.HasAttributes)
                     .Select(x => x.Attributes?.FirstOrDefault(y => y.Name == "href"))
+                    .Where(a => a != null)
                     .FirstOrDefault()?.Value;
             }
             return linkStr;
