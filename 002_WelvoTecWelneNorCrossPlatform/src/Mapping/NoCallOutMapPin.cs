@@ -151,7 +151,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Mapping
 
             if (StopType.HasValue)
             {
-                Image = StopTypeMapPinImageConverter.Convert(StopType, IsSelected, IsFavourite, false);
+                Image = StopTypeMapPinImageConverter.Convert(StopType, IsSelected, IsFavourite, IsDarkMode);
             }
             else if (VehicleType.HasValue)
             {
