@@ -27,7 +27,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
         /// <summary>
         /// Read once in the constructor; the value does not change for the life of the page.
         /// </summary>
-        [Reactive] protected bool IsLowQualityDevice { get; }
+        [Reactive] protected bool IsLowQualityDevice { get; private set; }
 
         [Reactive] protected bool IsVoiceOverEnabled { get; set; }
         protected bool _isVoiceOverEnabled;
