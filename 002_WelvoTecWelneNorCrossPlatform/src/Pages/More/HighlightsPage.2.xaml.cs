@@ -95,8 +95,10 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.More
                 dots.Children.Add(dot);
             }
             
-            // Each call adds another recognizer to swipeGrid, so reloading Highlights adds one
-            // more Swiped handler each time.
+            // The recognizer is added to swipeGrid only once, so reloading Highlights keeps a
+            // single Swiped handler.
+            if (SwipeRecognizer != null)
+                return;
             SwipeRecognizer = new SwipeGestureRecognizer() { Direction = SwipeDirection.Left | SwipeDirection.Right, Threshold = 1000 };
             SwipeRecognizer.Swiped += Event_Swiped;
           
@@ -142,12 +144,12 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.More
                     // Copied into a local so the animation callback uses this dot and not the loop
                     // variable's later value.
                     var dotIndex = i;
-                    // The callback value runs from 0 to 255 and is passed as the alpha, so the
-                    // fade goes from clear to the target colour.
+                    // The callback value runs from 0 to the target alpha and is passed as the alpha,
+                    // so the fade goes from clear to the target colour.
                     var animation = new Animation((m) => ((Controls.RoundedBoxView)dots.Children[dotIndex])
                     .Color = Color.FromRgba(newColor.R, newColor.G, newColor.B, (Double)m),
                         0,
-                        255,
+                        newColor.A,
                         Easing.Linear);
 
                     currentDots[i] = enabled ? 1 : 0;
