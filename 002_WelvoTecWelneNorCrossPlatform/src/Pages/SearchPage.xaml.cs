@@ -198,7 +198,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
         /// </summary>
         private void Handle_CurrentLocationIconTapped(object sender, EventArgs e)
         {
-            ViewModel.CurrentLocationCommand.Execute(Unit.Default);
+            ViewModel.CurrentLocationCommand.Execute(Unit.Default).Subscribe();
         }
 
         /// <summary>

@@ -204,7 +204,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.More
         {
             // A left swipe only forwards to the view model; which page it moves to is decided
             // there.
-            ViewModel.SwipeLeftCommand.Execute();
+            ViewModel.SwipeLeftCommand.Execute().Subscribe();
         }
 
         /// <inheritdoc />
@@ -212,7 +212,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.More
         {
             // A right swipe only forwards to the view model; which page it moves to is decided
             // there.
-            ViewModel.SwipeRightCommand.Execute();
+            ViewModel.SwipeRightCommand.Execute().Subscribe();
         }
     }
 }

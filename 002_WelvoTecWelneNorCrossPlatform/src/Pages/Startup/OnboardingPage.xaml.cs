@@ -137,11 +137,11 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.Startup {
         }
 
         public void onLeftSwipe(View view) {
-            ViewModel.SwipeLeftCommand.Execute();
+            ViewModel.SwipeLeftCommand.Execute().Subscribe();
         }
 
         public void onRightSwipe(View view) {
-            ViewModel.SwipeRightCommand.Execute();
+            ViewModel.SwipeRightCommand.Execute().Subscribe();
         }
     }
 }
