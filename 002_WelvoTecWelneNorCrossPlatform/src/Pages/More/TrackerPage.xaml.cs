@@ -61,6 +61,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.More
 				.DisposeWith(eventSubscriptions);
 
 			this.WhenAnyValue(vm => vm.ViewModel.PositionPins)
+				.Where(pins => pins != null)
 				.ObserveOn(RxApp.MainThreadScheduler)
 				.BindTo(this, v => v.mapView.Pins)
 				.DisposeWith(eventSubscriptions);
