@@ -34,13 +34,13 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
                         // Height of 120 gives TranslationY -170 instead of -120.
                         if (Device.GetNamedSize(NamedSize.Small, typeof(Button)) == 25)
                         {
-                            // LoadTemplate builds a fresh, unlaid-out view each time, so Height
-                            // here is that new instance's value, not a measured card's.
-                            PlanItineraryMapView.TranslationY = 0 - ((View)PlanItinerarySheetItemsCollectionView.ItemTemplate.LoadTemplate()).Height - 50;
+                            // LoadTemplate builds a fresh, unlaid-out view each time, so its
+                            // height is measured here rather than read from Height.
+                            PlanItineraryMapView.TranslationY = 0 - ((View)PlanItinerarySheetItemsCollectionView.ItemTemplate.LoadTemplate()).Measure(PlanItinerarySheetItemsCollectionView.Width, double.PositiveInfinity).Request.Height - 50;
                         }
                         else
                         {
-                            PlanItineraryMapView.TranslationY = 0 - ((View)PlanItinerarySheetItemsCollectionView.ItemTemplate.LoadTemplate()).Height;
+                            PlanItineraryMapView.TranslationY = 0 - ((View)PlanItinerarySheetItemsCollectionView.ItemTemplate.LoadTemplate()).Measure(PlanItinerarySheetItemsCollectionView.Width, double.PositiveInfinity).Request.Height;
                         }
                     })
                     .DisposeWith(disposables);
@@ -82,8 +82,8 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
             // The extra 50 of bottom padding applies only when the size-25 test passes and the
             // page is at least 815 tall, so the zoomed region clears the raised card strip.
             var bottomPadding = Device.GetNamedSize(NamedSize.Small, typeof(Button)) == 25 && Height >= 815
-                ? ((View)PlanItinerarySheetItemsCollectionView.ItemTemplate.LoadTemplate()).Height + 50
-                : ((View)PlanItinerarySheetItemsCollectionView.ItemTemplate.LoadTemplate()).Height;
+                ? itemView.Height + 50
+                : itemView.Height;
             await PlanItineraryMapView.AnimateToRegionSpan(
                 itemView.ViewModel.CurrentHintMapRegion,
                 new Thickness(15, (int)PlanItineraryMapView.Margin.Top, 15, (int)bottomPadding),
