@@ -22,13 +22,21 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.PushedContent
             webView.DecideCanLoad = ShouldLoadUri;
         }
 
+        private bool campaignPageLoaded;
+
         private bool ShouldLoadUri(EventArgs<Uri> e)
         {
             var urlString = e.Value.ToString();
-            // Any http or https address goes to the device browser and is refused in the view;
+            // After the campaign page, any http or https address goes to the device browser and is refused in the view;
             // other schemes load in place.
             if (urlString.StartsWith("http", StringComparison.OrdinalIgnoreCase))
             {
+                if (!campaignPageLoaded)
+                {
+                    campaignPageLoaded = true;
+                    return true;
+                }
+
                 Launcher.OpenAsync(new Uri(urlString));
                 return false;
             }
