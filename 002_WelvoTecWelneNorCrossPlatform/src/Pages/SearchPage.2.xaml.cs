@@ -167,7 +167,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
 
         void UpdateFocusIfNeeded(bool shouldFocus)
         {
-            XamlHelpers.UpdateFocus(SEARCH_LIST, this, shouldFocus);
+            XamlHelpers.UpdateFocus(nameof(searchBar), this, shouldFocus);
         }
 
         void UpdateSearchBarIfNeeded(string searchText)
@@ -192,20 +192,22 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
             // load has finished.
             await ViewModel.LoadCurrentLocationCommand.Execute();
 
-            // The scale and fade calls are not awaited, so the grow and shrink pairs start
-            // together and the later target wins; for example the list fades toward 0.1 and is
-            // then sent toward 0.99 over the same 200 ms.
-            currentLocationIcon.ScaleTo(MAX_SCALE_FACTOR, ANIMATION_DURATION);
-            searchList.ScaleTo(MAX_SCALE_FACTOR, ANIMATION_DURATION);
-            searchBar.ScaleTo(MAX_SCALE_FACTOR, ANIMATION_DURATION);
-            searchList.FadeTo(MIN_OPACITY, ANIMATION_DURATION);
-            searchBar.FadeTo(MIN_OPACITY, ANIMATION_DURATION);
+            // The grow and fade steps are awaited before the shrink and restore steps start, so
+            // the pulse plays in full; the list's targets follow ShowList so a hidden list stays
+            // hidden.
+            await Task.WhenAll(
+                currentLocationIcon.ScaleTo(MAX_SCALE_FACTOR, ANIMATION_DURATION),
+                searchList.ScaleTo(MAX_SCALE_FACTOR, ANIMATION_DURATION),
+                searchBar.ScaleTo(MAX_SCALE_FACTOR, ANIMATION_DURATION),
+                searchList.FadeTo(ViewModel.ShowList ? MIN_OPACITY : HIDDEN_OPACITY, ANIMATION_DURATION),
+                searchBar.FadeTo(MIN_OPACITY, ANIMATION_DURATION));
 
-            currentLocationIcon.ScaleTo(NO_SCALE_FACTOR, ANIMATION_DURATION);
-            searchList.ScaleTo(NO_SCALE_FACTOR, ANIMATION_DURATION);
-            searchBar.ScaleTo(NO_SCALE_FACTOR, ANIMATION_DURATION);
-            searchList.FadeTo(MAX_OPACITY, ANIMATION_DURATION);
-            searchBar.FadeTo(MAX_OPACITY, ANIMATION_DURATION);
+            await Task.WhenAll(
+                currentLocationIcon.ScaleTo(NO_SCALE_FACTOR, ANIMATION_DURATION),
+                searchList.ScaleTo(NO_SCALE_FACTOR, ANIMATION_DURATION),
+                searchBar.ScaleTo(NO_SCALE_FACTOR, ANIMATION_DURATION),
+                searchList.FadeTo(ViewModel.ShowList ? MAX_OPACITY : HIDDEN_OPACITY, ANIMATION_DURATION),
+                searchBar.FadeTo(MAX_OPACITY, ANIMATION_DURATION));
         }
 
         void SetupCancelButton()
@@ -251,25 +253,28 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
             string titleText = ViewModel.DisplayModeHeaderText;
             string titleImageSource = ViewModel.DisplayModeHeaderIcon;
 
-            (searchList.Header as OnPlatform<View>).iOS = new Label
+            var iosLabel = new Label
             {
                 Text  = titleText,
                 Style = (Style) Application.Current.Resources[ApplicationResourceKeys.StyleKeys.ListHeaderTitleLabel],
                 FontSize = Device.GetNamedSize(NamedSize.Micro, typeof(Label))
             };
-            (searchList.Header as OnPlatform<View>).iOS.SetValue(Label.VerticalTextAlignmentProperty, TextAlignment.End);
-            (searchList.Header as OnPlatform<View>).iOS.SetValue(AutomationProperties.IsInAccessibleTreeProperty, true);
-            (searchList.Header as OnPlatform<View>).iOS.SetValue(AutomationProperties.NameProperty, Strings.Search_Accessibility_RecentSearches_Description);
+            iosLabel.SetValue(Label.VerticalTextAlignmentProperty, TextAlignment.End);
+            iosLabel.SetValue(AutomationProperties.IsInAccessibleTreeProperty, true);
+            iosLabel.SetValue(AutomationProperties.NameProperty, Strings.Search_Accessibility_RecentSearches_Description);
 
-            (searchList.Header as OnPlatform<View>).Android = new Label
+            var androidLabel = new Label
             {
                 Text  = titleText,
                 Style = (Style) Application.Current.Resources[ApplicationResourceKeys.StyleKeys.ListHeaderTitleLabel],
                 FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label))
             };
-            (searchList.Header as OnPlatform<View>).Android.SetValue(Label.VerticalTextAlignmentProperty, TextAlignment.End);
-            (searchList.Header as OnPlatform<View>).Android.SetValue(AutomationProperties.IsInAccessibleTreeProperty, true);
-            (searchList.Header as OnPlatform<View>).Android.SetValue(AutomationProperties.NameProperty, Strings.Search_Accessibility_RecentSearches_Description);
+            androidLabel.SetValue(Label.VerticalTextAlignmentProperty, TextAlignment.End);
+            androidLabel.SetValue(AutomationProperties.IsInAccessibleTreeProperty, true);
+            androidLabel.SetValue(AutomationProperties.NameProperty, Strings.Search_Accessibility_RecentSearches_Description);
+
+            displayModeHeaderContainer.Children.Clear();
+            displayModeHeaderContainer.Children.Add(Device.RuntimePlatform == Device.iOS ? iosLabel : androidLabel);
         }
 
         void UpdateSearchResultsList(IEnumerable<ISearchResultItemGroup> itemGroups)
@@ -290,14 +295,15 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
         
         void UpdateListVisibility(bool shouldShow)
         {
-            XamlHelpers.UpdateOpacity(SEARCH_LIST, shouldShow ? VISIBLE_OPACITY : HIDDEN_OPACITY, this);
+            XamlHelpers.UpdateOpacity(SEARCH_LIST, shouldShow ? (ViewModel.ShowLoadingState ? MIN_OPACITY : VISIBLE_OPACITY) : HIDDEN_OPACITY, this);
         }
 
         void UpdateLoadingOverlay(bool shouldShow)
         {
-            // While loading, the whole page content is dimmed to 0.1 opacity instead of hidden, so
+            // While loading, the list and search bar are dimmed to 0.1 opacity instead of hidden, so
             // the layout stays in place under the indicator.
-            XamlHelpers.UpdateOpacity(Content, shouldShow ? MIN_OPACITY : VISIBLE_OPACITY, this);
+            XamlHelpers.UpdateOpacity(SEARCH_LIST, !ViewModel.ShowList ? HIDDEN_OPACITY : shouldShow ? MIN_OPACITY : VISIBLE_OPACITY, this);
+            XamlHelpers.UpdateOpacity(nameof(searchBar), shouldShow ? MIN_OPACITY : VISIBLE_OPACITY, this);
             XamlHelpers.UpdateVisibility(loadingIndicator, shouldShow, this);
         }
 
