@@ -15,7 +15,6 @@ using Xamarin.Forms.Xaml;
 
 namespace WelvoTec.WelneNor.CrossPlatform.Pages
 {
-    [XamlFilePath("Pages/Search/SearchPage.xaml")]
     public partial class SearchPage : BaseRxContentPage<SearchViewModel>, IModalPage
     {
     }
