@@ -310,7 +310,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.Timetable
 					// which produces the pulse.
 					animation.Add(0, 0.5, fadeOut);
 					animation.Add(0.5, 1, fadeIn);
-					animation.Commit(this, "AnimateUserOnVehicle", 16, (uint)TimeSpan.FromSeconds(200).TotalMilliseconds);
+					animation.Commit(this, "AnimateUserOnVehicle", 16, (uint)TimeSpan.FromMilliseconds(200).TotalMilliseconds);
 
 				}
 				else
