@@ -69,9 +69,8 @@ namespace WelvoTec.WelneNor.CrossPlatform.Platform
 			}
 			catch (Exception ex)
 			{
-				// A throw from clearing the token here re-enters this method, which again clears
-				// the token; if that keeps throwing, the recursion does not end.
-				NotifyRegistrationFailed(string.Format(PushAlerts_CouldntSyncTokenWithWelvoTec, ex.Message));
+				// A throw from clearing the token here publishes its own Failed result first.
+				MessagingCenter.Send(new RemoteNotificationRegistrationResult(Result.Failed, string.Format(PushAlerts_CouldntSyncTokenWithWelvoTec, ex.Message)), Subscription_Name_Push_Result);
 			}
 			finally
 			{
