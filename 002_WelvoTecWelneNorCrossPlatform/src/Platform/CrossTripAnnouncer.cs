@@ -83,7 +83,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Platform
             {
                 // With realtime, the trip counts as not yet departed until the first stop is
                 // marked Left. Throws if the trip has no departures.
-                isPreDeparture = firstDeparture.Realtime.State != TimetableAdjustmentState.Left;
+                isPreDeparture = firstDeparture.Realtime?.State != TimetableAdjustmentState.Left;
             }
             else
             {
