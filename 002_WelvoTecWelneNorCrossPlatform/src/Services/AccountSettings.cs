@@ -272,13 +272,13 @@ namespace WelvoTec.WelneNor.CrossPlatform.Services
 
 
         /// <summary>
-        /// With a null owner or no matching property this yields null cast to T, which throws for
-        /// value types such as int or bool.
+        /// With a null owner or no matching property, or a stored null, this yields default(T).
         /// </summary>
         private T GetPropertyValue<T>(object owner, [CallerMemberName] string propertyName = "")
         {
             var property = owner?.GetType().GetTypeInfo().DeclaredProperties.FirstOrDefault(p => p.Name == propertyName);
-            return (T)property?.GetValue(owner);
+            var value = property?.GetValue(owner);
+            return value == null ? default(T) : (T)value;
         }
 
         /// <summary>
