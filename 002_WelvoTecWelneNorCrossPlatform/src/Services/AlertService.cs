@@ -34,10 +34,11 @@ namespace WelvoTec.WelneNor.CrossPlatform.Services
                 }
                 else
                 {
-                    // This only re-points the local variable at the new object; the stored alarm
-                    // keeps its old values.
-                    existing = (ActiveAlert)alert; //will not change alert
+                    // The stored alarm is replaced so it takes the new values.
+                    _repository.Delete<ActiveAlert>(alert.Id);
+                    existing = (ActiveAlert)alert;
                     existing.Vehicle = (int)alert.VehicleType;
+                    _repository.Insert(existing);
                 }
                 transaction.Commit();
             }
