@@ -178,10 +178,8 @@ namespace WelvoTec.WelneNor.CrossPlatform.Services
 
                 if (placeholder == null)
                 {
-                    // A new placeholder is inserted with its constructor default and the include
-                    // argument is not applied, so the first call for a type does not set the
-                    // requested value.
-                    _repository.Insert(new FavouritePlaceholder(favouriteType));
+                    // A new placeholder is inserted with the requested include value.
+                    _repository.Insert(new FavouritePlaceholder(favouriteType) { Include = include });
                 }
                 else
                 {
