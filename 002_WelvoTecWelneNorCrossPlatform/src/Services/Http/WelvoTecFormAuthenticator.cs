@@ -49,7 +49,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Services.Http
                 // for the semaphore response, because we need to refresh our token. We don't need to refresh a token that has already been refreshed, so we check
                 // at this point whether or not the token has changed. If the token has changed (by our background thread), we no longer need to do the refresh
                 // and can simply continue our API request
-                if (_accountSettings.AccessToken != currentToken)
+                if (_accountSettings.AccessToken != null && _accountSettings.AccessToken != currentToken)
                 {
                     return;
                 }
