@@ -104,8 +104,8 @@ namespace WelvoTec.WelneNor.CrossPlatform.Services
                 {
                     return outputFileName;
                 }
-                // A freshly drawn icon returns the bare file name, while a cached hit returns the
-                // full path, so callers get different forms on first and later calls.
+                // A freshly drawn icon returns the full path, the same form as a cached hit, so
+                // callers get one form on first and later calls.
                 outputFileName = this.GetOutputFileName(routeCode, false);
 
                 using (Stream baseFileStream = await (ImageService.Instance.LoadCompiledResource(this.BaseFileName).AsPNGStreamAsync()))
@@ -166,7 +166,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Services
                         }
                     }
                 }
-                return outputFileName;
+                return Path.Combine(this.CacheFolderPath, outputFileName);
             }
             catch (Exception ex)
             {
