@@ -23,22 +23,21 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.Common
             // Disposed with the page's subscriptions so the binding ends when they are torn down.
             this.OneWayBind(ViewModel, vm => vm.Title, v => v.Title).DisposeWith(eventSubscriptions);
 
-            // Empty or null lists are filtered out, so a group stays hidden until its first
-            // non-empty list arrives. Once shown, it is never hidden again here, and a later empty
-            // list leaves the previous items on screen.
-            this.WhenAnyValue(vm => vm.ViewModel.CurrentNotices).Where(x => !x.IsNullOrEmpty())
+            // Null lists are filtered out; a group is shown only while its list has items, and a
+            // later empty list clears and hides it.
+            this.WhenAnyValue(vm => vm.ViewModel.CurrentNotices).Where(x => x != null)
                 .ObserveOn(RxApp.MainThreadScheduler).Subscribe(v =>
                 {
                     // Marshalled to the main thread because the view model may raise changes from
                     // a background thread and UI controls must be touched on the main thread.
                     CurrentNoticesRepeater.ItemsSource = v;
-                    CurrentNoticesStack.IsVisible = true;
+                    CurrentNoticesStack.IsVisible = v.Any();
                 }).DisposeWith(eventSubscriptions);
-            this.WhenAnyValue(vm => vm.ViewModel.UpcomingNotices).Where(x => !x.IsNullOrEmpty())
+            this.WhenAnyValue(vm => vm.ViewModel.UpcomingNotices).Where(x => x != null)
                 .ObserveOn(RxApp.MainThreadScheduler).Subscribe(v =>
                 {
                     UpcomingNoticesRepeater.ItemsSource = v;
-                    UpcomingNoticesStack.IsVisible = true;
+                    UpcomingNoticesStack.IsVisible = v.Any();
                 }).DisposeWith(eventSubscriptions);
         }
 

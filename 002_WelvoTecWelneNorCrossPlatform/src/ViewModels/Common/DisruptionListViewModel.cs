@@ -72,6 +72,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Common
             _cancellationTokenSource?.Cancel();
             _cancellationTokenSource?.Dispose();
             _cancellationTokenSource = new CancellationTokenSource();
+            CancellationToken cancellationToken = _cancellationTokenSource.Token;
 
             _startDateTime = startDateTime;
 
@@ -86,7 +87,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Common
                     // Each route is fetched separately, but every fetch passes all the stop ids.
                     // Only published notices with no end, or an end after now, are kept. If one
                     // route fails, the error is logged and the remaining routes still load.
-                    foreach (ServiceNotice notice in (await _messagingService.GetServiceNoticesAsync(_startDateTime.FromQldToUtcTime(), new[] { route.Key }, stopStationIds.ToArray(), _cancellationTokenSource.Token)).Where(x => x.Status == ServiceNoticePublishStatus.Published && (!x.EndsUtc.HasValue || x.EndsUtc > DateTime.UtcNow)))
+                    foreach (ServiceNotice notice in (await _messagingService.GetServiceNoticesAsync(_startDateTime.FromQldToUtcTime(), new[] { route.Key }, stopStationIds.ToArray(), cancellationToken)).Where(x => x.Status == ServiceNoticePublishStatus.Published && (!x.EndsUtc.HasValue || x.EndsUtc > DateTime.UtcNow)))
                     {
                         // Severity is the minimum MostSevereFor value across every chosen route,
                         // not only the route being fetched. A notice returned for several routes
@@ -100,11 +101,18 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Common
                         groupedItems.Add(groupedListModel);
                     }
                 }
+                catch (OperationCanceledException) when (cancellationToken.IsCancellationRequested)
+                {
+                    return;
+                }
                 catch (Exception ex)
                 {
                     this.LogError(ex, ex.Message);
                 }
             }
+
+            if (cancellationToken.IsCancellationRequested)
+                return;
 
             // Ensure results are actually assigned to the main thread and not on the thread we are executing on
             Device.BeginInvokeOnMainThread(() => {
@@ -115,13 +123,13 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Common
 
         private void SetupSubscriptions(CompositeDisposable eventSubscriptions)
         {
-            // A null or empty list is filtered out. When a load finds nothing, CurrentNotices and
-            // UpcomingNotices keep their previous values.
-            this.WhenAnyValue(x => x.Items).Where(x => !x.IsNullOrEmpty()).ObserveOn(RxApp.MainThreadScheduler).Subscribe(x => {
+            // A null list is filtered out. When a load finds nothing, CurrentNotices and
+            // UpcomingNotices become empty.
+            this.WhenAnyValue(x => x.Items).Where(x => x != null).ObserveOn(RxApp.MainThreadScheduler).Subscribe(x => {
                 CurrentNotices = ProcessGroupingForCurrentNotices(x);
             }).DisposeWith(eventSubscriptions);
 
-            this.WhenAnyValue(x => x.Items).Where(x => !x.IsNullOrEmpty()).ObserveOn(RxApp.MainThreadScheduler).Subscribe(x => {
+            this.WhenAnyValue(x => x.Items).Where(x => x != null).ObserveOn(RxApp.MainThreadScheduler).Subscribe(x => {
                 UpcomingNotices = ProcessGroupingForUpcomingNotices(x);
             }).DisposeWith(eventSubscriptions);
 
