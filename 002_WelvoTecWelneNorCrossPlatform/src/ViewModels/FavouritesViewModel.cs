@@ -215,7 +215,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels
             }
             else if (item.FavouriteType == FavouriteType.Stop || item.FavouriteType == FavouriteType.NonOPALStop || item.FavouriteType == FavouriteType.Service)
             {
-                NavigateToTimetable(SelectedItem);
+                NavigateToTimetable(item);
             }
             return Unit.Default;
         }
@@ -617,7 +617,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels
             bool hasStop = list.Where(x => x.FavouriteType == FavouriteType.Stop || x.FavouriteType == FavouriteType.NonOPALStop).Any(x => !x.IsGroupFooter);
             if (!hasStop)
             {
-                // Once this runs, the list always holds at least one Stop-typed row, so the
+                // Once this runs, the list always holds at least one stop row, so the
                 // IndexOf below never gets -1.
                 list.Insert(0, FavouriteItemViewModel.CreatePlaceholder(FavouriteType.Stop, false));
             }
@@ -626,9 +626,9 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels
             bool hasService = list.Where(x => x.FavouriteType == FavouriteType.Service).Any(x => !x.IsGroupFooter);
             if (!hasService)
             {
-                // The service placeholder goes at the index of the last Stop-typed row. When
+                // The service placeholder goes at the index of the last stop row. When
                 // footers exist, that row is the stop footer.
-                var stopFooter = list.LastOrDefault(x => x.FavouriteType == FavouriteType.Stop);
+                var stopFooter = list.LastOrDefault(x => x.FavouriteType == FavouriteType.Stop || x.FavouriteType == FavouriteType.NonOPALStop);
                 int stopIndex = list.IndexOf(stopFooter);
 
                 list.Insert(stopIndex, FavouriteItemViewModel.CreatePlaceholder(FavouriteType.Service, false));
