@@ -166,6 +166,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.More
             catch ( Exception e )
             {
                 this.LogError( e, e.Message );
+                disruptionItems = null;
             }
             finally
             {
@@ -173,7 +174,8 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.More
                 // thread whichever thread the load ran on.
                 Device.BeginInvokeOnMainThread( ( ) =>
                 {
-                    Items = disruptionItems.ToObservableCollection( );
+                    if ( disruptionItems != null )
+                        Items = disruptionItems.ToObservableCollection( );
 
                     // Uses local time and is stamped even when the load failed, so it marks the
                     // last attempt rather than the last success.
