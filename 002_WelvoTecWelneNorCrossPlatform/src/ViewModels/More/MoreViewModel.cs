@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reactive;
+using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamvvm;
@@ -242,7 +243,8 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.More
         async Task<Unit> ItemSelected(IMoreDrawerItemViewModel item)
         {
             // A null item or an item with no command is ignored.
-            item?.NavigationCommand?.Execute();
+            if (item?.NavigationCommand != null)
+                await item.NavigationCommand.Execute();
             return Unit.Default;
         }
 
