@@ -110,7 +110,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.More
                 foreach (var position in Positions)
                 {
                     // For example, 1970-01-02 00:00 UTC gives 86400.
-                    var unixTime = position.Timestamp.DateTime.ToUniversalTime().ToUnixTime();
+                    var unixTime = position.Timestamp.UtcDateTime.ToUnixTime();
 
                     text += $"\n{position.Altitude},{position.Latitude},{position.Longitude},{position.Heading},{position.Accuracy},50,{position.Speed},{unixTime},1,{position.AltitudeAccuracy},";
                     }
