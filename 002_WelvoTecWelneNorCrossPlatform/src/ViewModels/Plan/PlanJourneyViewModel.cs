@@ -320,8 +320,9 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Plan
                 await RefreshIsLocationServiceEnabled();
                 if (!IsLocationServiceEnabled)
                 {
-                    // If location is off or refused, the method returns with IsLoading still true,
-                    // because the try/finally that resets it has not been entered yet.
+                    // If location is off or refused, the method returns early, so IsLoading is
+                    // reset here because the try/finally that resets it has not been entered yet.
+                    IsLoading = false;
                     return;
                 }
 
@@ -332,6 +333,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Plan
                     IsError = true;
                     StatusMessage = FormatErrorMessage(Strings.General_UnableToDetermineCurrentLocation);
                     this.LogError(message: Strings.General_UnableToDetermineCurrentLocation);
+                    IsLoading = false;
                     return;
                 }
 
@@ -636,11 +638,11 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Plan
         private async Task OnClear()
         {
             // Ends set to current location are kept. Only ends picked from search are cleared.
-            if (FromLocation.Title != Strings.Search_CurrentLocation_Title)
+            if (FromLocation?.Title != Strings.Search_CurrentLocation_Title)
             {
                 FromLocation = null;
             }
-            if (ToLocation.Title != Strings.Search_CurrentLocation_Title)
+            if (ToLocation?.Title != Strings.Search_CurrentLocation_Title)
             {
                 ToLocation = null;
             }
