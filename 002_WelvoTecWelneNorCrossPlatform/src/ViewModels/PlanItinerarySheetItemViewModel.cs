@@ -159,7 +159,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels
 
             //mode dependent logics
             RouteColor = VehicleType == VehicleType.train ? leg.LegRoute.ToHexColor(IsDarkMode).ToHexCode() : VehicleTypeColorConverter.Convert(VehicleType, IsDarkMode).ToHexCode();
-            IsSchoolService = leg.LegRoute?.Route.ServiceType == ServiceType.school;
+            IsSchoolService = leg.LegRoute?.Route?.ServiceType == ServiceType.school;
             IsSameVehicleContinuation = leg.SameVehicleContinuation;
             SameVehicleContinuationNextRouteCode = sameVehicleContinuationNextRouteCode;
 
