@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Essentials, the device side of what the app calls (the served package throws off a device):
-// connectivity, location, permissions and the launcher as the host or a test sets them; opened links are written to the log.
+// the device type (a phone), connectivity, location, permissions and the launcher as the host or a test sets them; opened links are written to the log.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -18,6 +18,19 @@ namespace Xamarin.Essentials
         public static void OnRequestPermissionsResult(int requestCode, string[] permissions, Array grantResults)
         {
         }
+    }
+
+    public enum DeviceType
+    {
+        Unknown,
+        Physical,
+        Virtual
+    }
+
+    public static class DeviceInfo
+    {
+        // The host stands in for a phone, not an emulator.
+        public static DeviceType DeviceType => DeviceType.Physical;
     }
 
     public enum NetworkAccess

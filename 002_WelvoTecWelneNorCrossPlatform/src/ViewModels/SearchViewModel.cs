@@ -674,11 +674,11 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels
             }
 
             //Adding mock recent search for simulator
-            if (Device.RuntimePlatform == Device.iOS)
+            if (Device.RuntimePlatform == Device.iOS && Xamarin.Essentials.DeviceInfo.DeviceType == Xamarin.Essentials.DeviceType.Virtual)
                 if (!recentSearches.Any())
                 {
-                    // On iOS only, an empty recent list gets a fixed sample entry, so there it
-                    // never comes back empty.
+                    // On the iOS simulator only, an empty recent list gets a fixed sample entry, so
+                    // there it never comes back empty.
                     recentSearches.Add(new SearchItemViewModel
                     {
                         Id = "ST:place_romsta",
