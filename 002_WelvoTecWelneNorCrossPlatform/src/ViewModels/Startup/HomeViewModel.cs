@@ -337,7 +337,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Startup
                         Type = item.FavoutireType == FavouriteType.StationStopId || id.StartsWith("ST:") ? FavouriteType.StationStopId : FavouriteType.StopId,
                         Name = item.Name,
                         Description = item.Description,
-                        VehicleType = (int)item.VehicleType.Value,
+                        VehicleType = (int)item.VehicleType.GetValueOrDefault(),
                         ExtraData = item.ExtraData,
                     };
                     ids.Add(id);
