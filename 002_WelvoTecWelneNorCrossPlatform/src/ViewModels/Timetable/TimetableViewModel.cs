@@ -948,6 +948,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable
 
         private async Task GetRouteTimetableAsync(bool bindDirections = true, bool earlier = false, bool later = false)
         {
+            var loadToken = _cancellationTokenSource?.Token;
             try
             {
                 // The default direction is shown only while both directions are known. When
@@ -1025,7 +1026,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable
                 }
             }
             catch (OperationCanceledException e)
-            when (e.CancellationToken == _cancellationTokenSource.Token)
+            when (e.CancellationToken == loadToken)
             {
                 this.LogDebug($"{ nameof(TimetableViewModel) }.{ nameof(GetRouteTimetableAsync) }() - task cancelled");
             }
@@ -1661,6 +1662,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable
 
         private async Task GetStopTimetableAsync(bool isRefreshing)
         {
+            var loadToken = _cancellationTokenSource?.Token;
             try
             {
                 IsRefreshing = isRefreshing;
@@ -1773,7 +1775,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable
                 RefreshVoiceOver();
             }
             catch (OperationCanceledException e)
-            when (e.CancellationToken == _cancellationTokenSource.Token)
+            when (e.CancellationToken == loadToken)
             {
                 this.LogDebug($"{ nameof(TimetableViewModel) }.{ nameof(GetStopTimetableAsync) }() - task cancelled");
             }
@@ -1901,10 +1903,10 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable
                     !IsVoiceOverEnabled &&
                     timetableIsExpired)
                 {
-                    // Refreshes every 10 seconds on the task pool. The subscription is disposed by
+                    // Refreshes every 10 seconds on the main thread. The subscription is disposed by
                     // EndStopTimetablePolling or with EventSubscriptions.
                     var schedule = Observable.FromAsync(RefreshStopTimetableAsync);
-                    _realtimeSubscription = schedule.Poll(TimeSpan.FromSeconds(STOP_TIMETABLE_POLLING_INTERVAL_SECONDS), RxApp.TaskpoolScheduler).Subscribe();
+                    _realtimeSubscription = schedule.Poll(TimeSpan.FromSeconds(STOP_TIMETABLE_POLLING_INTERVAL_SECONDS), RxApp.MainThreadScheduler).Subscribe();
                     _realtimeSubscription.DisposeWith(EventSubscriptions);
                 }
             }
