@@ -204,7 +204,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable
             return (!string.IsNullOrEmpty(stop.DepartureDescription)) ? 
                 (!ServiceUpdates.CheckForSkippedLegs(stop.Realtime, out value)) ? 
                 stop.DepartureDescription : value
-                : DepartureUtc.ToShortTimeString().ToLower();
+                : DepartureUtc.FromUtcToQldTime().ToShortTimeString().ToLower();
         }
     }
 }
