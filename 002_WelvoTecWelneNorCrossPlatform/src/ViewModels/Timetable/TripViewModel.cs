@@ -188,7 +188,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable
                     // FromAsync defers the request, so each poll tick calls GetRealtimeTrip again
                     // with the current TripId.
                     IObservable<Trip> source = Observable.FromAsync(() => GetRealtimeTrip(TripId));
-                    _realtimeSubscription = source.Poll(TimeSpan.FromSeconds(TRIP_POLLING_INTERVAL_SECONDS), RxApp.TaskpoolScheduler).Subscribe(LoadPollingResult);
+                    _realtimeSubscription = source.Poll(TimeSpan.FromSeconds(TRIP_POLLING_INTERVAL_SECONDS), RxApp.TaskpoolScheduler).ObserveOn(RxApp.MainThreadScheduler).Subscribe(LoadPollingResult);
                     _realtimeSubscription.DisposeWith(EventSubscriptions);
                 }).DisposeWith(EventSubscriptions);
 
