@@ -34,7 +34,7 @@ namespace WelvoTec.WelneNor.Droid.Platform
         {
             this.LogDebug($"{nameof(AndroidSpeechService)}.{nameof(Speak)}(text): {text}");
 
-            // Runs on a new thread because ObtainAudioFocus may block for up to five seconds
+            // Runs on a new thread because ObtainAudioFocus may block while
             // waiting for the previous announcement to release the semaphore.
             new Thread(new ThreadStart(() =>
             {
@@ -89,6 +89,7 @@ namespace WelvoTec.WelneNor.Droid.Platform
             else
             {
                 this.LogError(null, $"{nameof(AndroidSpeechService)}.{nameof(OnInit)}(): Could not initialise TextToSpeech");
+                ReleaseAudioFocus();
             }
         }
 
@@ -102,10 +103,9 @@ namespace WelvoTec.WelneNor.Droid.Platform
             this.LogDebug($"{nameof(AndroidSpeechService)}.{nameof(ObtainAudioFocus)}()");
             
             this.LogDebug($"{nameof(AndroidSpeechService)}.{nameof(ObtainAudioFocus)}(): Semaphore count - {_semaphore.CurrentCount}");
-            // Waits at most five seconds; if it times out, focus is still requested and speaking
-            // goes on without holding the slot.
-            var semaphoreObtained = _semaphore.Wait(5000);
-            this.LogDebug($"{nameof(AndroidSpeechService)}.{nameof(ObtainAudioFocus)}(): Semaphore obtained - {semaphoreObtained}");
+            // Waits until the previous announcement has released the slot.
+            _semaphore.Wait();
+            this.LogDebug($"{nameof(AndroidSpeechService)}.{nameof(ObtainAudioFocus)}(): Semaphore obtained");
 
             AudioFocusRequest result;
 
