@@ -4,7 +4,7 @@ using Android.Speech.Tts;
 namespace WelvoTec.WelneNor.Droid.Platform
 {
     /// <summary>
-    /// Links the engine's progress callbacks to the speech service; only completion is acted on.
+    /// Links the engine's progress callbacks to the speech service; only completion and errors are acted on.
     /// </summary>
     public class AndroidSpeechUtteranceProgressListener : UtteranceProgressListener
     {
@@ -20,10 +20,11 @@ namespace WelvoTec.WelneNor.Droid.Platform
         }
 
         /// <summary>
-        /// Errors are ignored here, so focus and the semaphore are not released from this path.
+        /// Errors end the announcement, so focus and the semaphore are released from this path too.
         /// </summary>
         public override void OnError(string utteranceId)
         {
+            _speechService.OnUtteranceCompleted();
         }
 
         /// <summary>
