@@ -56,8 +56,9 @@ namespace WelvoTec.WelneNor.Droid.Platform
             this.LogDebug($"{nameof(AndroidStopAlarm)}.{nameof(PauseOnError)}()");
 
             base.PauseOnError(tag, reason);
-            // The service is stopped on any pause, even if other alarms remain active.
-            StopService();
+            // The service is stopped only when no other alarms remain active.
+            if (!HasActive)
+                StopService();
         }
 
         public override void ResumeOnError(string tag)
