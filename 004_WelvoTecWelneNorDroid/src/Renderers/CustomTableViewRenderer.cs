@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Android.Content;
 using Android.Graphics.Drawables;
 using Android.Runtime;
@@ -65,9 +66,9 @@ public class CustomTableViewRenderer : TableViewRenderer
         {
             View view = base.GetView(position, convertView, parent);
 
-            // Only cells of exactly TextCell type are restyled; subclasses are matched by exact
-            // type and so left out.
-            if (GetCellForPosition(position).GetType() == typeof(TextCell))
+            // Only section header cells, which are of exactly TextCell type and stand in no section, are restyled.
+            Cell cell = GetCellForPosition(position);
+            if (cell.GetType() == typeof(TextCell) && !_coloredTableView.Root.Any(section => section.Contains(cell)))
             {
                 try
                 {
