@@ -86,6 +86,9 @@ public class ExtendedButtonRenderer : Xamarin.Forms.Platform.Android.AppCompat.B
 
     private void UpdateFont()
     {
+        if (Element == null || Control == null)
+            return;
+
         Control.Typeface = Element.Font.ToExtendedTypeface(Context);
     }
 
