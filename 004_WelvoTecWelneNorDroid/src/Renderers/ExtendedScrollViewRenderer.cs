@@ -75,8 +75,8 @@ public class ExtendedScrollViewRenderer : ScrollViewRenderer
         }
         else if (e.ActionMasked == MotionEventActions.Up)
         {
-            // If the position changed, the release is swallowed and the pressed state cleared, so
-            // content does not get a click at the end of a scroll.
+            // If the position changed, the release goes only to the scroll view itself and the pressed
+            // state is cleared, so content does not get a click at the end of a scroll.
             if (!_lastScrollY.Equals(ScrollY))
             {
                 Pressed = false;
@@ -87,6 +87,7 @@ public class ExtendedScrollViewRenderer : ScrollViewRenderer
                 RequestDisallowInterceptTouchEvent(true);
                 RequestDisallowInterceptTouchEvent(false);
 
+                OnTouchEvent(e);
                 return true;
             }
         }
