@@ -248,11 +248,10 @@ namespace WelvoTec.WelneNor.Droid.Renderers
         private bool ChangeDate(int offsetByDays)
         {
             DateTime newDate = Element.SelectedDateTime.AddDays(offsetByDays);
-            // Comparing newDate.Date means a limit whose own value holds a time of day still
-            // blocks the whole of that day only as far as the date part allows; for example, a
-            // maximum of 10:00 on a day rejects that day, since midnight of it is not greater.
-            if (newDate.Date < Element.MinimumDate ||
-                newDate.Date > Element.MaximumDate)
+            // Comparing date parts on both sides means a limit whose own value holds a time of
+            // day still allows the whole of that day.
+            if (newDate.Date < Element.MinimumDate.Date ||
+                newDate.Date > Element.MaximumDate.Date)
             {
                 return false;
             }
