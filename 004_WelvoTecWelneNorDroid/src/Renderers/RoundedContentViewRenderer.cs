@@ -63,9 +63,8 @@ public class RoundedContentViewRenderer : VisualElementRenderer<ContentView>
     {
         base.OnSizeChanged(w, h, oldw, oldh);
 
-        // The bounds are rebuilt only on first layout or when both width and height change; a
-        // change in just one keeps the old rectangle.
-        if (_bounds == null || w != oldw && h != oldh)
+        // The bounds are rebuilt on first layout or when either width or height changes.
+        if (_bounds == null || w != oldw || h != oldh)
             _bounds = new RectF(0, 0, w, h);
 
         // The path is rebuilt on every size change so it picks up the current corner radius, which
