@@ -294,6 +294,10 @@ namespace Android.App
         {
             readonly Notification _notification = new Notification();
 
+            public Builder(Context context)
+            {
+            }
+
             public Builder(Context context, string channelId) => _notification.ChannelId = channelId;
 
             Builder Set(Action<Notification> set)

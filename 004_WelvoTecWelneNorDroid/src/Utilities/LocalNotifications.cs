@@ -53,6 +53,16 @@ namespace WelvoTec.WelneNor.Droid.Utilities
             return PendingIntentFlags.Immutable | PendingIntentFlags.UpdateCurrent;
         }
 
+        private static Android.App.Notification.Builder CreateBuilder(Context context, string channelId)
+        {
+            // The channel id constructor only exists from API 26.
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
+            {
+                return new Android.App.Notification.Builder(context, channelId);
+            }
+            return new Android.App.Notification.Builder(context);
+        }
+
         #region Trip Announcer
 
         /// <summary>
@@ -85,7 +95,7 @@ namespace WelvoTec.WelneNor.Droid.Utilities
             // Ongoing with AutoCancel off, so neither a swipe nor a tap removes it while the
             // announcer runs.
             Android.App.Notification notification =
-                new Android.App.Notification.Builder(context, TRIP_ANNOUNCER_CHANNEL_ID)
+                CreateBuilder(context, TRIP_ANNOUNCER_CHANNEL_ID)
                     .SetContentTitle(CrossPlatform.i18n.Resx.Strings.TripAnnouncer_Running_Title)
                     .SetContentText(description)
                     .SetTicker(description)
@@ -137,7 +147,7 @@ namespace WelvoTec.WelneNor.Droid.Utilities
             // SetLights only has an effect before API 26. From then on, lights are a channel
             // setting.
             Android.App.Notification notification =
-                new Android.App.Notification.Builder(context, TRIP_ANNOUNCER_CHANNEL_ID)
+                CreateBuilder(context, TRIP_ANNOUNCER_CHANNEL_ID)
                     .SetContentTitle(CrossPlatform.i18n.Resx.Strings.TripAnnouncer_Paused_Title)
                     .SetContentText(description)
                     .SetTicker(description)
@@ -189,7 +199,7 @@ namespace WelvoTec.WelneNor.Droid.Utilities
                 PendingIntent.GetBroadcast(context, 0, builtIntent, GetPendingIntentFlags());
 
             Android.App.Notification notification =
-                new Android.App.Notification.Builder(context, STOP_ALARM_CHANNEL_ID)
+                CreateBuilder(context, STOP_ALARM_CHANNEL_ID)
                     .SetContentTitle(CrossPlatform.i18n.Resx.Strings.StopAlarm_Running_Title)
                     .SetContentText(CrossPlatform.i18n.Resx.Strings.StopAlarm_Running_Description)
                     .SetTicker(CrossPlatform.i18n.Resx.Strings.StopAlarm_Running_Description)
@@ -245,7 +255,7 @@ namespace WelvoTec.WelneNor.Droid.Utilities
                 PendingIntent.GetBroadcast(context, stopAlarmId.GetHashCode(), deleteIntent, GetPendingIntentFlags());
 
             Notification.Builder notificationBuilder =
-            new Notification.Builder(context, STOP_ALARM_CHANNEL_ID)
+            CreateBuilder(context, STOP_ALARM_CHANNEL_ID)
                 .SetContentTitle(title)
                 .SetContentText(description)
                 .SetTicker(description)
@@ -288,7 +298,7 @@ namespace WelvoTec.WelneNor.Droid.Utilities
                 PendingIntent.GetBroadcast(context, noticeId, intent, GetPendingIntentFlags());
 
             Android.App.Notification notification =
-                new Android.App.Notification.Builder(context, PUSH_NOTIFICATIONS_CHANNEL_ID)
+                CreateBuilder(context, PUSH_NOTIFICATIONS_CHANNEL_ID)
                     .SetTicker(description)
                     .SetContentTitle(title)
                     .SetContentText(description)
@@ -313,7 +323,7 @@ namespace WelvoTec.WelneNor.Droid.Utilities
                 PendingIntent.GetBroadcast(context, campaignId, intent, GetPendingIntentFlags());
 
             Android.App.Notification notification =
-                new Android.App.Notification.Builder(context, PUSH_NOTIFICATIONS_CHANNEL_ID)
+                CreateBuilder(context, PUSH_NOTIFICATIONS_CHANNEL_ID)
                     .SetTicker(description)
                     .SetContentTitle(title)
                     .SetContentText(description)
