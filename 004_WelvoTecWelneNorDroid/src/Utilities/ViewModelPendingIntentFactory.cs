@@ -23,6 +23,13 @@ namespace WelvoTec.WelneNor.Droid.Utilities
         /// </summary>
         protected static readonly string EmbeddedViewModelRequest_ExtraName = "MyT_FragRq";
 
+        private static int lastRequestCode = Environment.TickCount;
+
+        private static int NextRequestCode()
+        {
+            return System.Threading.Interlocked.Increment(ref lastRequestCode);
+        }
+
         public PendingIntent Create(Context context)
         {
             Intent intent = new Intent(context, typeof(FormsApplicationActivity));
@@ -42,7 +49,7 @@ namespace WelvoTec.WelneNor.Droid.Utilities
             intent.PutExtra(EmbeddedViewModelRequest_ExtraName, payload);
             // Bring to the front, and create the back stack for the main activity.
             intent.AddFlags(ActivityFlags.SingleTop | ActivityFlags.NewTask);
-            return PendingIntent.GetActivity(context, 0, intent, PendingIntentFlags.CancelCurrent);
+            return PendingIntent.GetActivity(context, NextRequestCode(), intent, PendingIntentFlags.CancelCurrent);
         }
 
         public static bool CanHandle(Intent intent)
