@@ -76,6 +76,22 @@ namespace WelneNor.Tests
         }
 
         [Fact]
+        public void BeforeAnyAccountExistsTheAppStillTurnsDarkWithTheDevice()
+        {
+            var repository = new Repository();
+            using (var transaction = repository.Transaction())
+            {
+                repository.DeleteAll<WelvoTec.WelneNor.Data.Models.Configuration>();
+                transaction.Commit();
+            }
+            var activity = (FormsAppCompatActivity)Start();
+
+            Forms.ChangeTheme(OSAppTheme.Dark);
+            Assert.Equal(((Color)Colors.Instance["dark-background-card"]).ToAndroid(), activity.StatusBarColor);
+            Forms.ChangeTheme(OSAppTheme.Light);
+        }
+
+        [Fact]
         public async Task AStopAlarmTriggersWhenAPositionInsideItsRadiusArrivesAndItsServiceRunsMeanwhile()
         {
             var activity = Start();

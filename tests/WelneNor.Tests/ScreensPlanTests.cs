@@ -21,6 +21,8 @@ using WelvoTec.WelneNor.CrossPlatform.Platform;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels.Plan;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable;
+using WelvoTec.WelneNor.CrossPlatform.i18n.Resx;
+using ReactiveUI;
 using WelvoTec.WelneNor.Data;
 using WelvoTec.WelneNor.Data.Models;
 using Favourite = WelvoTec.WelneNor.Data.Models.Favourite;
@@ -96,6 +98,24 @@ namespace WelneNor.Tests
             ((TapGestureRecognizer)leg.GestureRecognizers.Single()).SendTapped(leg);
             var lats = ((PlanItinerarySheetItemViewModel)leg.BindingContext).Positions.Select(x => x.Lat.Value).ToList();
             await Screens.Until(() => System.Math.Abs((itinerary.FindByName<UnifiedMap>("mapView").VisibleRegion?.Center.Latitude ?? 0) - (lats.Min() + lats.Max()) / 2) < 0.001);
+        }
+
+        [Fact]
+        public async Task WithLocationOffAJourneyFromHereStopsLoadingAndClearKeepsHere()
+        {
+            var app = Start();
+            var plan = await Plan(app);
+            var here = new SearchItemViewModel { Title = Strings.Search_CurrentLocation_Title };
+            var loading = plan.ViewModel.WhenAnyValue(x => x.IsLoading).Where(x => x).FirstAsync().ToTask();
+
+            plan.ViewModel.FromLocation = here;
+            plan.ViewModel.ToLocation = new SearchItemViewModel { Id = "SI:301", Title = "Marlow Heights station" };
+            await loading;
+            await Screens.Until(() => !plan.ViewModel.IsLoading);
+
+            plan.ViewModel.ToLocation = null;
+            await plan.ViewModel.ClearCommand.Execute();
+            Assert.Same(here, plan.ViewModel.FromLocation);
         }
 
         // A search opened by the plan screen, as its From button opens it.

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Acr.UserDialogs;
 using WelvoTec.CALDAREL.API.Client.Models;
 using WelvoTec.WelneNor.CrossPlatform;
+using WelvoTec.WelneNor.CrossPlatform.Controls;
 using WelvoTec.WelneNor.CrossPlatform.Interfaces;
 using WelvoTec.WelneNor.Common.Domain.Location;
 using WelvoTec.WelneNor.CrossPlatform.Notifications;
@@ -16,6 +17,7 @@ using WelvoTec.WelneNor.CrossPlatform.Pages.PushedContent;
 using WelvoTec.WelneNor.CrossPlatform.Pages.Startup;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels.More;
+using WelvoTec.WelneNor.CrossPlatform.ViewModels.PushedContent;
 using WelvoTec.WelneNor.CrossPlatform.ViewModels.Startup;
 using WelvoTec.WelneNor.CrossPlatform.i18n.Resx;
 using Xamarin.Forms;
@@ -89,6 +91,25 @@ namespace WelneNor.Tests
         }
 
         [Fact]
+        public async Task AListOfOnlyAStopWithoutATicketGetsTheEmptyServiceSlot()
+        {
+            var app = Screens.Start(registered: true);
+            var repository = new WelvoTec.WelneNor.Data.Repository();
+            using (var transaction = repository.Transaction())
+            {
+                repository.DeleteAll<WelvoTec.WelneNor.Data.Models.Favourite>();
+                transaction.Commit();
+            }
+            await XamvvmIoC.Resolve<IFavouritesService>().AddFavourite(WelvoTec.WelneNor.Data.Models.FavouriteType.NonOPALStop, "SI:121", "Keswell Quay ferry terminal", null, null, null);
+            var page = (FavouritesPage)app.GetPageAsNewInstance<FavouritesViewModel>();
+            app.MainPage = new NavigationPage(page);
+            app.MainPage.SendAppearing();
+
+            await Screens.Until(() => page.ViewModel.SourceCollection.Source?.Any(x => x.Id == "SI:121") == true);
+            Assert.Contains(page.ViewModel.SourceCollection.Source, x => x.IsPlaceholder && x.FavouriteType == WelvoTec.WelneNor.Data.Models.FavouriteType.Service);
+        }
+
+        [Fact]
         public async Task ARunningStopAlarmTappedInActiveAlertsIsCancelled()
         {
             var app = Screens.Start(registered: true);
@@ -151,6 +172,28 @@ namespace WelneNor.Tests
             await Device.InvokeOnMainThreadAsync(() => ((TapGestureRecognizer)dark.GestureRecognizers.Single()).SendTapped(dark));
 
             await Screens.Until(() => AutomationProperties.GetName(dark) == "Dark theme. Switch button, on.");
+        }
+
+        [Fact]
+        public async Task ASurveyLoadsItsCampaignInThePageAndOpensItsLinksInTheBrowser()
+        {
+            var app = Screens.Start();
+            var page = (MarketResearchPage)app.GetPageAsNewInstance<MarketResearchViewModel>();
+            page.ViewModel.Init(7, "Your trip", "https://example.org/survey");
+            app.MainPage = new NavigationPage(page);
+            app.MainPage.SendAppearing();
+            var webView = page.FindByName<HybridWebView>("webView");
+            await Screens.Until(() => (webView.Source as UrlWebViewSource)?.Url == "https://example.org/survey");
+
+            // The platform's view asks before each load, the campaign's first.
+            var campaign = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, webView.Source, "https://example.org/survey");
+            var link = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, null, "https://example.org/prize");
+            ((IWebViewController)webView).SendNavigating(campaign);
+            ((IWebViewController)webView).SendNavigating(link);
+
+            Assert.False(campaign.Cancel);
+            Assert.True(link.Cancel);
+            await Screens.Until(() => Xamarin.Essentials.Launcher.Opened.Any(u => u.AbsolutePath == "/prize"));
         }
 
         [Fact]
