@@ -9,7 +9,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
 {
 	public partial class SearchPage : BaseRxContentPage<SearchViewModel>, IModalPage
 	{
-		private sealed partial class pk
+		private sealed partial class SearchItemTemplate
 		{
 			internal object[] parentValues;
 

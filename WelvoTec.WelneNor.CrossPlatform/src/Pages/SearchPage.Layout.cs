@@ -197,7 +197,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
 
             searchList.Header = listHeaderContainer;
             searchList.GroupHeaderTemplate = LoadDataTemplate();
-            searchList.ItemTemplate = new DataTemplate(new pk { parentValues = new object[] { this } }.LoadDataTemplate);
+            searchList.ItemTemplate = new DataTemplate(new SearchItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
         }
 
         Label CreateRecentSearchesHeaderLabel(NamedSize fontSize)
