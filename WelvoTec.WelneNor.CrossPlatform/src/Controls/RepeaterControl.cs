@@ -99,12 +99,12 @@ namespace WelvoTec.WelneNor.CrossPlatform.Controls
             children.Clear();
 
             foreach (var viewModel in itemsSource)
-                children.Add((View)InflateView(viewModel));
+                children.Add(InflateView(viewModel));
         }
 
         private View InflateView(object viewModel)
         {
-            View view = (View)RepeaterControl.CreateContent(this.ItemTemplate, viewModel, (BindableObject)this);
+            View view = (View)RepeaterControl.CreateContent(this.ItemTemplate, viewModel, this);
             // Setting this ties the template's bindings to this item rather than to the context
             // inherited from the stack.
             view.BindingContext = viewModel;

@@ -100,7 +100,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Mapping
         /// location's Description.
         /// </summary>
         public NoCallOutMapPin(Stop stop, bool isFavourite, bool isDarkMode, bool isSelected = false)
-            : this(((Location)stop).Id, stop.StopId, new Position(((Location)stop).Position.Lat.Value, ((Location)stop).Position.Lng.Value), ((Location)stop).Description, ((Location)stop).Description, isFavourite, isDarkMode)
+            : this(stop.Id, stop.StopId, new Position(stop.Position.Lat.Value, stop.Position.Lng.Value), stop.Description, stop.Description, isFavourite, isDarkMode)
         {
             // VehicleType is never set here, so the title has no vehicle label and the pin image
             // comes only from StopType.

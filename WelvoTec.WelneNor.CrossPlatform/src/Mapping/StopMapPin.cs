@@ -22,7 +22,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Mapping
       Snippet = snippet;
       // Anchor (0.5, 1) sets the image's bottom centre on the location.
       Anchor = new Point(0.5, 1);
-      Image = (ImageSource) StopTypeMapPinImageConverter.Convert(stopType, true, false, isDarkMode);
+      Image = StopTypeMapPinImageConverter.Convert(stopType, true, false, isDarkMode);
     }
 
     public StopMapPin(Stop stop, bool isDarkMode) : this(isDarkMode)
@@ -34,7 +34,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Mapping
       Title = stop.StopId;
       Snippet = stop.Description;
       Anchor = new Point(0.5, 1);
-      Image = (ImageSource)StopTypeMapPinImageConverter.Convert(stop.ServiceType, true, false, isDarkMode);
+      Image = StopTypeMapPinImageConverter.Convert(stop.ServiceType, true, false, isDarkMode);
     }
 
     public StopMapPin(Position location, ImageSource imageSource, bool isDarkMode) : this(isDarkMode)

@@ -118,7 +118,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Services
                             {
                                 // The canvas draws onto the decoded base bitmap itself, so the
                                 // base image is modified in place before encoding.
-                                using (SKCanvas combinedCanvas = new SKCanvas((SKBitmap) baseBitmap))
+                                using (SKCanvas combinedCanvas = new SKCanvas(baseBitmap))
                                 {
                                     using (SKPaint textPaint = new SKPaint
                                     {
@@ -135,10 +135,10 @@ namespace WelvoTec.WelneNor.CrossPlatform.Services
                                         SKRect textBounds = new SKRect();
                                         textPaint.MeasureText(routeCode, ref textBounds);
                                         
-                                        combinedCanvas.DrawBitmap((SKBitmap) baseBitmap, 0f, 0f);
+                                        combinedCanvas.DrawBitmap(baseBitmap, 0f, 0f);
                                         // The vehicle icon is shifted down by the same top padding
                                         // used for the text.
-                                        combinedCanvas.DrawBitmap((SKBitmap) vehicleIconBitmap, 0f, this.BaseTextTopPadding);
+                                        combinedCanvas.DrawBitmap(vehicleIconBitmap, 0f, this.BaseTextTopPadding);
 
                                         // Text starts a third of the way across plus padding, and
                                         // its baseline sits at half height plus padding; for a 90
@@ -146,7 +146,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Services
                                         combinedCanvas.DrawText(routeCode, ((float) baseBitmap.Info.Width / 3f + this.BaseTextLeftPadding), ((float) baseBitmap.Info.Height / 2 + this.BaseTextTopPadding), textPaint);
                                         combinedCanvas.Flush();
 
-                                        using (SKImage combinedImage = SKImage.FromBitmap((SKBitmap) baseBitmap))
+                                        using (SKImage combinedImage = SKImage.FromBitmap(baseBitmap))
                                         {
                                             // The quality value 80 has no effect on PNG, which is
                                             // lossless.
@@ -155,7 +155,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Services
                                                 Directory.CreateDirectory(this.CacheFolderPath);
                                                 using (FileStream fileStream = File.Create(Path.Combine(this.CacheFolderPath, outputFileName)))
                                                 {
-                                                    combinedData.SaveTo((Stream) fileStream);
+                                                    combinedData.SaveTo(fileStream);
                                                     fileStream.Flush();
                                                 }
                                             }
@@ -191,7 +191,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Services
           {
               // Route codes go straight into the file name, so characters not allowed in file
               // names make generation fail and fall back.
-              string fileName = (routeCode + ((Device.RuntimePlatform == "iOS") ? $"@{(object) this.ScreenScale}x" : "") + "." + this.OutputFileEncoding.ToString().ToLower());
+              string fileName = (routeCode + ((Device.RuntimePlatform == "iOS") ? $"@{this.ScreenScale}x" : "") + "." + this.OutputFileEncoding.ToString().ToLower());
               if (!includesPath)
                   return fileName;
               return Path.Combine(this.CacheFolderPath, fileName);

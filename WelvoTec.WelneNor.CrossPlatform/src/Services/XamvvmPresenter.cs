@@ -55,7 +55,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Services
             // page, and any further push is left to it.
             await XamvvmCore.CurrentFactory.PopPagesToRootAsync(currentPage);
 
-            createPage?.Invoke(rootPage.GetPageModel(), (Page)pageToPush);
+            createPage?.Invoke(rootPage.GetPageModel(), pageToPush);
 
             return true;
         }

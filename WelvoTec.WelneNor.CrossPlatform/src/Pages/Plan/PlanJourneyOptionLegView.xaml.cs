@@ -36,7 +36,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.Plan
                .ObserveOn(RxApp.MainThreadScheduler)
                .Subscribe(x =>
                 {
-                        if ((VehicleType)x == VehicleType.Walk)
+                        if (x == VehicleType.Walk)
                         {
                             walkingIcon.IsVisible = true;
                             walkingDistanceLabel.IsVisible = true;
@@ -92,11 +92,9 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.Plan
                 .BindTo(this, v => v.separatorArrow.IsVisible)
                 .DisposeWith(eventSubscriptions);
 
-            // The severity is cast to a nullable ServiceNoticeSeverity before lookup, so an absent
-            // notice is passed through as null instead of failing the cast.
             this.WhenAnyValue(vm => vm.ViewModel.ServiceNoticeSeverity, vm => vm.ViewModel.IsDarkMode)
                 .ObserveOn(RxApp.MainThreadScheduler)
-                .Select(x => SeverityToImageConverter.GetServiceDisruptionIcon((ServiceNoticeSeverity?)x.Item1, x.Item2))
+                .Select(x => SeverityToImageConverter.GetServiceDisruptionIcon(x.Item1, x.Item2))
                 .BindTo(this, v => v.serviceDisruptionIcon.Source)
                 .DisposeWith(eventSubscriptions);
         }

@@ -100,8 +100,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.Timetable
 					// controls above are hidden otherwise.
 					if (x.Item1) // this should be true if HasPlatforms is true
 					{
-						// AllPlatforms must be an IList at runtime, or this cast throws.
-						platformPicker.ItemsSource = (System.Collections.IList)ViewModel.AllPlatforms;
+						platformPicker.ItemsSource = ViewModel.AllPlatforms;
 						if (ViewModel.AllPlatforms != null && ViewModel.AllPlatforms.Any())
 						{
 							// The view model's platform is kept if it is still in the list.
