@@ -3,6 +3,7 @@ using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
 using System.Threading.Tasks;
 using WelvoTec.WelneNor.CrossPlatform.Interfaces;
+using WelvoTec.WelneNor.CrossPlatform.Resources;
 using Xamarin.Essentials;
 using Xamvvm;
 
@@ -70,7 +71,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Location
 			try
 			{
 				var lastLocation = await Geolocation.GetLastKnownLocationAsync();
-				TimeSpan retentionMaturityThreshold = TimeSpan.FromSeconds(60);
+				TimeSpan retentionMaturityThreshold = TimeSpan.FromSeconds(GlobalSettings.Geolocation_CacheThresholdSeconds);
 				// Fresh means at most 60 s old; a null last location makes this comparison false.
 				bool locationIsFresh = lastLocation?.Timestamp.UtcDateTime.Add(retentionMaturityThreshold) >= DateTime.UtcNow;
 				// Accuracy limit is 50 m for high accuracy and 100 m otherwise; a null location or
@@ -90,10 +91,10 @@ namespace WelvoTec.WelneNor.CrossPlatform.Location
 					this.LogDebug($"LocationListener.GetPositionAsync(): Returning new location.");
 					// The request has a 10 s timeout; cancellation is caught below and yields
 					// null.
-					var completeLocation = await Geolocation.GetLocationAsync(new GeolocationRequest(highAccuracy ? GeolocationAccuracy.High : GeolocationAccuracy.Medium, TimeSpan.FromSeconds(10)), cancellationToken);
+					var completeLocation = await Geolocation.GetLocationAsync(new GeolocationRequest(highAccuracy ? GeolocationAccuracy.High : GeolocationAccuracy.Medium, TimeSpan.FromSeconds(GlobalSettings.Geolocation_TimeoutSeconds)), cancellationToken);
 					return completeLocation.ToPosition();
 				}
-				this.LogDebug($"LocationListener.GetPositionAsync(): Could not get position within {10}s with {(highAccuracy ? "high" : "medium")} accuracy.");
+				this.LogDebug($"LocationListener.GetPositionAsync(): Could not get position within {GlobalSettings.Geolocation_TimeoutSeconds}s with {(highAccuracy ? "high" : "medium")} accuracy.");
 			}
 			catch (TaskCanceledException)
 			{

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Xamvvm;
 using Plugin.Geolocator.Abstractions;
 using WelvoTec.WelneNor.CrossPlatform.Interfaces;
+using WelvoTec.WelneNor.CrossPlatform.Resources;
 
 namespace WelvoTec.WelneNor.CrossPlatform.Location
 {
@@ -18,7 +19,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Location
 		/// Used both as the minimum time between updates and as the minimum distance in metres when
 		/// listening starts.
 		/// </summary>
-		protected int LocationPollSeconds => 5;
+		protected int LocationPollSeconds => GlobalSettings.LocationBroker_Interval_Seconds;
 
 		/// <summary>
 		/// Timestamp of the last position handed to subscribers; stays default until the first one

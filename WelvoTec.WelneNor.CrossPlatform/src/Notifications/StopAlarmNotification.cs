@@ -1,5 +1,6 @@
 using System;
 using WelvoTec.WelneNor.Common.Domain.Location;
+using WelvoTec.WelneNor.CrossPlatform.Resources;
 using WelvoTec.WelneNor.Data.Models;
 using WelvoTec.CALDAREL.API.Client.Models;
 
@@ -13,7 +14,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Notifications
     /// <summary>
     /// Stamps creation with the current UTC time; RadiusM defaults to 400.
     /// </summary>
-    public StopAlarmNotification(string id, LatLngCommon location, string locationName, VehicleType vehicleType, double radiusM = 400, bool isActive = true)
+    public StopAlarmNotification(string id, LatLngCommon location, string locationName, VehicleType vehicleType, double radiusM = GlobalSettings.StopAlarm_MetersFromStopToFire, bool isActive = true)
     {
       Id = id;
       Location = location;
@@ -27,7 +28,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Notifications
     /// <summary>
     /// Keeps the given creation time, so a stored alarm is rebuilt unchanged.
     /// </summary>
-    internal StopAlarmNotification(string id, LatLngCommon location, string locationName, VehicleType vehicleType, DateTime createdAtUtc, double radiusM = 400, bool isActive = true)
+    internal StopAlarmNotification(string id, LatLngCommon location, string locationName, VehicleType vehicleType, DateTime createdAtUtc, double radiusM = GlobalSettings.StopAlarm_MetersFromStopToFire, bool isActive = true)
     {
       Id = id;
       Location = location;

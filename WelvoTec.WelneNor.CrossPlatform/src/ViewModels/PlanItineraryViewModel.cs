@@ -208,7 +208,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels
                 foreach (var leg in _itinerary.Legs.Where(x => x.LegRoute?.Route != null && x.ToStop?.Position != null))
                 {
                     var stop = leg.ToStop;
-                    var alarm = new StopAlarmNotification(stop.Id, new LatLngCommon(stop.Position.Lat.GetValueOrDefault(), stop.Position.Lng.GetValueOrDefault()), stop.Description, leg.TravelMode.ToVehicleType(), 400, true);
+                    var alarm = new StopAlarmNotification(stop.Id, new LatLngCommon(stop.Position.Lat.GetValueOrDefault(), stop.Position.Lng.GetValueOrDefault()), stop.Description, leg.TravelMode.ToVehicleType(), GlobalSettings.StopAlarm_MetersFromStopToFire, true);
                     await _stopAlarm.Add(alarm, new CancellationTokenSource(20000).Token);
                 }
             }

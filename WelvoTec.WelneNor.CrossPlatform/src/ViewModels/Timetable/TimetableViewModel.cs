@@ -1182,12 +1182,12 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable
         private async Task LoadClosestFavourite(double latitude, double longitude)
         {
             this.LogDebug($"{ nameof(TimetableViewModel) }.{ nameof(LoadClosestFavourite) }()");
-            // The 500 m cut-off equals NEARBY_STOP_RADIUS_METRES. Distance comes in kilometres and
+            // The cut-off is NEARBY_STOP_RADIUS_METRES. Distance comes in kilometres and
             // is multiplied by 1000.
             var closestFavourite = _favouritesService.Value.Favourites
                                                            .Where(x => (x.FavoutireType == FavouriteType.Stop || x.FavoutireType == FavouriteType.Station) && x.Location != null)
                                                            .Select(x => new Tuple<string, string, FavouriteType, double>(x.Identifier, x.Name, x.FavoutireType, GeoCodeCalc.CalcDistance(latitude, longitude, x.Location.Lat.Value, x.Location.Lng.Value, GeoCodeCalc.GeoCodeCalcMeasurement.Kilometers) * 1000)) // convert distance to metres from kilometers
-                                                           .Where(x => x.Item4 <= 500) // 500m
+                                                           .Where(x => x.Item4 <= NEARBY_STOP_RADIUS_METRES)
                                                            .OrderBy(x => x.Item4)
                                                            .FirstOrDefault();
             if (closestFavourite != null)
@@ -1730,7 +1730,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable
 
                         // At most three departures per card, matching the
                         // First/Second/ThirdDeparture slots.
-                        var tripChunks = group.Trips.Take(3);
+                        var tripChunks = group.Trips.Take(TRIPS_PER_PAGE);
 
                         viewModel.DepartureTimes = new ReactiveUI.Legacy.ReactiveList<TimetableCardDepartureViewModel>(
                             tripChunks.Select(y => new TimetableCardDepartureViewModel

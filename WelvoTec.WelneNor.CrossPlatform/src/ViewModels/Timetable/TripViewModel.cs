@@ -1226,7 +1226,7 @@ Tap to learn more.";
             // known.
             var vehicleType = stopType.Value.ToVehicleType();
             // The stop alarm radius is 400, the same figure shown in the confirmation toast.
-            var alarm = new StopAlarmNotification(item.StopId, new LatLngCommon(item.Position.Lat.GetValueOrDefault(), item.Position.Lng.GetValueOrDefault()), item.Description, vehicleType, 400, true);
+            var alarm = new StopAlarmNotification(item.StopId, new LatLngCommon(item.Position.Lat.GetValueOrDefault(), item.Position.Lng.GetValueOrDefault()), item.Description, vehicleType, GlobalSettings.StopAlarm_MetersFromStopToFire, true);
 
             // Adding the alarm is abandoned after 20 seconds.
             var cts = new CancellationTokenSource(20000);
@@ -1240,7 +1240,7 @@ Tap to learn more.";
                         item.HasAlarm = _stopAlarm.Alarms.Select(x => x.Id).Contains(item.StopId);
                         item.Rebind();
                         this.LogDebug($@"TripViewModel.AddAlarm(): {alarm.Id}");
-                        var body = string.Format(Strings.NearbyStopAlerts_ConfirmMonitoring_Body, 400, item.Description);
+                        var body = string.Format(Strings.NearbyStopAlerts_ConfirmMonitoring_Body, GlobalSettings.StopAlarm_MetersFromStopToFire, item.Description);
                         _userDialogService.ShowToast(body);
                     });
                 }
@@ -1256,13 +1256,13 @@ Tap to learn more.";
         {
             var stopType = FromStop?.ServiceType ?? ToStop?.ServiceType;
             var vehicleType = stopType.Value.ToVehicleType();
-            var alarm = new StopAlarmNotification(item.StopId, new LatLngCommon(item.Position.Lat.GetValueOrDefault(), item.Position.Lng.GetValueOrDefault()), item.Description, vehicleType, 400, true);
+            var alarm = new StopAlarmNotification(item.StopId, new LatLngCommon(item.Position.Lat.GetValueOrDefault(), item.Position.Lng.GetValueOrDefault()), item.Description, vehicleType, GlobalSettings.StopAlarm_MetersFromStopToFire, true);
             Device.BeginInvokeOnMainThread(() =>
             {
                 item.HasAlarm = _stopAlarm.Alarms.Select(x => x.Id).Contains(item.StopId);
                 item.Rebind();
                 this.LogDebug("TripViewModel.ResumeAlarm(): " + alarm.Id);
-                var body = string.Format(Strings.NearbyStopAlerts_ConfirmMonitoring_Body, 400, item.Description);
+                var body = string.Format(Strings.NearbyStopAlerts_ConfirmMonitoring_Body, GlobalSettings.StopAlarm_MetersFromStopToFire, item.Description);
                 _userDialogService.ShowToast(body);
             });
         }
