@@ -110,7 +110,7 @@ namespace WelvoTec.WelneNor.CrossPlatform
             var platformInformation = XamvvmIoC.Resolve<IPlatformInformation>();
             var appSettings = XamvvmIoC.Resolve<IAppSettingsService>();
             var onboardingService = XamvvmIoC.Resolve<IOnboardingService>();
-            var platformHelper = XamvvmIoC.Resolve<IAccessibilityAnnouncer>();
+            var accessibilityAnnouncer = XamvvmIoC.Resolve<IAccessibilityAnnouncer>();
 
             appSettings.LastActiveViewModel = string.Empty;
 
@@ -139,7 +139,7 @@ namespace WelvoTec.WelneNor.CrossPlatform
                 XamvvmCore.SetCurrentFactory(factory);
                 MainPage = new NavigationPage(this.GetPageAsNewInstance<RegistrationViewModel>() as Page);
             }
-            else if (onboardingService.RequiresOnboarding() && !platformHelper.IsVoiceOverEnabled())
+            else if (onboardingService.RequiresOnboarding() && !accessibilityAnnouncer.IsVoiceOverEnabled())
             {
                 XamvvmCore.SetCurrentFactory(factory);
                 MainPage = new NavigationPage(this.GetPageAsNewInstance<OnboardingViewModel>() as Page);

@@ -291,9 +291,9 @@ namespace WelvoTec.WelneNor.CrossPlatform.Controls
 
             // The absolute offset is compared with the anchors as if it were a position, so an
             // offset of 280 with the default anchors 0, 300 and 550 snaps to 300.
-            var direction = Math.Abs(e.Offset);
-            var items = new List<double> { TopAnchor, MiddleAnchor, BottomAnchor };
-            var closest = items.FindClosest(direction);
+            var absoluteOffset = Math.Abs(e.Offset);
+            var anchors = new List<double> { TopAnchor, MiddleAnchor, BottomAnchor };
+            var closest = anchors.FindClosest(absoluteOffset);
 
             // Snapping to TopAnchor counts as expanded. On iOS with HasExtraTopPadding, that adds
             // 20 of top padding over the first half of the 250 ms animation.

@@ -13,10 +13,10 @@ using Xamarin.Forms.Xaml;
 
 namespace WelvoTec.WelneNor.CrossPlatform.Pages {
     public partial class PlanItineraryPage : BaseRxContentPage<PlanItineraryViewModel> {
-        MapPin CreateMapPin(LatLng x) {
-            var location = new MapPin(ViewModel.IsDarkMode);
-            location.Location = new Position(x.Lat.Value,x.Lng.Value);
-            return location;
+        MapPin CreateMapPin(LatLng latLng) {
+            var pin = new MapPin(ViewModel.IsDarkMode);
+            pin.Location = new Position(latLng.Lat.Value,latLng.Lng.Value);
+            return pin;
         }
 
         private async void DetailSheet_Repeated(object sender, EventArgs e) {
@@ -25,8 +25,8 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages {
             if ((sender as VisualElement)?.BindingContext is PlanItinerarySheetItemViewModel viewModel) {
               // The query is lazy, so the empty check and the recentering each run it again and
               // build fresh pins each time.
-              var positionStack = viewModel.Positions.Select(x => new MapPin(ViewModel.IsDarkMode) { Location = new Position(x.Lat.Value, x.Lng.Value) });
-              if (positionStack.IsNullOrEmpty()) return;
+              var pins = viewModel.Positions.Select(x => new MapPin(ViewModel.IsDarkMode) { Location = new Position(x.Lat.Value, x.Lng.Value) });
+              if (pins.IsNullOrEmpty()) return;
 
               // With a screen reader on, the sheet is neither reset nor animated; only the map
               // moves.
@@ -37,7 +37,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages {
               }
 
               // Handle map moving to current segment.
-              RecenterMapRegion(positionStack);
+              RecenterMapRegion(pins);
             }
         }
     }

@@ -100,7 +100,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
                 };
 
                 canvas.Clear();
-                var colorzeCC = sender as SKCanvasView;
+                var canvasView = sender as SKCanvasView;
                 var isFrequentTransit = ViewModel.VehicleType == VehicleType.FREQUENT_TRANSIT_NETWORK;
                 var isTrailingNoVehicleLine = ViewModel.VehicleType == VehicleType.AUTOMATIC || ViewModel.IsDestination;
 
@@ -112,7 +112,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
                 List<SKPoint> segmentsToDraw = new List<SKPoint>();
                 // Pixels per device-independent unit, used to turn the pixel height y back into
                 // layout units.
-                double scale = info.Width / colorzeCC.Width;
+                double scale = info.Width / canvasView.Width;
                 int index = 0;
                 int y = 0;
                 // Lays out dot centres top to bottom: a first dot of half the width, then

@@ -20,13 +20,13 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
         /// </summary>
         DataTemplate LoadDataTemplate() => new DataTemplate(() =>
         {
-            var ViewCell = new ViewCell
+            var headerCell = new ViewCell
             {
                 Height = 60
             };
             // The cell itself stays out of the accessibility tree so screen readers announce the
             // title and the Clear button as separate elements rather than one merged cell.
-            AutomationProperties.SetIsInAccessibleTree(ViewCell, false);
+            AutomationProperties.SetIsInAccessibleTree(headerCell, false);
 
             var root = new Grid()
             {
@@ -94,9 +94,9 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages
 
 
 
-            ViewCell.View = root;
+            headerCell.View = root;
 
-            return ViewCell;
+            return headerCell;
         });
         #endregion
     }

@@ -93,16 +93,16 @@ namespace WelvoTec.WelneNor.CrossPlatform.Services
 
                 // Times that are missing or not in hh:mm:ss form leave the stored hour and minute
                 // unchanged.
-                if (TimeSpan.TryParseExact(profile.NotificationPreferences.FromProperty, @"hh\:mm\:ss", CultureInfo.InvariantCulture, out var timeSpan))
+                if (TimeSpan.TryParseExact(profile.NotificationPreferences.FromProperty, @"hh\:mm\:ss", CultureInfo.InvariantCulture, out var fromTime))
                 {
-                    settings.FromHour = timeSpan.Hours;
-                    settings.FromMinute = timeSpan.Minutes;
+                    settings.FromHour = fromTime.Hours;
+                    settings.FromMinute = fromTime.Minutes;
                 }
 
-                if (TimeSpan.TryParseExact(profile.NotificationPreferences.To, @"hh\:mm\:ss", CultureInfo.InvariantCulture, out var timeSpan2))
+                if (TimeSpan.TryParseExact(profile.NotificationPreferences.To, @"hh\:mm\:ss", CultureInfo.InvariantCulture, out var toTime))
                 {
-                    settings.ToHour = timeSpan2.Hours;
-                    settings.ToMinute = timeSpan2.Minutes;
+                    settings.ToHour = toTime.Hours;
+                    settings.ToMinute = toTime.Minutes;
                 }
 
                 transaction.Commit();

@@ -24,7 +24,7 @@ namespace WelvoTec.WelneNor.Droid.Platform
     {
         // Analytics
 
-        private readonly Tracker _gcmTracker;
+        private readonly Tracker _analyticsTracker;
 
         public AndroidAnalytics(IPlatformInformation platformInformation)
         {
@@ -32,21 +32,21 @@ namespace WelvoTec.WelneNor.Droid.Platform
             // Queued hits are sent every 20 seconds.
             analytics.SetLocalDispatchPeriod(20);
 
-            _gcmTracker = analytics.NewTracker("<GOOGLE_ANALYTICS_TRACKING_ID>");
-            _gcmTracker.SetAppVersion(platformInformation.AppVersion);
+            _analyticsTracker = analytics.NewTracker("<GOOGLE_ANALYTICS_TRACKING_ID>");
+            _analyticsTracker.SetAppVersion(platformInformation.AppVersion);
 
             // Screens and exceptions are reported manually through SetScreen and the error report
             // instead.
-            _gcmTracker.EnableAutoActivityTracking(false);
-            _gcmTracker.EnableExceptionReporting(false);
+            _analyticsTracker.EnableAutoActivityTracking(false);
+            _analyticsTracker.EnableExceptionReporting(false);
         }
 
         public override void SetScreen(string screenName)
         {
             base.SetScreen(screenName);
 
-            _gcmTracker.SetScreenName(screenName);
-            _gcmTracker.Send(new ScreenViewBuilder().Build());
+            _analyticsTracker.SetScreenName(screenName);
+            _analyticsTracker.Send(new ScreenViewBuilder().Build());
             
             this.LogDebug($"{nameof(AndroidAnalytics)}.{nameof(SetScreen)}(): {screenName}");
         }
@@ -57,7 +57,7 @@ namespace WelvoTec.WelneNor.Droid.Platform
             this.LogDebug($"{nameof(AndroidAnalytics)}.{nameof(RecordEvent)}(): Category:{category.Name}, Action:{action}, Label:{label}");
 
             var eventBuilder = new EventBuilder(category.Name, action).SetLabel(label);
-            _gcmTracker.Send(eventBuilder.Build());
+            _analyticsTracker.Send(eventBuilder.Build());
             
             var firebase = FirebaseAnalytics.GetInstance(CrossCurrentActivity.Current.AppContext);
 

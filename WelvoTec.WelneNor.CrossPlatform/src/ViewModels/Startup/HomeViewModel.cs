@@ -327,7 +327,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Startup
                                                                 .Where(x => !x.Latitude.HasValue || !x.Longitude.HasValue || x.Latitude == 0 || x.Longitude == 0);
 
                 var ids = new List<string>();
-                var favouriteDictionary = new List<FavouritePlaceholder>();
+                var placeholders = new List<FavouritePlaceholder>();
                 foreach (var item in favourites)
                 {
                     var id = item.Identifier;
@@ -341,7 +341,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Startup
                         ExtraData = item.ExtraData,
                     };
                     ids.Add(id);
-                    favouriteDictionary.Add(placeholder);
+                    placeholders.Add(placeholder);
                 }
 
                 // Returning here still runs the finally block, so RefreshFinished is sent without
@@ -353,7 +353,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Startup
                 var locations = await _networkService.Value.GetLocationsAsync(ids);
                 MessagingCenter.Send(new FavouritesRefreshedMessage(FavouritesRefreshedMessage.FavouritesRefreshedStatus.RefreshStarted), "FavouritesRefreshedMessage");
 
-                foreach (var favourite in favouriteDictionary)
+                foreach (var favourite in placeholders)
                 {
                     var networkLocation = locations.FirstOrDefault(x => x.Id == favourite.Id);
                     // Network positions with a null or 0 coordinate are ignored, so bad data never

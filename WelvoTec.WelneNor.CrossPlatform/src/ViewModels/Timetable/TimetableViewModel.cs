@@ -1107,11 +1107,11 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable
                         isStationParentFavourite = _favouritesService.Value.IsFavourite(stop.Station.Id);
                     }
 
-                    var isSelectedStop = SelectedMapPin as NoCallOutMapPin;
+                    var selectedPin = SelectedMapPin as NoCallOutMapPin;
 
                     // In favourites-only mode the currently selected pin stays visible, even when
                     // it is not a favourite.
-                    var needDisplay = !DisplayFavouritesOnly || isFavourite || isStationParentFavourite || (isSelectedStop != null && isSelectedStop.Id == stop.Id);
+                    var needDisplay = !DisplayFavouritesOnly || isFavourite || isStationParentFavourite || (selectedPin != null && selectedPin.Id == stop.Id);
                     if (needDisplay)
                     {
                         var stopPin = new NoCallOutMapPin(stop, isFavourite, IsDarkMode);
@@ -1884,24 +1884,24 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable
                 // Polling starts only while this flag stays true. It is cleared when the latest
                 // departure of the last card is scheduled, not real-time, and more than 10 minutes
                 // before now.
-                bool timetableIsExpired = true;
+                bool shouldPoll = true;
                 if (AllCards != null && AllCards.Any())
                 {
-                    TimetableCardViewModel lastCardTrip = AllCards.Last();
+                    TimetableCardViewModel lastCard = AllCards.Last();
                     // If last departure time for today is over 10 minutes ago or we're currently looking at a different day's results
                     // disable timetable pooling
-                    TimetableCardDepartureViewModel lastDepartureTime = lastCardTrip.ThirdDeparture ?? (lastCardTrip.SecondDeparture ?? lastCardTrip.FirstDeparture);
-                    if (!lastDepartureTime.IsRealTime)
+                    TimetableCardDepartureViewModel lastDeparture = lastCard.ThirdDeparture ?? (lastCard.SecondDeparture ?? lastCard.FirstDeparture);
+                    if (!lastDeparture.IsRealTime)
                     {
-                        if (lastDepartureTime.ScheduledDepartureTime < DateTime.Now.AddMinutes(-10))
+                        if (lastDeparture.ScheduledDepartureTime < DateTime.Now.AddMinutes(-10))
                         {
-                            timetableIsExpired = false;
+                            shouldPoll = false;
                         }
                     }
                 }
                 if (IsVisible &&
                     !IsVoiceOverEnabled &&
-                    timetableIsExpired)
+                    shouldPoll)
                 {
                     // Refreshes every 10 seconds on the main thread. The subscription is disposed by
                     // EndStopTimetablePolling or with EventSubscriptions.
