@@ -95,9 +95,7 @@ namespace WelvoTec.WelneNor.CrossPlatform
                 return VehicleType.Unknown;
             }
 
-            var vehicleTypeSlug = Enum.Parse<VehicleType>(vehicleTypeName);
-
-            return vehicleTypeSlug;
+            return Enum.Parse<VehicleType>(vehicleTypeName);
         }
 
         public static FavouriteType ToFavouriteType(this SearchResultType type)

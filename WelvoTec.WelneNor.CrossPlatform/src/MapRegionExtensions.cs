@@ -12,8 +12,7 @@ namespace WelvoTec.WelneNor.CrossPlatform
     {
         public static BoundingBox ToBoundingBox(this MapRegion region)
         {
-            var bounds = new BoundingBox(region.TopLeft.ToLatLng(), region.BottomRight.ToLatLng());
-            return bounds;
+            return new BoundingBox(region.TopLeft.ToLatLng(), region.BottomRight.ToLatLng());
         }
 
         public static Position ToPosition(this LatLng self)

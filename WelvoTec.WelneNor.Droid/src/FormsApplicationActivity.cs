@@ -256,8 +256,7 @@ namespace WelvoTec.WelneNor.Droid
 
         private void AndroidEnvironment_UnhandledExceptionRaiser(object sender, RaiseThrowableEventArgs e)
         {
-            var ex = e.Exception;
-            HandleAndRethrowException(ex);
+            HandleAndRethrowException(e.Exception);
         }
 
         /// <summary>

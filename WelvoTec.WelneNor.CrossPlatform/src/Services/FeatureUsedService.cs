@@ -33,9 +33,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Services
 
         public bool HasBeenUsed(Feature feature)
         {
-            var result = _repository.Find<FeatureUsed>((long) feature);
-
-            return result != null;
+            return _repository.Find<FeatureUsed>((long) feature) != null;
         }
     }
 }

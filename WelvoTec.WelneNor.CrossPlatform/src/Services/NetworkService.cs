@@ -32,8 +32,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Services
 
         public async Task<Station> GetStationAsync(string stationId, CancellationToken cancellationToken = default)
         {
-            var station = await CaldarelApi.Station.GetStationAsync(stationId, cancellationToken);
-            return station;
+            return await CaldarelApi.Station.GetStationAsync(stationId, cancellationToken);
         }
 
         public async Task<Stop> GetStopAsync(string stopId, CancellationToken cancellationToken = default)

@@ -100,10 +100,9 @@ namespace WelvoTec.WelneNor.CrossPlatform.Services
                 await Task.Delay(500);
             }
 
-            var result = await UserDialogs.Instance.ActionSheetAsync(title, 
+            return await UserDialogs.Instance.ActionSheetAsync(title, 
                 cancelTitle ?? ActionSheetConfig.DefaultCancelText, 
                 destructiveTitle, cancelToken, buttons);
-            return result;
         }
 
         public void Confirm(string title, string message, string cancelTitle, Action cancelAction, 
@@ -139,8 +138,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Services
 
         public async Task<bool> ConfirmAsync(string title, string message, string cancelTitle, string okTitle)
         {
-            var result = await ShowConfirmAsync(title, message, cancelTitle, okTitle);
-            return result;
+            return await ShowConfirmAsync(title, message, cancelTitle, okTitle);
         }
 
         public void ReportError(string error, Action continueWith = null)

@@ -70,8 +70,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Services
                 var newModel = XamvvmCore.CurrentFactory.GetPageFromCache<TPageModel>();
                 var formsApp = (WelvotecFormsApp)WelvotecFormsApp.Current;
                 var currentPage = (IBasePage<IBasePageModel>)((Xamarin.Forms.NavigationPage)formsApp.MainPage).CurrentPage;
-                var result = await currentPage.GetPageModel().PushModalPageAsNewInstanceAsync<TNavPageModel, TPageModel>(createPage);
-                return result;
+                return await currentPage.GetPageModel().PushModalPageAsNewInstanceAsync<TNavPageModel, TPageModel>(createPage);
             }
             catch (Exception ex)
             {

@@ -54,9 +54,7 @@ namespace Xamvvm
                 }
             }
 
-            var result = await pageModel.PushModalPageAsync(page);
-
-            return result;
+            return await pageModel.PushModalPageAsync(page);
         }
 
         /// <summary>
@@ -234,9 +232,7 @@ namespace Xamvvm
 
             // Unlike the new-instance overloads there is no post-push step; the push result is
             // returned as given.
-            var result = await pageModel.PushModalPageAsync(page);
-
-            return result;
+            return await pageModel.PushModalPageAsync(page);
         }
 
         #endregion Push Modal extensions

@@ -55,8 +55,7 @@ namespace WelvoTec.WelneNor.Droid.Utilities
         public static bool CanHandle(Intent intent)
         {
             // A null intent gives false rather than throwing.
-            var result = intent != null && intent.HasExtra(EmbeddedViewModelRequest_ExtraName);
-            return result;
+            return intent != null && intent.HasExtra(EmbeddedViewModelRequest_ExtraName);
         }
 
         public static void Handle(Intent intent)
