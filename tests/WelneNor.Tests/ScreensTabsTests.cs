@@ -185,10 +185,11 @@ namespace WelneNor.Tests
             var webView = page.FindByName<HybridWebView>("webView");
             await Screens.Until(() => (webView.Source as UrlWebViewSource)?.Url == "https://example.org/survey");
 
-            // The platform's view asks before each load, the campaign's first.
+            // The platform's view asks before each load and tells when one has finished, the campaign's first.
             var campaign = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, webView.Source, "https://example.org/survey");
             var link = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, null, "https://example.org/prize");
             ((IWebViewController)webView).SendNavigating(campaign);
+            ((IWebViewController)webView).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, webView.Source, "https://example.org/survey", WebNavigationResult.Success));
             ((IWebViewController)webView).SendNavigating(link);
 
             Assert.False(campaign.Cancel);

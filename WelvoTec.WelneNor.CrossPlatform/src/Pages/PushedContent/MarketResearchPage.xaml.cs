@@ -19,24 +19,18 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.PushedContent
         public MarketResearchPage()
         {
             InitializeComponent();
-            webView.DecideCanLoad = ShouldLoadUri;
+            // The link filter is set only after a load finishes, as on the notice page, so the
+            // campaign page itself loads in the view.
+            webView.LoadFinished += (sender, e) => webView.DecideCanLoad = ShouldLoadUri;
         }
-
-        private bool campaignPageLoaded;
 
         private bool ShouldLoadUri(EventArgs<Uri> e)
         {
             var urlString = e.Value.ToString();
-            // After the campaign page, any http or https address goes to the device browser and is refused in the view;
+            // Any http or https address goes to the device browser and is refused in the view;
             // other schemes load in place.
             if (urlString.StartsWith("http", StringComparison.OrdinalIgnoreCase))
             {
-                if (!campaignPageLoaded)
-                {
-                    campaignPageLoaded = true;
-                    return true;
-                }
-
                 Launcher.OpenAsync(new Uri(urlString));
                 return false;
             }
