@@ -308,10 +308,10 @@ namespace CaldarelApi
                     VehiclePosition = Vehicle(run), MaxSeverity = Severity(route.Id, pattern.Stops, run.Scheduled(0)),
                     Departures = pattern.Stops.Select((id, i) => new TimetableTripDeparture
                     {
-                        StopId = id, StopIdentifier = FindStop(id).StopId, ScheduledDepartUtc = run.Scheduled(i), CanBoardDebark = Boarding(run, i), Order = i + 1,
+                        StopId = FindStop(id).StopId, StopIdentifier = id, ScheduledDepartUtc = run.Scheduled(i), CanBoardDebark = Boarding(run, i), Order = i + 1,
                         Realtime = Realtime(run, i) is RealTimeTripStop rt ? new TimetableTripRealTime
                         {
-                            StopId = id, StopIdentifier = FindStop(id).StopId, LastUpdatedAtUtc = rt.LastUpdatedAtUtc, ExpectedDepartureUtc = rt.ExpectedDepartureUtc, State = rt.State,
+                            StopId = FindStop(id).StopId, StopIdentifier = id, LastUpdatedAtUtc = rt.LastUpdatedAtUtc, ExpectedDepartureUtc = rt.ExpectedDepartureUtc, State = rt.State,
                             StopRelationship = rt.StopRelationshipFlags, StopRelationshipType = rt.StopRelationshipType, TripRelationship = rt.TripRelationship, Delay = rt.DelayFlags
                         } : null
                     }).ToList()
