@@ -244,6 +244,21 @@ namespace WelneNor.Tests
         }
 
         [Fact]
+        public async Task ARouteTimetableListsItsStopsAndATappedStopIsShownWhenTheTapEnds()
+        {
+            var timetable = await Timetable(Start(), new SearchItemViewModel { Id = "40", Title = "40 Keswell Central - Hollin Hill", SearchResultType = SearchResultType.Trip });
+            var list = timetable.FindByName<ListView>("routeTimetableResults");
+            await Screens.Until(() => ((ITemplatedItemsView<Cell>)list).TemplatedItems.Count == 6);
+
+            var stopName = ((Grid)((ViewCell)((ITemplatedItemsView<Cell>)list).TemplatedItems[1]).View).Children.OfType<Label>().First(x => x.StyleId == "stopName");
+            Assert.Equal("Lanyard Street stop 11", stopName.Text);
+            var row = (TimetableGridRowViewModel)stopName.BindingContext;
+            Assert.Same(row.StopCommand, ((TapGestureRecognizer)stopName.GestureRecognizers.Single()).Command);
+            await row.StopCommand.Execute();
+            Assert.Equal("SI:111", timetable.ViewModel.SelectedTimetableFor.Id);
+        }
+
+        [Fact]
         public async Task AStationsStopFilterShowsTheDeparturesOfTheChosenStop()
         {
             var timetable = await Timetable(Start(), new SearchItemViewModel { Id = "ST:Keswell", Title = "Keswell Central station", SearchResultType = SearchResultType.Stop });

@@ -47,19 +47,15 @@ namespace WelvoTec.WelneNor.CrossPlatform.ViewModels.Timetable
         [Reactive] public string Trip3Time { get; set; }
 
         // STOP COMMAND
-        public ReactiveCommand<Unit, Task> StopCommand { get; private set; }
+        public ReactiveCommand<Unit, Unit> StopCommand { get; private set; }
 
         // TRIP COMMAND
         public ReactiveCommand<string, Unit> TripCommand { get; private set; }
 
         public TimetableGridRowViewModel()
         {
-            // Create over an async lambda makes the command's result the started Task. Execution
-            // ends once the Task exists, not when the reload finishes.
-            StopCommand = ReactiveCommand.Create(async () =>
-            {
-                await ShowStopAsync();
-            }).DisposeWith(EventSubscriptions);
+            // Execution ends when the reload finishes, and a failure reaches ThrownExceptions.
+            StopCommand = ReactiveCommand.CreateFromTask(ShowStopAsync).DisposeWith(EventSubscriptions);
 
             // The parameter is the tapped slot's trip id.
             TripCommand = ReactiveCommand.CreateFromTask<string, Unit>(ShowTripAsync).DisposeWith(EventSubscriptions);
