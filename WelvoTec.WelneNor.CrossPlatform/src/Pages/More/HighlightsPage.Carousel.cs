@@ -99,7 +99,7 @@ namespace WelvoTec.WelneNor.CrossPlatform.Pages.More
             // single Swiped handler.
             if (SwipeRecognizer != null)
                 return;
-            SwipeRecognizer = new SwipeGestureRecognizer() { Direction = SwipeDirection.Left | SwipeDirection.Right, Threshold = 1000 };
+            SwipeRecognizer = new SwipeGestureRecognizer() { Direction = SwipeDirection.Left | SwipeDirection.Right, Threshold = 100 };
             SwipeRecognizer.Swiped += Event_Swiped;
           
             swipeGrid.GestureRecognizers.Add(SwipeRecognizer);
